@@ -1,0 +1,10 @@
+using UnityEngine;
+namespace Brarorix.Concept.Global.Weapons
+{
+    /// <summary>
+    /// Marker component with no members.
+    /// </summary>
+    public class WeaponMuzzle : MonoBehaviour
+    {
+    }
+}

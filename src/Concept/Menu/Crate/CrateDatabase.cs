@@ -1,0 +1,28 @@
+using Brarorix.Concept.Global.Goods;
+using UnityEngine;
+
+namespace Brarorix.Concept.Menu.Crate
+{
+    /// <summary>
+    /// Asset that holds crate definitions.
+    /// </summary>
+    public class CrateDatabase : ScriptableObject
+    {
+        public CrateConfig[] Crates;
+
+
+        /// <summary>
+        /// Returns the first config of this type, or null.
+        /// </summary>
+        public CrateConfig GetCrateConfigByType(GoodsType type)
+        {
+            for (int i = 0; i < Crates.Length; i++)
+            {
+                CrateConfig temp = Crates[i];
+                if (temp.CrateType == type)
+                    return temp;
+            }
+            return null;
+        }
+    }
+}
