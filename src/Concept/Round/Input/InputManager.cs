@@ -1,4 +1,4 @@
-using Brarorix.Concept.Global.KeysContainer;
+using static Brarorix.Concept.Global.KeysContainer;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Injectro.Core;
 using System;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Brarorix.Concept.Common.TestHelpers;
 using Brarorix.Concept.Global.InfoStash;
-using Brarorix.Concept.Global.KeysContainer;
+using static Brarorix.Concept.Global.KeysContainer;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Menu.Result;
 using Brarorix.Concept.Menu.Tournament;

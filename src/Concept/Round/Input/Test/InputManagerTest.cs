@@ -1,5 +1,5 @@
 using Brarorix.Concept.Common.TestHelpers;
-using Brarorix.Concept.Global.KeysContainer;
+using static Brarorix.Concept.Global.KeysContainer;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Injectro.Core;
 using Brarorix.Injectro.Test.Integration;

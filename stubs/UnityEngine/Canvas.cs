@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine: Canvas and CanvasGroup, written from what the game's code calls.
+namespace UnityEngine
+{
+    public sealed class Canvas : Behaviour
+    {
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine: game time, advanced by the frame loop, written from what the game's code calls.
+using System.Diagnostics;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static readonly Stopwatch realTime = Stopwatch.StartNew();
+
+        /// <summary>The unscaled length of every frame: the game runs on simulated time, one frame at a time.</summary>
+        public static float captureDeltaTime { get; set; } = 1f / 60f;
+
+        public static float timeScale { get; set; } = 1f;
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup => (float)realTime.Elapsed.TotalSeconds;
+
+        internal static void BeginFrame()
+        {
+            frameCount++;
+            unscaledDeltaTime = captureDeltaTime;
+            unscaledTime += unscaledDeltaTime;
+            deltaTime = captureDeltaTime * timeScale;
+            time += deltaTime;
+        }
+    }
+}
