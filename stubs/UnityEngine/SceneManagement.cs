@@ -131,16 +131,16 @@ namespace UnityEngine.SceneManagement
         /// <summary>Brings in the scenes whose loading was asked for and may activate; called by the frame loop.</summary>
         internal static void ProcessLoads()
         {
-            foreach (var load in pending.ToList())
+            // A load asked for while a scene comes in (a sceneLoaded handler's) comes in with it.
+            while (pending.Any(l => l.operation.allowSceneActivation))
             {
-                load.operation.progress = 0.9f;
-                if (load.operation.allowSceneActivation)
-                {
-                    pending.Remove(load);
-                    Load(load.name, load.mode);
-                    load.operation.Complete();
-                }
+                var load = pending.First(l => l.operation.allowSceneActivation);
+                pending.Remove(load);
+                Load(load.name, load.mode);
+                load.operation.Complete();
             }
+
+            pending.ForEach(l => l.operation.progress = 0.9f);
         }
 
         private static void Load(string sceneName, LoadSceneMode mode)

@@ -1,0 +1,48 @@
+using System.Collections;
+using Brarorix.Injectro.Core;
+using NUnit.Framework;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Brarorix.JobTests
+{
+    /// <summary>
+    /// Base of the job tests: scenes are built in code and loaded as the game loads them; every
+    /// object and mock is gone after each test.
+    /// </summary>
+    public abstract class JobTest
+    {
+        [TearDown]
+        public void DestroyEverything()
+        {
+            foreach (var gameObject in Object.FindObjectsOfType<GameObject>())
+            {
+                if (gameObject != null && gameObject.transform.parent == null)
+                {
+                    Object.DestroyImmediate(gameObject);
+                }
+            }
+
+            Mocks.ClearMocks();
+        }
+
+        protected static IEnumerator Load(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            var loading = SceneManager.LoadSceneAsync(sceneName, mode);
+            while (!loading.isDone)
+            {
+                yield return null;
+            }
+        }
+
+        /// <summary>
+        /// A new object holding a component, as a scene holds it.
+        /// </summary>
+        protected static T Add<T>(Transform parent = null) where T : Component
+        {
+            var gameObject = new GameObject(typeof(T).Name);
+            gameObject.transform.SetParent(parent, false);
+            return gameObject.AddComponent<T>();
+        }
+    }
+}
