@@ -79,6 +79,9 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         public float length { get; internal set; }
+
+        /// <summary>The hash of the state's full path (layer and state machine names included).</summary>
+        public int fullPathHash { get; internal set; }
     }
 
     public struct AnimatorClipInfo

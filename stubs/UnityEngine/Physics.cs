@@ -16,6 +16,9 @@ namespace UnityEngine
         internal abstract float? Intersect(Ray ray);
 
         internal abstract bool Overlaps(Vector3 point, float radius);
+
+        /// <summary>The point of the collider nearest to the position; the position itself when it is inside.</summary>
+        public abstract Vector3 ClosestPoint(Vector3 position);
     }
 
     public class SphereCollider : Collider
@@ -49,6 +52,13 @@ namespace UnityEngine
 
         internal override bool Overlaps(Vector3 point, float radius) =>
             Vector3.Distance(point, transform.TransformPoint(center)) <= radius + WorldRadius;
+
+        public override Vector3 ClosestPoint(Vector3 position)
+        {
+            var worldCenter = transform.TransformPoint(center);
+            var offset = position - worldCenter;
+            return offset.magnitude <= WorldRadius ? position : worldCenter + offset.normalized * WorldRadius;
+        }
     }
 
     public class BoxCollider : Collider
@@ -96,10 +106,28 @@ namespace UnityEngine
                 Mathf.Clamp(local.z, -size.z / 2, size.z / 2));
             return Vector3.Distance(transform.TransformPoint(nearest + center), point) <= radius;
         }
+
+        public override Vector3 ClosestPoint(Vector3 position)
+        {
+            var local = transform.InverseTransformPoint(position) - center;
+            var nearest = new Vector3(Mathf.Clamp(local.x, -size.x / 2, size.x / 2), Mathf.Clamp(local.y, -size.y / 2, size.y / 2),
+                Mathf.Clamp(local.z, -size.z / 2, size.z / 2));
+            return transform.TransformPoint(nearest + center);
+        }
     }
 
     public class Rigidbody : Component
     {
+    }
+
+    /// <summary>A set of layers, one bit per layer; it converts to and from its int value.</summary>
+    public struct LayerMask
+    {
+        public int value { get; set; }
+
+        public static implicit operator int(LayerMask mask) => mask.value;
+
+        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
     }
 
     public struct RaycastHit

@@ -4,9 +4,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -32,7 +29,7 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
             {
                 var asset = ScriptableObject.Create(type);
-                JsonConvert.PopulateObject(text, asset, new JsonSerializerSettings { ContractResolver = new KeptFieldsResolver() });
+                JsonUtility.FromJsonOverwrite(text, asset);
                 asset.name = Path.GetFileName(path);
                 asset.Enable();
                 return asset;
@@ -47,20 +44,6 @@ namespace UnityEngine
             var asset = (T)Activator.CreateInstance(typeof(T), true);
             asset.name = Path.GetFileNameWithoutExtension(path);
             return asset;
-        }
-
-        /// <summary>Reads and writes the fields the engine keeps with an object, by their names.</summary>
-        private sealed class KeptFieldsResolver : DefaultContractResolver
-        {
-            protected override System.Collections.Generic.List<MemberInfo> GetSerializableMembers(Type objectType) =>
-                SerializedFields.Of(objectType).Where(f => !typeof(Object).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
-
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-            {
-                var property = base.CreateProperty(member, memberSerialization);
-                property.Readable = property.Writable = true;
-                return property;
-            }
         }
     }
 }

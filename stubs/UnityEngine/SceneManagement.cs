@@ -98,6 +98,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene(active);
 
+        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
+
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded)

@@ -1,4 +1,3 @@
-using Brarorix.Concept.Global.NetworkManager;
 using Brarorix.Injectro.Core;
 using UnityEngine;
 

@@ -217,7 +217,7 @@ namespace Brarorix.Concept.Global.LoadScene {
 		#endregion
 
 		public LoadSceneManager() {
-			this.eventController = new EventController<SceneEvent>(this);
+			this.eventController = new EventController<SceneEvent>(this, false);
 		}
 
 		public void PostResolved() {

@@ -6,7 +6,6 @@ using Brarorix.Injectro.Core;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Common.Pool;
 using Brarorix.Concept.Global.Weapons;
-using Brarorix.Concept.Global.Weapons.StatUpgrader;
 using Brarorix.Concept.Global.Ads;
 
 namespace Brarorix.Concept.Menu.DailyReward {

@@ -5,7 +5,6 @@ using Brarorix.Concept.Global.Weapons;
 using Brarorix.Injectro.Core;
 using System;
 using UnityEngine;
-using Brarorix.Concept.Global.Rank;
 using Brarorix.Concept.Menu.Equip;
 
 namespace Brarorix.Concept.Menu.Equip

@@ -1,9 +1,7 @@
 using Brarorix.Concept.Common.BaseUIClasses;
-using Brarorix.Concept.Common.BaseUIManager;
 using Brarorix.Concept.Menu.BackButton;
 using Brarorix.Concept.Global.ModelPreview;
 using Brarorix.Concept.Global.Weapons;
-using Brarorix.Concept.Global.Weapons.Common;
 using Brarorix.Concept.Menu.GunShop;
 using Brarorix.Concept.Menu.Loadout;
 using Brarorix.Injectro.Core;

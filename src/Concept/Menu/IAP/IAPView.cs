@@ -6,7 +6,6 @@ using Brarorix.Concept.Global.Analytics;
 using Brarorix.Concept.Global.IAPManager;
 using Brarorix.Concept.Global.Localization;
 using Brarorix.Injectro.Core;
-using Brarorix.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -10,7 +10,6 @@ using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Menu.Level;
 using Brarorix.Concept.Menu.Result;
-using Brarorix.Concept.Menu.Selecting;
 using Brarorix.Concept.Menu.Tournament;
 using Brarorix.Injectro.Core;
 using UnityEngine;

@@ -131,7 +131,7 @@ namespace Brarorix.Concept.Round.Inventory
         {
             ItemConfig itemConfig = equipedConsumables[slotIndex];
             // A slot is skipped when it is null, empty, or has no stock left.
-            if (itemConfig == null || itemConfig.ItemType == GoodsType.empty || goodsManager.GetGoodsValue<int>(itemConfig.ItemType) < 1)
+            if (itemConfig == null || itemConfig.ItemType == GoodsType.None || goodsManager.GetGoodsValue<int>(itemConfig.ItemType) < 1)
             {
                 return;
             }

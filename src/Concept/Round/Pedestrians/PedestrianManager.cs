@@ -9,10 +9,8 @@ using Brarorix.Concept.Round.Player;
 using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.RemoteConfig;
 using Brarorix.Concept.Global.Sound;
-using Brarorix.Concept.Global.SlotMachine;
 using Brarorix.Concept.Common.VisualEffects;
 using Brarorix.Concept.Round.Scenario;
-using Brarorix.Concept.Round.Weapon;
 using Brarorix.Concept.Round.PickUp;
 using Brarorix.Concept.Global.MobsData;
 

@@ -1,5 +1,4 @@
 using Brarorix.Concept.Common;
-using Brarorix.Concept.Round.Common;
 
 namespace Brarorix.Concept.Round.Player
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Brarorix.Concept.Global.Analytics;
 using Brarorix.Concept.Round.GameUI;
 using Brarorix.Concept.Round.Input;
-using Brarorix.Concept.Round.WeaponUpgrade;
 using Brarorix.Injectro.Core;
 using UnityEngine;
 using UnityEngine.Assertions;

@@ -1,4 +1,5 @@
 using System.Collections;
+using Brarorix.Concept.Common;
 using Brarorix.Concept.Common.TestHelpers;
 using Brarorix.Concept.Global.LoadScene;
 using Brarorix.Concept.Menu.PrivacyPolicy;

@@ -11,7 +11,6 @@ using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.Preference;
 using static Brarorix.Concept.Global.KeysContainer;
-using Brarorix.Concept.Global.Ads.Test;
 using Brarorix.Concept.Global.Ads;
 
 namespace Brarorix.Concept.Menu.DailyReward.Test {

@@ -1,4 +1,3 @@
-using Brarorix.Concept.Common.BaseUIManager;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Goods.Test;
 using Brarorix.Concept.Global.Items;
@@ -7,8 +6,6 @@ using Brarorix.Injectro.Core;
 using Brarorix.Injectro.Test.Integration;
 using NSubstitute;
 using System.Collections;
-using Brarorix.Concept.Global.Rank;
-using Brarorix.Concept.Global.Rank.Test;
 using Brarorix.Concept.Menu.Equip;
 using UnityEngine.TestTools;
 

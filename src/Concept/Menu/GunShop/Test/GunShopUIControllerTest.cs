@@ -41,7 +41,7 @@ namespace Brarorix.Concept.Menu.GunShop.Test
 		{
 			yield return LoadScene();
 
-			testHelper = FindObjectOfType<GunShopTestHelper>();
+			testHelper = UnityEngine.Object.FindObjectOfType<GunShopTestHelper>();
 
 			// Bean comes from the loaded scene context, so LoadScene must finish first, and
 			// testHelper must be set before any mock that reads the database runs.
@@ -71,7 +71,7 @@ namespace Brarorix.Concept.Menu.GunShop.Test
 		{
 			yield return LoadScene();
 
-			testHelper = FindObjectOfType<GunShopTestHelper>();
+			testHelper = UnityEngine.Object.FindObjectOfType<GunShopTestHelper>();
 
 			IGunShopUIController controller = context.GetBean<IGunShopUIController>();
 			controller.OnOpen();
@@ -131,7 +131,7 @@ namespace Brarorix.Concept.Menu.GunShop.Test
 		{
 			yield return LoadScene();
 
-			testHelper = FindObjectOfType<GunShopTestHelper>();
+			testHelper = UnityEngine.Object.FindObjectOfType<GunShopTestHelper>();
 
 			IGunShopUIController controller = context.GetBean<IGunShopUIController>();
 			controller.OnOpen();

@@ -8,7 +8,6 @@ using Brarorix.Concept.Menu.GunShop;
 using Brarorix.Concept.Menu.Items;
 using Brarorix.Injectro.Core;
 using Brarorix.Injectro.Test.Integration;
-using Brarorix.Injectro.Test.Unit;
 using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;

@@ -7,7 +7,6 @@ using static Brarorix.Concept.Global.KeysContainer;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Menu.Result;
 using Brarorix.Concept.Menu.Tournament;
-using Brarorix.Injectro.Test.Editor;
 using Brarorix.Injectro.Test.Integration;
 using NSubstitute;
 using NUnit.Framework;

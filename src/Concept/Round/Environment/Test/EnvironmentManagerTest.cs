@@ -44,7 +44,7 @@ namespace Brarorix.Concept.Round.Environment.Test
             // objects are set up when hit.
             environmentManager = context.GetBean<EnvironmentManager>();
             environmentManager.InitEnvironmentObjects();
-            yield return TestUtils.WaitForEndFrames();
+            yield return TestUtils.WaitForEndFrames(1);
             LocationContent locationContent = UnityEngine.Object.FindObjectOfType<LocationContent>();
 
             // A small hit comes first and a very large one after it, so both the non-breaking and

@@ -24,6 +24,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
+using static UnityEngine.Object;
 using UnityEngine.TestTools;
 
 namespace Brarorix.Concept.Round.Inventory.Test

@@ -5,7 +5,6 @@ using Brarorix.Concept.Common;
 using Brarorix.Concept.Common.Pool;
 using Brarorix.Concept.Common.TestHelpers;
 using Brarorix.Concept.Round.Inventory;
-using Brarorix.Concept.Round.Inventory.Bullets;
 using Brarorix.Concept.Round.Scenario;
 using Brarorix.Concept.Round.Weapons;
 using Brarorix.Injectro.Test.Integration;

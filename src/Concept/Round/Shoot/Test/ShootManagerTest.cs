@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.TestTools;
 using Brarorix.Concept.Common.TestHelpers;
 using Brarorix.Concept.Global.Analytics;
-using Brarorix.Concept.Global.Bullets;
-using Brarorix.Concept.Global.Damageable;
 using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Round.Camera;
 using Brarorix.Concept.Round.GameUI;
@@ -17,6 +15,7 @@ using Brarorix.Injectro.Test.Integration;
 using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
+using static UnityEngine.Object;
 using UnityEngine.UI;
 using Time = UnityEngine.Time;
 

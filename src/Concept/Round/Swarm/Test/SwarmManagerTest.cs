@@ -10,6 +10,7 @@ using NSubstitute;
 using NSubstitute.Core;
 using NUnit.Framework;
 using UnityEngine;
+using static UnityEngine.Object;
 using UnityEngine.TestTools;
 
 namespace Brarorix.Concept.Round.Swarm.Test

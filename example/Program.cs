@@ -1,0 +1,121 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using Brarorix.Concept.Common.BaseUIClasses;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Brarorix.Example
+{
+    /// <summary>
+    /// The host: it plays the engine's part for the game's code. It composes the scenes, loads the
+    /// first one, runs frames and reads commands from standard input, one a line:
+    /// frames N | call Type.Method arg... | screen | quit
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            SceneComposition.RegisterScenes();
+            SceneManager.LoadScene("InitScene");
+            EngineLoop.Frame();
+            string line;
+            while (!Application.isQuitRequested && (line = Console.ReadLine()) != null)
+            {
+                var words = line.Split(new[] {' '}, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+
+                switch (words[0])
+                {
+                    case "frames":
+                        for (int i = int.Parse(words[1]); i > 0 && !Application.isQuitRequested; i--)
+                        {
+                            EngineLoop.Frame();
+                        }
+
+                        break;
+                    case "call":
+                        Call(words[1], words.Skip(2).ToArray());
+                        break;
+                    case "screen":
+                        PrintScreen();
+                        break;
+                    case "quit":
+                        Application.Quit();
+                        break;
+                    default:
+                        Console.WriteLine("Unknown command: " + words[0]);
+                        break;
+                }
+            }
+
+            PlayerPrefs.Save();
+        }
+
+        /// <summary>
+        /// Calls a public method of the live bean of that class, as a button of the scene would.
+        /// </summary>
+        private static void Call(string target, string[] args)
+        {
+            var dot = target.LastIndexOf('.');
+            var typeName = target.Substring(0, dot);
+            var bean = SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>(true))
+                .FirstOrDefault(c => c.GetType().Name == typeName);
+            var method = bean?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
+            if (method == null)
+            {
+                Console.WriteLine("No method " + target + " with " + args.Length + " arguments on a live bean");
+                return;
+            }
+
+            var parameters = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
+                ? Enum.Parse(p.ParameterType, args[i])
+                : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            try
+            {
+                var result = method.Invoke(bean, parameters);
+                if (method.ReturnType != typeof(void))
+                {
+                    Console.WriteLine("=> " + result);
+                }
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+        }
+
+        /// <summary>
+        /// The open views with the texts, sliders and images they show: the renderer's part, as text.
+        /// </summary>
+        private static void PrintScreen()
+        {
+            foreach (var view in SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<IView>()))
+            {
+                var gameObject = view.GetGameObject();
+                Console.WriteLine("[" + gameObject.name + "]");
+                foreach (var text in gameObject.GetComponentsInChildren<Text>())
+                {
+                    Console.WriteLine("  " + text.name + ": " + text.text);
+                }
+
+                foreach (var slider in gameObject.GetComponentsInChildren<Slider>())
+                {
+                    Console.WriteLine("  " + slider.name + ": " + slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
+                                      slider.maxValue.ToString(CultureInfo.InvariantCulture));
+                }
+
+                foreach (var image in gameObject.GetComponentsInChildren<Image>().Where(i => i.sprite != null))
+                {
+                    Console.WriteLine("  " + image.name + ": " + image.sprite.name);
+                }
+            }
+        }
+    }
+}

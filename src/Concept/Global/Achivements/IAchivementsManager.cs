@@ -1,0 +1,9 @@
+namespace Brarorix.Concept.Global.Achivements
+{
+    /// <summary>
+    /// The player's achievements service.
+    /// </summary>
+    public interface IAchivementsManager
+    {
+    }
+}

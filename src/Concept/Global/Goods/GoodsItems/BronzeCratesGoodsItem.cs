@@ -1,0 +1,24 @@
+namespace Brarorix.Concept.Global.Goods.GoodsItems
+{
+    /// <summary>
+    /// Unopened bronze crates, held between 0 and 99 with a default of 0.
+    /// </summary>
+    public class BronzeCratesGoodsItem : SimpleGoodsItem
+    {
+        public override int MaxValue => 99;
+
+        public override int MinValue => 0;
+
+        public override int StandartValue => 0;
+
+        public override GoodsType GetItemType()
+        {
+            return GoodsType.BronzeCrate;
+        }
+
+        public override GoodsEventBase GetGoodsItemEvent()
+        {
+            return new GoodsEventBronzeChests() { GoodsItem = this };
+        }
+    }
+}

@@ -1,0 +1,24 @@
+namespace Brarorix.Concept.Global.Goods.GoodsItems
+{
+    /// <summary>
+    /// Unopened silver crates, held between 0 and 99 with a default of 0.
+    /// </summary>
+    public class SilverCratesGoodsItem : SimpleGoodsItem
+    {
+        public override int MaxValue => 99;
+
+        public override int MinValue => 0;
+
+        public override int StandartValue => 0;
+
+        public override GoodsType GetItemType()
+        {
+            return GoodsType.SilverCrate;
+        }
+
+        public override GoodsEventBase GetGoodsItemEvent()
+        {
+            return new GoodsEventSilverChests() { GoodsItem = this };
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Brarorix.Concept.Global.RemoteConfig
+{
+    /// <summary>
+    /// The settings the game reads from remote config.
+    /// </summary>
+    public enum RemoteConfigParameterName
+    {
+        IsSystemLanguage,
+        MobHealth
+    }
+}

@@ -1,0 +1,12 @@
+using Brarorix.Concept.Round.Swarm;
+
+namespace Brarorix.Concept.Round.Environment
+{
+    /// <summary>
+    /// The location's environment objects: it indexes them and takes the hits on them.
+    /// </summary>
+    public interface IEnvironmentManager : IHitTransmitter
+    {
+        void InitEnvironmentObjects();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Brarorix.Concept.Round.PickUp
+{
+    /// <summary>
+    /// The kinds of pickups dropped in a round.
+    /// </summary>
+    public enum PickUpType
+    {
+        MoneySmall
+    }
+}

@@ -1,0 +1,9 @@
+namespace Brarorix.Concept.Round.Swarm
+{
+    /// <summary>
+    /// A hittable part of a swarm enemy; hits on it go to the swarm manager.
+    /// </summary>
+    public class SwarmHittable : Hittable
+    {
+    }
+}
