@@ -12,23 +12,27 @@ namespace UnityEngine
 
     public struct Keyframe
     {
+        public float time;
+        public float value;
+
         public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
         }
-
-        public float time { get; set; }
-        public float value { get; set; }
     }
 
     /// <summary>A curve through its keys, evaluated linearly between them and held flat beyond the ends.</summary>
     [System.Serializable]
     public class AnimationCurve
     {
-        public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
+        public Keyframe[] keys;
 
-        public Keyframe[] keys { get; set; }
+        public AnimationCurve() : this(new Keyframe[0])
+        {
+        }
+
+        public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
 
         public float Evaluate(float time)
         {

@@ -37,6 +37,10 @@ namespace UnityEngine
             lock (consoleLock)
             {
                 Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
+                if (type == LogType.Exception)
+                {
+                    Console.WriteLine(stackTrace);
+                }
             }
 
             Application.RaiseLog(text, stackTrace, type);

@@ -1,4 +1,5 @@
 using System.Collections;
+using Brarorix.Example;
 using Brarorix.Injectro.Core;
 using NUnit.Framework;
 using UnityEngine;
@@ -24,6 +25,20 @@ namespace Brarorix.JobTests
             }
 
             Mocks.ClearMocks();
+        }
+
+        /// <summary>
+        /// Loads a scene as the host composes it; the first scene is InitScene, with the global beans.
+        /// </summary>
+        protected static IEnumerator LoadComposed(string sceneName)
+        {
+            SceneComposition.RegisterScenes();
+            yield return Load(sceneName);
+        }
+
+        protected static T Global<T>()
+        {
+            return GlobalContext.Instance.GetBean<T>();
         }
 
         protected static IEnumerator Load(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
