@@ -47,7 +47,8 @@ namespace Brarorix.JobTests.Global
                 Assert.That(remoteConfig.GetDoubleValue(RemoteConfigParameterName.MobHealth), Is.EqualTo(1d));
                 var arrived = false;
                 remoteConfig.AddListener(new OnLoadRemoteConfigEvent(), loaded => arrived = true, EventContextType.Global);
-                for (int frame = 0; frame < 100 && !arrived; frame++)
+                // The service answers from a background thread, in real time.
+                for (var deadline = Time.realtimeSinceStartup + 5f; !arrived && Time.realtimeSinceStartup < deadline;)
                 {
                     yield return null;
                 }
