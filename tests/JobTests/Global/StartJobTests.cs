@@ -63,7 +63,7 @@ namespace Brarorix.JobTests.Global
         }
 
         [UnityTest]
-        public IEnumerator G1_scene_load_shows_the_loading_view_and_raises_scene_events()
+        public IEnumerator G1_scene_load_shows_the_loading_view_raises_scene_events_and_hides_the_view()
         {
             yield return LoadComposed("InitScene");
             var loadSceneManager = Global<ILoadSceneManager>();
@@ -81,6 +81,13 @@ namespace Brarorix.JobTests.Global
             }
 
             Assert.That(events, Is.EqualTo(new[] {"unload InitScene", "load Menu"}));
+            var loadingView = Global<ILoadingView>().GetGameObject();
+            for (int frame = 0; frame < 30 && loadingView.activeSelf; frame++)
+            {
+                yield return null;
+            }
+
+            Assert.That(loadingView.activeSelf, Is.False);
         }
     }
 }

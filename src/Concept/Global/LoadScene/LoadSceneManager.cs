@@ -151,6 +151,8 @@ namespace Brarorix.Concept.Global.LoadScene {
 				// Looks the scene up by name, so it needs the name that was actually loaded.
 				SceneManager.SetActiveScene(SceneManager.GetSceneByName(sceneName));
 			}
+
+			this.loadingView.Close();
 		}
 		#region Fields
 
