@@ -69,6 +69,8 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, AnimationClip> overrides = new Dictionary<string, AnimationClip>();
 
+        public AnimatorOverrideController() { }
+
         public AnimatorOverrideController(RuntimeAnimatorController controller) => runtimeAnimatorController = controller;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
