@@ -15,6 +15,7 @@ namespace Brarorix.Concept.Global.MainThread
     {        
         private Queue<Action> globalRunnables;
         private Queue<Action> sceneRunnables;
+        private readonly object lockObject = new object();
         
         [Inject] private ILoadSceneManager loadSceneManager;
 
@@ -27,6 +28,7 @@ namespace Brarorix.Concept.Global.MainThread
         public void Run(Action runnable,
                          EventContextType contextType = EventContextType.Scene)
         {
+            lock (lockObject)
             switch(contextType)
             {
                 case EventContextType.Scene:
@@ -49,6 +51,7 @@ namespace Brarorix.Concept.Global.MainThread
 
         private void Update()
         {
+            lock (lockObject)
             for(int i = 0; i < RunsPerFrame; i++)
             {
                 // Scene actions always go first; global actions run only in frames where the scene
@@ -74,6 +77,7 @@ namespace Brarorix.Concept.Global.MainThread
         /// </summary>
         private void OnSceneUnload(SceneEvent sceneEvent)
         {
+            lock (lockObject)
             sceneRunnables.Clear();
         }
     }
