@@ -7,5 +7,6 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
+        public float alpha { get; set; } = 1f;
     }
 }

@@ -57,6 +57,10 @@ namespace UnityEngine
             return (float)(Math.Acos(cos) * 180.0 / Math.PI);
         }
 
+        /// <summary>The angle from one direction to the other, negative when it turns against the axis.</summary>
+        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) =>
+            Dot(axis, Cross(from, to)) < 0f ? -Angle(from, to) : Angle(from, to);
+
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);

@@ -1,4 +1,5 @@
 using Brarorix.Concept.Round.Swarm;
+using UnityEngine.Playables;
 
 namespace Brarorix.Concept.Round.Environment
 {
@@ -8,5 +9,6 @@ namespace Brarorix.Concept.Round.Environment
     public interface IEnvironmentManager : IHitTransmitter
     {
         void InitEnvironmentObjects();
+        void PlayTimelines(PlayableDirector[] playableDirectors);
     }
 }

@@ -12,5 +12,6 @@ namespace Brarorix.Concept.Round.GameStatus
         void MoneyCollected(int count);
         int GetKillCount();
         int GetHeadshotCount();
+        int GetCollectedMoneyCount();
     }
 }

@@ -1,3 +1,4 @@
+using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Round.GameplayLog;
 using Brarorix.Injectro.Core;
 using UnityEngine;
@@ -8,7 +9,7 @@ namespace Brarorix.Concept.Round.GameUI
     /// Logic of the round's game screen: timed messages, gameplay log popups and the ability
     /// button.
     /// </summary>
-    public interface IGameUIController : IBean
+    public interface IGameUIController : IUIController, IBean
     {
         /// <summary>
         /// Shows the translated message for the given number of seconds.

@@ -1,5 +1,6 @@
 using System;
 using Brarorix.Concept.Common.BaseUIClasses;
+using Brarorix.Concept.Round.GameplayLog;
 using Brarorix.Concept.Round.UIMark;
 using Brarorix.Injectro.Core;
 using UnityEngine;
@@ -23,5 +24,12 @@ namespace Brarorix.Concept.Round.GameUI
         void AddUIMarker(int id, UIMarkBase markPrefab, Action onClick = null);
         void UpdateUIMarker(int id, Vector3 screenPosition);
         void DisableUIMarker(int id);
+        void ShowGameplayLog(LogMessageObject logMessageObject, Vector3 screenPosition);
+        void SetAbilityCoolDown(Vector2 cooldown);
+        void SwithAblityButtonToCooldownSlider(bool isAvailable);
+        /// <summary>
+        /// Splashes blood over the screen, as when the player is hit.
+        /// </summary>
+        void ShowBlood();
     }
 }

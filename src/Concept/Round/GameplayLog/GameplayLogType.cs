@@ -5,5 +5,6 @@ namespace Brarorix.Concept.Round.GameplayLog
     /// </summary>
     public enum GameplayLogType
     {
+        Money
     }
 }

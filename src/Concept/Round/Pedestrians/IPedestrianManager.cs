@@ -8,5 +8,9 @@ namespace Brarorix.Concept.Round.Pedestrians
     /// </summary>
     public interface IPedestrianManager : IHitTransmitter, IBean
     {
+        /// <summary>
+        /// Starts the pedestrian areas near the player once the location is there.
+        /// </summary>
+        void Init();
     }
 }

@@ -11,7 +11,6 @@ using Brarorix.Injectro.Test;
 using Brarorix.Concept.Round.GameStatus;
 using Assert = NUnit.Framework.Assert;
 using Brarorix.Concept.Common.Pool;
-using Brarorix.Concept.Round.Common;
 
 namespace Brarorix.Concept.Round.PickUp.Test
 {

@@ -1,12 +1,11 @@
-using UnityEngine;
-
 namespace Brarorix.Concept.Round.Scenario.Tasks
 {
     /// <summary>
-    /// Base of the scenario tasks that wait for a condition that ends the round; GoodWaitCondition
-    /// says whether meeting it wins the round or loses it.
+    /// A task that waits for a condition. As a step of the scenario it holds the next steps back
+    /// until the condition is met; put on the scenario manager's own object it watches the whole
+    /// round and ends it when met: GoodWaitCondition says whether that wins the round or loses it.
     /// </summary>
-    public abstract class BaseWaitTask : MonoBehaviour
+    public abstract class BaseWaitTask : BaseTask
     {
         public bool GoodWaitCondition;
     }

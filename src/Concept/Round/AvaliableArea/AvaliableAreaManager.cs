@@ -1,0 +1,21 @@
+using Brarorix.Concept.Round.Path;
+using Brarorix.Injectro.Core;
+using UnityEngine;
+
+namespace Brarorix.Concept.Round.AvaliableArea
+{
+    /// <summary>
+    /// The reachable part of the location: the walkable sectors of its path map.
+    /// </summary>
+    [Singleton]
+    public class AvaliableAreaManager : MonoBehaviour, IAvaliableAreaManager
+    {
+        [Inject] private IPathManager pathManager;
+
+        public bool IsInArea(Vector3 position)
+        {
+            int sector = pathManager.GetSector(position);
+            return sector != -1 && pathManager.IsSectorWalkable(sector);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Brarorix.Concept.Round.Scenario.Tasks
+{
+    /// <summary>
+    /// Waits for the boss's death.
+    /// </summary>
+    public class WaitBossDieTask : BaseWaitTask
+    {
+        public override void BossDie()
+        {
+            Finish();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Brarorix.Concept.Round.Scenario.Tasks
+{
+    /// <summary>
+    /// Waits for the end of the scenario's steps.
+    /// </summary>
+    public class WaitScenarioEndTask : BaseWaitTask
+    {
+        public override void ScenarioEnd()
+        {
+            Finish();
+        }
+    }
+}
