@@ -1,3 +1,5 @@
+using Brarorix.Injectro.Core;
+
 namespace Brarorix.Concept.Global.Goods
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace Brarorix.Concept.Global.Goods
     /// </summary>
     public interface IGoodsBase
     {
+        GoodsType GetItemType();
+        GoodsEventBase GetGoodsItemEvent();
+        void InitGoodsItem(InjectroContext injectroContext);
+        void SaveGoodsItem();
     }
 }

@@ -6,5 +6,6 @@ namespace Brarorix.Concept.Global.Goods
     public interface IGoodsItem<T>
     {
         T GetItemValue();
+        void SetItemValue(T value);
     }
 }
