@@ -96,8 +96,7 @@ namespace Brarorix.Concept.Global.Goods
                 goodsItems.Add(item.GetItemType(), item);
             }
 
-            upgradesInProgress = preferenceManager.LoadValue(InProgressKey, new HashSet<UpgradeProgressInfo>())
-                                 ?? new HashSet<UpgradeProgressInfo>();
+            upgradesInProgress = preferenceManager.LoadValue(InProgressKey, new HashSet<UpgradeProgressInfo>());
         }
 
         public T GetGoodsValue<T>(GoodsType type)
