@@ -99,9 +99,8 @@ namespace Brarorix.Concept.Global.NetworkResources
                 }
 
                 loadingProgress = contentBundle.DownloadingProcess.progress;
-                // isDone can be true here for a moment before the coroutine has saved the file and
-                // cleared the process.
-                return contentBundle.DownloadingProcess.isDone;
+                // Not done until the coroutine has saved the file and cleared the process.
+                return false;
             }
 
             if (autoStartDownload)
