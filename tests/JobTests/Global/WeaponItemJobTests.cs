@@ -33,7 +33,7 @@ namespace Brarorix.JobTests.Global
 
             var items = Global<IItemManager>();
             Assert.That(items.GetItemConfig(GoodsType.HealthPacks).Name, Is.EqualTo("Item_HealthPack"));
-            Assert.That(items.GetItemConfig(GoodsType.Money), Is.Null);
+            Assert.That(items.GetItemConfig(GoodsType.BoughtWeapons), Is.Null);
             var consumables = new List<ItemConfig> {new ItemConfig(GoodsType.None)};
             items.GetConsumableConfigs(ref consumables);
             Assert.That(consumables.Select(c => c.ItemType), Is.EqualTo(new[]

@@ -1,3 +1,4 @@
+using System;
 using Brarorix.Injectro.Core;
 
 namespace Brarorix.Concept.Menu.Energy
@@ -8,6 +9,13 @@ namespace Brarorix.Concept.Menu.Energy
     public interface IEnergyManager : IBean
     {
         int GetEnergyCount();
+        int GetMaxEnergy();
+
+        /// <summary>
+        /// Zero while the energy is full.
+        /// </summary>
+        TimeSpan GetTimeToNextEnergy();
+
         void IncreaseMaxEnergy();
 
         /// <summary>
