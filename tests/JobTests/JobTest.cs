@@ -1,4 +1,6 @@
 using System.Collections;
+using Brarorix.Concept.Global.Preference;
+using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Example;
 using Brarorix.Injectro.Core;
 using NUnit.Framework;
@@ -36,9 +38,32 @@ namespace Brarorix.JobTests
             yield return Load(sceneName);
         }
 
+        /// <summary>
+        /// Loads the menu as a player who has passed the tutorial reaches it: InitScene, then the
+        /// privacy policy accepted.
+        /// </summary>
+        protected static IEnumerator LoadMenu()
+        {
+            yield return LoadComposed("InitScene");
+            Global<IPreferenceManager>().SaveValue("TutorialPassed", true);
+            ((PrivacyPolicyView) Global<IPrivacyPolicyView>()).AcceptClick();
+            for (int frame = 0; frame < 30 && SceneContext.Instance == null; frame++)
+            {
+                yield return null;
+            }
+        }
+
         protected static T Global<T>()
         {
             return GlobalContext.Instance.GetBean<T>();
+        }
+
+        /// <summary>
+        /// A bean of the scene loaded last (the menu, a round).
+        /// </summary>
+        protected static T Scene<T>()
+        {
+            return SceneContext.Instance.GetBean<T>();
         }
 
         protected static IEnumerator Load(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
