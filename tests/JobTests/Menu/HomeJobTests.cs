@@ -2,8 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Items;
+using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Menu.Crate;
@@ -109,9 +111,9 @@ namespace Brarorix.JobTests.Menu
         [UnityTest]
         public IEnumerator M3_the_daily_reward_opened_from_home_is_given_once_a_day()
         {
-            var goods = Substitute.For<IGoodsManager>();
-            Mocks.Add(goods);
             yield return LoadMenu();
+            var goods = Global<IGoodsManager>();
+            var money = goods.Money;
             var home = (HomeView) Scene<IHomeView>();
             Assert.That(home.DailyRewardHighlighter.activeSelf, Is.True);
 
@@ -120,14 +122,13 @@ namespace Brarorix.JobTests.Menu
             Assert.That(daily.GetComponentsInChildren<DayRewardUIItem>().Select(day => day.CurrentDayText.text),
                 Is.EqualTo(new[] {"1", "2", "3", "4", "5", "6", "7"}));
             daily.GetRewardButtonPressed();
-            goods.Received(1).GiveUniversalReward(GoodsType.Money, 100);
+            Assert.That(goods.Money, Is.EqualTo(money + 100));
             var rewardView = (RewardView) Scene<IRewardView>();
             Assert.That(Shown(rewardView), Is.EqualTo(new[] {"100"}));
             rewardView.AcceptClick();
 
-            goods.ClearReceivedCalls();
             daily.GetRewardButtonPressed();
-            goods.DidNotReceiveWithAnyArgs().GiveUniversalReward(default, default);
+            Assert.That(goods.Money, Is.EqualTo(money + 100));
             yield return new WaitForSeconds(1.1f);
             Assert.That(daily.TimerText.text, Does.StartWith("23:59:"));
             daily.Close();
@@ -137,22 +138,21 @@ namespace Brarorix.JobTests.Menu
         [UnityTest]
         public IEnumerator M4_a_crate_gives_its_rewards_from_the_crate_database_and_shows_them()
         {
-            var goods = Substitute.For<IGoodsManager>();
-            Mocks.Add(goods);
             yield return LoadMenu();
+            var goods = Global<IGoodsManager>();
+            var crystalls = goods.Crystalls;
             var crates = Scene<ICrateManager>();
             var rewardView = (RewardView) Scene<IRewardView>();
 
             // The first crate of a kind always holds a top reward.
             crates.OpenCrate(GoodsType.BronzeCrate);
-            goods.Received(1).GiveUniversalReward(GoodsType.Crystalls, 5);
+            Assert.That(goods.Crystalls, Is.EqualTo(crystalls + 5));
             Assert.That(Shown(rewardView), Is.EqualTo(new[] {"5"}));
             rewardView.AcceptClick();
 
-            goods.ClearReceivedCalls();
             crates.OpenCrate(GoodsType.GoldCrate);
-            goods.ReceivedWithAnyArgs(3).GiveUniversalReward(default, default);
             Assert.That(Shown(rewardView).Length, Is.EqualTo(3));
+            Assert.That(Global<IPreferenceManager>().LoadValue(KeysContainer.CratesKeys[GoodsType.GoldCrate], 0), Is.EqualTo(1));
         }
 
         [UnityTest]
@@ -174,7 +174,7 @@ namespace Brarorix.JobTests.Menu
         [UnityTest]
         public IEnumerator M13_home_opens_with_the_toolbar_escape_goes_back_home_then_exits_and_yes_or_no_runs_the_answer()
         {
-            // The loadout's own slots are not this job's.
+            // The loadout's own slots and weapon preview are not this job's.
             Mocks.Add(Substitute.For<ILoadoutUIController>());
             yield return LoadMenu();
             var panels = Global<IPanelManager>();
