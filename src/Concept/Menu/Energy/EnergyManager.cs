@@ -37,6 +37,8 @@ namespace Brarorix.Concept.Menu.Energy
             // Nothing saved means a first start with full energy.
             energyCount = preferenceManager.LoadValue(EnergyKeys.EnergyCountKey, standartMaxEnergy);
             isMaxEnergyIncreased = preferenceManager.LoadValue(EnergyKeys.EnergyIncreasedKey, false);
+            // Saves a refill time for a count below the maximum that has none.
+            SettleRefill();
         }
 
         public int GetEnergyCount()

@@ -1,6 +1,5 @@
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Injectro.Core;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace Brarorix.Concept.Menu.Energy
@@ -12,7 +11,6 @@ namespace Brarorix.Concept.Menu.Energy
     public class EnergyView : BaseView, IEnergyView
     {
         public Text EnergyText;
-        public GameObject TimerPanel;
         public Text TimerText;
 
         [Inject]
@@ -49,7 +47,7 @@ namespace Brarorix.Concept.Menu.Energy
             var maxEnergy = energyManager.GetMaxEnergy();
             var energyCount = energyManager.GetEnergyCount();
             EnergyText.text = string.Format("{0}/{1}", energyCount, maxEnergy);
-            TimerPanel.SetActive(energyCount < maxEnergy);
+            TimerText.gameObject.SetActive(energyCount < maxEnergy);
             var time = energyManager.GetTimeToNextEnergy();
             TimerText.text = string.Format("{0:00}:{1:00}", (int) time.TotalMinutes, time.Seconds);
         }
