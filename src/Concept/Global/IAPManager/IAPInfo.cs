@@ -28,6 +28,11 @@ namespace Brarorix.Concept.Global.IAPManager
         public IAPInfo(SingleIAP iap)
         {
             Id = iap.Id;
+            Price = iap.Price;
+            ContentSprite = iap.ContentSprite;
+            IsRecommend = iap.IsRecommend;
+            SpecialOfferType = iap.SpecialOfferType;
+            SpecialOfferText = iap.SpecialOfferText;
         }
     }
 }
