@@ -139,10 +139,15 @@ namespace Brarorix.Concept.Global.IAPManager
                 newAvailableRewards.Add(ToInfo(iap));
             }
 
-            if (onMissionComplite != null)
+            // Called once the loaded scene is resolved, so the action its views set is the one that
+            // runs.
+            mainThreadExecutor.Run(() =>
             {
-                onMissionComplite();
-            }
+                if (onMissionComplite != null)
+                {
+                    onMissionComplite();
+                }
+            });
         }
     }
 }
