@@ -4,7 +4,8 @@ namespace Brarorix.Concept.Global.Goods
 {
     /// <summary>
     /// A weapon upgrade that has been started but is not finished yet: which weapon, which of its
-    /// upgrades, and when it completes. Two infos with the same values are equal.
+    /// upgrades, and when it completes, in seconds of the Unix clock. Two infos with the same values
+    /// are equal.
     /// </summary>
     [Serializable]
     public struct UpgradeProgressInfo : IEquatable<UpgradeProgressInfo>
@@ -18,6 +19,14 @@ namespace Brarorix.Concept.Global.Goods
             WeaponId = weaponId;
             UpgradeIndex = upgradeIndex;
             FinishTime = finishTime;
+        }
+
+        /// <summary>
+        /// A time as FinishTime counts it.
+        /// </summary>
+        public static int TimeOf(DateTime time)
+        {
+            return (int) new DateTimeOffset(time).ToUnixTimeSeconds();
         }
 
         public bool Equals(UpgradeProgressInfo other)

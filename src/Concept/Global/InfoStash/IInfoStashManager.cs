@@ -14,6 +14,7 @@ namespace Brarorix.Concept.Global.InfoStash
         int GetLineID();
         void SetLineID(int index);
         MissionsLineType GetLineType();
+        void SetLineType(MissionsLineType type);
         RoundStatus GetRoundStatus();
         void SetRoundStatus(RoundStatus status);
         MissionReward GetRewardForRound();

@@ -1,5 +1,6 @@
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Injectro.Core;
+using UnityEngine;
 
 namespace Brarorix.Concept.Global.Loading
 {
@@ -9,5 +10,10 @@ namespace Brarorix.Concept.Global.Loading
     public interface ILoadingView : IView, IBean
     {
         void SetMissionText(string message);
+
+        /// <summary>
+        /// Null shows the standard background.
+        /// </summary>
+        void SetLoadingBackground(Sprite background);
     }
 }

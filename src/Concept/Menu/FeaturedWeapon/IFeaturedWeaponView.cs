@@ -1,5 +1,6 @@
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Injectro.Core;
+using UnityEngine;
 
 namespace Brarorix.Concept.Menu.FeaturedWeapon
 {
@@ -8,5 +9,11 @@ namespace Brarorix.Concept.Menu.FeaturedWeapon
     /// </summary>
     public interface IFeaturedWeaponView : IView, IBean
     {
+        /// <summary>
+        /// An empty discount marks the weapon as sold.
+        /// </summary>
+        void SetPrice(string oldPiceValue, string newPiceValue, string discountValue, bool isGemCurrency);
+
+        void ShowWeapon(GameObject previewModel);
     }
 }

@@ -15,5 +15,13 @@ namespace Brarorix.Concept.Menu.Missions
         /// -1 counts as passed.
         /// </summary>
         bool IsRoundPassed(int id);
+
+        /// <summary>
+        /// Seconds until the next challenge can be played; zero or less once it can.
+        /// </summary>
+        int ChallengeRemainingCooldown();
+
+        bool IsNeedReduceRewardOnReplay(MissionsLineType lineType);
+        void GetCurrentSupportLineInfo(out int roundIndex, out float reward, out float power);
     }
 }

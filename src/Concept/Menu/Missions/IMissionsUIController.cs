@@ -9,6 +9,12 @@ namespace Brarorix.Concept.Menu.Missions
     /// </summary>
     public interface IMissionsUIController : IUIController, IBean
     {
+        /// <summary>
+        /// The play button: downloads the line, asks for energy or warns about low power first
+        /// where needed, else starts the round.
+        /// </summary>
+        void PlayClicked();
+
         void StartCurrentRound();
 
         /// <summary>
