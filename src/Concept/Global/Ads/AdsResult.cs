@@ -5,6 +5,7 @@ namespace Brarorix.Concept.Global.Ads
     /// </summary>
     public enum AdsResult
     {
-        Failed
+        Failed,
+        Success
     }
 }

@@ -13,5 +13,9 @@ namespace Brarorix.Concept.Global.Localization
         string Translate(string text);
         void ChangeLanguage(LanguageType newLanguage);
         Font GetFontForCurrentLanguage();
+        Font GetFontForLanguage(LanguageType languageType);
+        LanguageType GetCurrentLanguageType();
+        LanguageType[] GetAvaibleLanguages();
+        string GetLanguageName(LanguageType languageType);
     }
 }

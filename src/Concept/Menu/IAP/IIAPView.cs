@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.IAPManager;
@@ -12,5 +13,10 @@ namespace Brarorix.Concept.Menu.IAP
     {
         void Open(IAPViewTab tab);
         void SetIAPs(IList<IAPInfo> inappList);
+        void SetTimer(string id, TimeSpan time);
+        void SetAdsItem(IAPViewTab vewTab, Action<IAPViewTab, List<IAPReward>> onClick);
+        void SetAdsTimer(IAPViewTab vewTab, TimeSpan time);
+        void SetAdsReady(IAPViewTab viewTab, bool isReady);
+        void SetSelectedTab(IAPViewTab vewTab);
     }
 }

@@ -1,4 +1,6 @@
 using Brarorix.Concept.Common.BaseUIClasses;
+using Brarorix.Concept.Global.Localization;
+using UnityEngine;
 
 namespace Brarorix.Concept.Menu.Options
 {
@@ -8,5 +10,7 @@ namespace Brarorix.Concept.Menu.Options
     public interface ILanguageView : IView
     {
         void LanguageItemClick(LanguageItem item);
+        void DrawLanguageItem(LanguageType languageType, string languageName, Font font);
+        void SetSelectedLanguage(LanguageType languageType);
     }
 }

@@ -10,5 +10,8 @@ namespace Brarorix.Concept.Menu.Options
     public interface IOptionsUIController : IUIController, IBean
     {
         void LanguageChangeClicked(LanguageType languageType);
+        void MusicVolumeChanged(float volume);
+        void SoundVolumeChanged(float volume);
+        void LanguageButtonClicked();
     }
 }

@@ -8,5 +8,6 @@ namespace Brarorix.Concept.Menu.Options
     /// </summary>
     public interface IOptionsView : IView, IBean
     {
+        void SetVolumes(float musicVolume, float soundVolume);
     }
 }
