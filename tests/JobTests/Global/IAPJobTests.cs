@@ -77,7 +77,7 @@ namespace Brarorix.JobTests.Global
             int completed = 0;
             iap.SetMissionCompliteAction(() => completed++);
             SceneRegistry.Register("AfterRound", () => { });
-            Global<IInfoStashManager>().SetRoundID(1);
+            Global<IInfoStashManager>().SetRoundID(11);
             Global<IInfoStashManager>().SetRoundStatus(RoundStatus.Lose);
             yield return Load("AfterRound", LoadSceneMode.Additive);
             Assert.That(iap.GetInAppsOfType(IAPViewTab.Packages).Select(i => i.Id), Does.Not.Contain("LevelReward"));
