@@ -1,4 +1,6 @@
 using System.Collections;
+using Brarorix.Concept.Global.Preference;
+using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Example;
 using Brarorix.Injectro.Core;
 using NUnit.Framework;
@@ -34,6 +36,30 @@ namespace Brarorix.JobTests
         {
             SceneComposition.RegisterScenes();
             yield return Load(sceneName);
+        }
+
+        /// <summary>
+        /// Starts as a player who has seen the tutorial: the privacy policy accepted, the menu loaded.
+        /// </summary>
+        protected static IEnumerator LoadMenu()
+        {
+            yield return LoadComposed("InitScene");
+            Global<IPreferenceManager>().SaveValue("TutorialPassed", true);
+            Global<PrivacyPolicyView>().AcceptClick();
+            yield return WaitForScene("Menu");
+        }
+
+        /// <summary>
+        /// Runs frames until the scene is loaded and its beans resolved, for at most a few seconds of game time.
+        /// </summary>
+        protected static IEnumerator WaitForScene(string sceneName)
+        {
+            for (int frame = 0; frame < 300 && !SceneManager.GetSceneByName(sceneName).isLoaded; frame++)
+            {
+                yield return null;
+            }
+
+            yield return null;
         }
 
         protected static T Global<T>()

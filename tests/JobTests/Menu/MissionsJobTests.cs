@@ -1,0 +1,75 @@
+using System.Collections;
+using Brarorix.Concept.Global.Goods;
+using Brarorix.Concept.Global.InfoStash;
+using Brarorix.Concept.Global.LoadScene;
+using Brarorix.Concept.Menu.Energy;
+using Brarorix.Concept.Menu.Level;
+using Brarorix.Concept.Menu.Missions;
+using Brarorix.Concept.Menu.Result;
+using Brarorix.Injectro.Core;
+using NUnit.Framework;
+using UnityEngine.SceneManagement;
+using UnityEngine.TestTools;
+
+namespace Brarorix.JobTests.Menu
+{
+    /// <summary>
+    /// M5: a round chosen on the missions map is started, and the menu settles its result.
+    /// </summary>
+    public class MissionsJobTests : JobTest
+    {
+        [UnityTest]
+        public IEnumerator M5_a_round_started_on_the_map_loads_and_the_menu_shows_its_result_with_the_reward()
+        {
+            yield return LoadMenu();
+            // The round played in these scenes is job R9's; here they are empty.
+            foreach (var scene in new[] {"RoundMainT1_Tutorial", "RoundMainT1_1", "LocationSceneAlpha"})
+            {
+                SceneRegistry.Register(scene, () => { });
+            }
+
+            var view = (MissionsView) SceneContext.Instance.GetBean<IMissionsView>();
+            view.Open();
+            // The main line starts on its first round, the tutorial's, and the next opens once it is passed.
+            view.NextRoundClick();
+            Assert.That(view.RoundNumberText.text, Is.EqualTo("1/6"));
+            var energy = SceneContext.Instance.GetBean<IEnergyManager>().GetEnergyCount();
+            var level = SceneContext.Instance.GetBean<ILevelManager>();
+            var experience = level.GetProgress();
+            view.PlayClick();
+            yield return WaitForScene("LocationSceneAlpha");
+            Assert.That(SceneManager.GetSceneByName("RoundMainT1_Tutorial").isLoaded, Is.True);
+            var stash = Global<IInfoStashManager>();
+            Assert.That(stash.GetRoundID(), Is.EqualTo(11));
+            Assert.That(stash.GetLineType(), Is.EqualTo(MissionsLineType.Main));
+
+            var money = Global<IGoodsManager>().Money;
+            stash.SetRoundStatus(RoundStatus.Win);
+            stash.SetRewardForRound(new MissionReward(10, 0, 0, 5, 1, 0, 0, 0));
+            Global<ILoadSceneManager>().LoadSceneAsync("Menu");
+            yield return WaitForScene("Menu");
+            var context = SceneContext.Instance;
+            var win = (WinView) context.GetBean<IWinView>();
+            Assert.That(win.gameObject.activeSelf, Is.True);
+            // The round's own reward, 100, with the points and the money collected.
+            Assert.That(win.TotalText.text, Is.EqualTo("115"));
+            Assert.That(Global<IGoodsManager>().Money, Is.EqualTo(money + 115));
+            Assert.That(context.GetBean<ILevelManager>().GetProgress(), Is.EqualTo(experience + 20));
+            Assert.That(context.GetBean<IEnergyManager>().GetEnergyCount(), Is.EqualTo(energy - 1));
+            win.ContinueClick();
+            view = (MissionsView) context.GetBean<IMissionsView>();
+            view.Open();
+            Assert.That(view.RoundNumberText.text, Is.EqualTo("2/6"));
+            view.PlayClick();
+            yield return WaitForScene("RoundMainT1_1");
+
+            stash.SetRoundStatus(RoundStatus.Lose);
+            stash.SetRewardForRound(new MissionReward(10, 0, 0, 5, 1, 0, 0, 0));
+            Global<ILoadSceneManager>().LoadSceneAsync("Menu");
+            yield return WaitForScene("Menu");
+            var lose = (LoseView) SceneContext.Instance.GetBean<ILoseView>();
+            Assert.That(lose.gameObject.activeSelf, Is.True);
+            Assert.That(lose.TotalText.text, Is.EqualTo("15"));
+        }
+    }
+}
