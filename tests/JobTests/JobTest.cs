@@ -47,10 +47,20 @@ namespace Brarorix.JobTests
             yield return LoadComposed("InitScene");
             Global<IPreferenceManager>().SaveValue("TutorialPassed", true);
             ((PrivacyPolicyView) Global<IPrivacyPolicyView>()).AcceptClick();
-            for (int frame = 0; frame < 30 && SceneContext.Instance == null; frame++)
+            yield return WaitForScene("Menu");
+        }
+
+        /// <summary>
+        /// Runs frames until the scene is loaded and its beans resolved, for at most a few seconds of game time.
+        /// </summary>
+        protected static IEnumerator WaitForScene(string sceneName)
+        {
+            for (int frame = 0; frame < 300 && !SceneManager.GetSceneByName(sceneName).isLoaded; frame++)
             {
                 yield return null;
             }
+
+            yield return null;
         }
 
         protected static T Global<T>()
