@@ -30,6 +30,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The game's data folder, the one that holds Resources/: the program's folder.</summary>
+        public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+
         /// <summary>The device's language; English unless the host sets another.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 

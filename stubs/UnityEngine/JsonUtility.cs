@@ -16,6 +16,9 @@ namespace UnityEngine
         /// <summary>Sets the kept fields of the object that the JSON names; references to engine objects are not read.</summary>
         public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, settings);
 
+        /// <summary>The kept fields of the object as JSON; references to engine objects are left out.</summary>
+        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, settings);
+
         private sealed class KeptFieldsResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>

@@ -5,5 +5,11 @@ namespace UnityEngine
     {
         public int x;
         public int y;
+
+        public Vector2Int(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
     }
 }

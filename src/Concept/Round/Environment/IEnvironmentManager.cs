@@ -1,4 +1,5 @@
 using Brarorix.Concept.Round.Swarm;
+using UnityEngine.Playables;
 
 namespace Brarorix.Concept.Round.Environment
 {
@@ -8,5 +9,9 @@ namespace Brarorix.Concept.Round.Environment
     public interface IEnvironmentManager : IHitTransmitter
     {
         void InitEnvironmentObjects();
+        /// <summary>
+        /// Stops the timelines started before and plays these from random points.
+        /// </summary>
+        void PlayTimelines(PlayableDirector[] playableDirectors);
     }
 }

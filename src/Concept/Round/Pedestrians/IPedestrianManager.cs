@@ -8,5 +8,10 @@ namespace Brarorix.Concept.Round.Pedestrians
     /// </summary>
     public interface IPedestrianManager : IHitTransmitter, IBean
     {
+        /// <summary>
+        /// Finds the location's pedestrian areas and starts spawning in those near the player; the
+        /// round's start calls it once the location has loaded.
+        /// </summary>
+        void Init();
     }
 }

@@ -8,6 +8,7 @@ namespace Brarorix.Concept.Round.Swarm
         Idle,
         Move,
         Hitted,
-        Die
+        Die,
+        Attack
     }
 }

@@ -71,13 +71,19 @@ namespace Brarorix.Concept.Round.Swarm
 
         /// <summary>
         /// The length of the death clip, or -1 while the enemy is not dying or the animator has not
-        /// left the state it was in yet.
+        /// left the state it was in yet; 0 for an animator without a controller.
         /// </summary>
         public float GetDeadAnimationLength()
         {
             if (currentState != EnemyAnimationState.Die)
             {
                 return -1f;
+            }
+
+            // An animator without a controller has no death clip to wait for.
+            if (animator.runtimeAnimatorController == null)
+            {
+                return 0f;
             }
 
             var stateInfo = animator.GetCurrentAnimatorStateInfo(0);

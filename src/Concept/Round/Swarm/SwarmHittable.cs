@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Brarorix.Concept.Round.Swarm
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Brarorix.Concept.Round.Swarm
     /// </summary>
     public class SwarmHittable : Hittable
     {
+        /// <summary>
+        /// Set by SwarmManager at spawn: the key of the enemy's container.
+        /// </summary>
+        [HideInInspector]
+        public int EnemyID;
     }
 }
