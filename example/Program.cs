@@ -67,16 +67,16 @@ namespace Brarorix.Example
             var bean = SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>(true))
                 .FirstOrDefault(c => c.GetType().Name == typeName);
             var method = bean?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length);
+                .FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length >= args.Length
+                                     && m.GetParameters().Count(p => !p.IsOptional) <= args.Length);
             if (method == null)
             {
                 Console.WriteLine("No method " + target + " with " + args.Length + " arguments on a live bean");
                 return;
             }
 
-            var parameters = method.GetParameters().Select((p, i) => p.ParameterType.IsEnum
-                ? Enum.Parse(p.ParameterType, args[i])
-                : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+            // Optional parameters left out take their default values.
+            var parameters = method.GetParameters().Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             try
             {
                 var result = method.Invoke(bean, parameters);
@@ -89,6 +89,27 @@ namespace Brarorix.Example
             {
                 Debug.LogException(e.InnerException);
             }
+        }
+
+        /// <summary>
+        /// An argument: enums by name, vectors as x,y,z (a rotation as its angles), a prefab by its
+        /// class name.
+        /// </summary>
+        private static object Parse(string arg, Type type)
+        {
+            if (type == typeof(Vector3) || type == typeof(Quaternion))
+            {
+                var numbers = arg.Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+                var vector = new Vector3(numbers[0], numbers[1], numbers[2]);
+                return type == typeof(Vector3) ? (object) vector : Quaternion.Euler(vector);
+            }
+
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            {
+                return SceneComposition.Prefab(arg, type);
+            }
+
+            return type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

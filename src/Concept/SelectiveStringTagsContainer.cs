@@ -8,7 +8,8 @@ namespace Brarorix.Concept
     {
         public static string[] MobNames =
         {
-            "BaseEnemy"
+            "BaseEnemy",
+            "Pedestrian"
         };
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Whether the engine keeps a value of the type: no dictionaries, interfaces or delegates.</summary>
+        /// <summary>Whether the engine keeps a value of the type: its own value types (vectors, colors...), no dictionaries, interfaces or delegates.</summary>
         public static bool IsKept(Type type)
         {
             if (type.IsArray)
@@ -51,7 +51,7 @@ namespace UnityEngine
                 return IsKept(type.GetGenericArguments()[0]);
             }
 
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) ||
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || type.IsValueType && type.Assembly == engine ||
                    !type.IsInterface && !type.IsAbstract && !type.IsGenericType && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type);
         }
 
