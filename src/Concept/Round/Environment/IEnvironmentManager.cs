@@ -9,6 +9,9 @@ namespace Brarorix.Concept.Round.Environment
     public interface IEnvironmentManager : IHitTransmitter
     {
         void InitEnvironmentObjects();
+        /// <summary>
+        /// Stops the timelines started before and plays these from random points.
+        /// </summary>
         void PlayTimelines(PlayableDirector[] playableDirectors);
     }
 }

@@ -9,7 +9,8 @@ namespace Brarorix.Concept.Round.Pedestrians
     public interface IPedestrianManager : IHitTransmitter, IBean
     {
         /// <summary>
-        /// Starts the pedestrian areas near the player once the location is there.
+        /// Finds the location's pedestrian areas and starts spawning in those near the player; the
+        /// round's start calls it once the location has loaded.
         /// </summary>
         void Init();
     }
