@@ -90,7 +90,8 @@ namespace Brarorix.JobTests.Round
         }
 
         /// <summary>
-        /// The round and its location as the game loads them; the path map waits for the test.
+        /// The round and its location as a mission started from the menu loads them; the path map waits
+        /// for the test.
         /// </summary>
         private IEnumerator LoadRound()
         {
@@ -104,6 +105,7 @@ namespace Brarorix.JobTests.Round
             yield return LoadComposed("InitScene");
             Global<IInfoStashManager>().SetOverridedWeaponsInfo(new[] {new OverridedWeaponInfo {WeaponID = 0, WeaponUpgrades = new int[0]}});
             yield return Load("RoundMainT1_1");
+            yield return Load("LocationSceneAlpha", LoadSceneMode.Additive);
             for (int frame = 0; frame < 30 && mapReady == null; frame++)
             {
                 yield return null;

@@ -22,9 +22,9 @@ using UnityEngine.SceneManagement;
 namespace Brarorix.Concept.Round.Scenario
 {
     /// <summary>
-    /// Runs the round. It loads the round's location scene beside the round scene; once the
-    /// location is there it loads the location's path map, rebuilds it for the enemies' target and
-    /// starts the location's parts, then runs its child tasks one after another. The wait tasks on
+    /// Runs the round. Once the round's location scene is loaded beside the round scene it loads
+    /// the location's path map, rebuilds it for the enemies' target and starts the location's
+    /// parts, then runs its child tasks one after another. The wait tasks on
     /// its own object watch the whole round and end it: a win or a loss is stashed with the
     /// round's reward, the game view closes and the result scene loads.
     /// </summary>
@@ -46,8 +46,6 @@ namespace Brarorix.Concept.Round.Scenario
         [Inject] private IBossManager bossManager;
 
         [SelectiveString("SceneNames")]
-        [SerializeField] private string locationScene;
-        [SelectiveString("SceneNames")]
         [SerializeField] private string resultScene;
         [Tooltip("Seconds from the round's end to the result scene")]
         [SerializeField] private float resultDelay = 3f;
@@ -67,7 +65,6 @@ namespace Brarorix.Concept.Round.Scenario
         public void PostResolved()
         {
             loadSceneManager.AddListener(new LoadSceneEvent(), OnSceneLoad, EventContextType.Scene);
-            loadSceneManager.LoadSceneAsync(locationScene, LoadSceneMode.Additive);
         }
 
         /// <summary>
