@@ -95,12 +95,23 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
     }
 
+    public enum AvatarIKGoal
+    {
+        LeftFoot,
+        RightFoot,
+        LeftHand,
+        RightHand
+    }
+
     /// <summary>Keeps its parameters; it has no states of its own, so the current state has no clip and no length.</summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> integers = new Dictionary<int, int>();
         private readonly HashSet<int> triggers = new HashSet<int>();
+        private readonly Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
+        private readonly Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
+        private readonly Dictionary<(AvatarIKGoal, bool), float> ikWeights = new Dictionary<(AvatarIKGoal, bool), float>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -125,6 +136,15 @@ namespace UnityEngine
         public void SetTrigger(int id) => triggers.Add(id);
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
+
+        /// <summary>IK goals and their weights are kept; no bone is moved.</summary>
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => ikPositions[goal] = goalPosition;
+
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ikWeights[(goal, false)] = value;
+
+        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) => ikRotations[goal] = goalRotation;
+
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikWeights[(goal, true)] = value;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
 

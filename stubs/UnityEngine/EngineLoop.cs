@@ -55,6 +55,9 @@ namespace UnityEngine
             Live().Where(b => b.Started).ToList().ForEach(b => SendMessage(b, "Update"));
             RunInvokes();
             ResumeCoroutines(c => !(c.Waiting is WaitForFixedUpdate || c.Waiting is WaitForEndOfFrame));
+            // The animators' IK pass (base layer): the scripts beside an active animator are asked to set their IK.
+            Live().Where(b => b.Started && b.GetComponent<Animator>() is Animator a && a.isActiveAndEnabled).ToList()
+                .ForEach(b => SendMessage(b, "OnAnimatorIK", 0));
             Live().Where(b => b.Started).ToList().ForEach(b => SendMessage(b, "LateUpdate"));
             phase = Phase.EndOfFrame;
             ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);

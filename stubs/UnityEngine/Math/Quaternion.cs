@@ -157,6 +157,13 @@ namespace UnityEngine
                 wa * a.x + wb * b.x, wa * a.y + wb * b.y, wa * a.z + wb * b.z, wa * a.w + wb * b.w));
         }
 
+        // From a towards b by at most maxDegreesDelta degrees.
+        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+        {
+            float angle = Angle(from, to);
+            return angle <= maxDegreesDelta ? to : Slerp(from, to, maxDegreesDelta / angle);
+        }
+
         // The rotation taking +Z to forward and +Y as near to upwards as possible (X = up x forward).
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {

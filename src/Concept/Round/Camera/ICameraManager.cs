@@ -14,5 +14,9 @@ namespace Brarorix.Concept.Round.Camera
         Vector3 GetGameCameraForward();
         Ray GetShootRay();
         void SetMode(string modeName);
+        /// <summary>
+        /// The transform the game camera follows, such as the player.
+        /// </summary>
+        void SetFollowTarget(Transform target);
     }
 }

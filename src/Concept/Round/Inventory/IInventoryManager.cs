@@ -15,6 +15,10 @@ namespace Brarorix.Concept.Round.Inventory
         /// </summary>
         bool AvaibleToShoot();
         void DecreaseAmmo();
+        /// <summary>
+        /// Adds carried ammo to the weapon in hand.
+        /// </summary>
+        void AddAmmo(int amount);
         void UseSlot(int slotIndex);
         /// <summary>
         /// The end of the slot's cooldown in DateTime ticks; -1 when the slot is ready.

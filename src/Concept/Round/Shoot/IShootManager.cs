@@ -1,12 +1,14 @@
+using Brarorix.Concept.Round.Swarm;
 using Brarorix.Injectro.Core;
 using UnityEngine;
 
 namespace Brarorix.Concept.Round.Shoot
 {
     /// <summary>
-    /// Fires the weapon in hand: which layers shots hit and the multiplier on their damage.
+    /// Fires the weapon in hand: which layers shots hit and the multiplier on their damage. A hit
+    /// on a hittable goes through it to the manager that owns the hittable.
     /// </summary>
-    public interface IShootManager : IBean
+    public interface IShootManager : IHitTransmitter, IBean
     {
         LayerMask GetShootLayerMaslk();
         float GetDamageMultiplier();

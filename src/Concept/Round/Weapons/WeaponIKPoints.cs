@@ -8,5 +8,11 @@ namespace Brarorix.Concept.Round.Weapons
     /// </summary>
     public class WeaponIKPoints : MonoBehaviour
     {
+        public Transform LeftHandPoint;
+        public Transform RightHandPoint;
+        /// <summary>
+        /// Where shots leave the weapon.
+        /// </summary>
+        public Transform MuzzlePoint;
     }
 }

@@ -3,7 +3,6 @@ using Brarorix.Concept.Common.Pool;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Goods.Test;
 using Brarorix.Concept.Global.Items;
-using Brarorix.Concept.Global.Timers;
 using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Round.Input;
 using Brarorix.Concept.Round.Inventory;
