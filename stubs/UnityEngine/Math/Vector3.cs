@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine
 {
+    [Serializable]
     public struct Vector3 : IEquatable<Vector3>
     {
         public float x;

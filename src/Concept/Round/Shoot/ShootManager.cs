@@ -18,7 +18,7 @@ namespace Brarorix.Concept.Round.Shoot
     /// <summary>
     /// Fires the weapon in hand on the Shoot input, as often as its fire rate allows: a ray from
     /// the camera through the crosshair, scattered after a recent shot, that stops at the first
-    /// collider. A hittable hit takes the weapon's damage, less with distance.
+    /// collider. A hittable hit takes the weapon's damage, less the farther it is from the muzzle.
     /// </summary>
     [Singleton]
     [PostResolveDependency]
@@ -125,7 +125,7 @@ namespace Brarorix.Concept.Round.Shoot
                 var hittable = hit.collider.GetComponent<Hittable>();
                 if (hittable != null)
                 {
-                    TransmitHit(hittable, Damage(hit.distance), hit.point);
+                    TransmitHit(hittable, Damage(Vector3.Distance(muzzle, hit.point)), hit.point);
                 }
             }
 

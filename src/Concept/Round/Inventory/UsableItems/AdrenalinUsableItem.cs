@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Brarorix.Concept.Round.Inventory.UsableItems
 {
     /// <summary>
-    /// Slows the game down for a while of real time; another use starts the time again.
+    /// Slows the game down for Duration seconds of real time; another use starts the time again.
     /// </summary>
     public class AdrenalinUsableItem : BaseUsableItem
     {
@@ -27,7 +27,8 @@ namespace Brarorix.Concept.Round.Inventory.UsableItems
 
         private IEnumerator EndEffect()
         {
-            yield return new WaitForSecondsRealtime(Duration);
+            // At the slower pace a second of real time passes as TimeScale seconds of game time.
+            yield return new WaitForSeconds(Duration * TimeScale);
             Time.timeScale = 1f;
         }
     }
