@@ -3,7 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    [Serializable]
     public struct Vector3 : IEquatable<Vector3>
     {
         public float x;
