@@ -8,6 +8,7 @@ using Brarorix.Concept.Round.Input;
 using Brarorix.Concept.Round.Input.AdditionalComponents;
 using Brarorix.Concept.Round.Inventory;
 using Brarorix.Concept.Round.Inventory.UsableItems;
+using Brarorix.Concept.Round.Path;
 using Brarorix.Concept.Round.Player;
 using Brarorix.Concept.Round.Scenario;
 using Brarorix.Concept.Round.Shoot;
@@ -23,8 +24,8 @@ namespace Brarorix.JobTests.Round
 {
     /// <summary>
     /// The player, its camera, input, inventory and shooting in a round scene as the host composes
-    /// it. The scenario, which hands the player its start and weapons, and the swarm, which takes
-    /// the hits, are other parts of the round: mocks.
+    /// it. The scenario, which hands the player its start and weapons, the swarm, which takes the
+    /// hits, and the path map are other parts of the round: mocks.
     /// </summary>
     public class PlayerJobTests : JobTest
     {
@@ -53,6 +54,7 @@ namespace Brarorix.JobTests.Round
                 scenario.GetActualWeapons().Returns(new[] {weapons.GetWeapon(0, new int[0]), weapons.GetWeapon(1, new int[0])});
                 Mocks.Add(scenario);
                 Mocks.Add(swarm);
+                Mocks.Add(Substitute.For<IPathManager>());
             }
 
             beforeRound?.Invoke(Global<IGoodsManager>());

@@ -38,6 +38,8 @@ namespace Brarorix.JobTests.Round
             scenario = Substitute.For<IScenarioManager>();
             events = Substitute.For<IGameplayEvents>();
             scenario.GetEventsProcessor().Returns(events);
+            // The round's player manager, beside the mocked one, takes its model to the start.
+            scenario.GetPlayerStartTransform().Returns(new GameObject("Start").transform);
             scenario.GetActualWeapons().Returns(new[] {new WeaponConfig()});
             Mocks.Add(player);
             Mocks.Add(scenario);
