@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Brarorix.Concept.Common.BaseUIClasses;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -12,7 +13,7 @@ namespace Brarorix.Example
     /// <summary>
     /// The host: it plays the engine's part for the game's code. It composes the scenes, loads the
     /// first one, runs frames and reads commands from standard input, one a line:
-    /// frames N | call Type.Method arg... | screen | quit
+    /// frames N | call Type.Method arg... | tap Type | screen | quit
     /// </summary>
     public static class Program
     {
@@ -42,6 +43,9 @@ namespace Brarorix.Example
                     case "call":
                         Call(words[1], words.Skip(2).ToArray());
                         break;
+                    case "tap":
+                        Tap(words[1]);
+                        break;
                     case "screen":
                         PrintScreen();
                         break;
@@ -55,6 +59,26 @@ namespace Brarorix.Example
             }
 
             PlayerPrefs.Save();
+        }
+
+        /// <summary>
+        /// A tap on the first live object, on the screen or in the world, of that name or with a
+        /// component of that class: the pointer events the event system would send it.
+        /// </summary>
+        private static void Tap(string name)
+        {
+            var target = SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>())
+                .FirstOrDefault(c => c is IEventSystemHandler && (c.GetType().Name == name || c.gameObject.name == name))?.gameObject;
+            if (target == null)
+            {
+                Console.WriteLine("Nothing live to tap named " + name);
+                return;
+            }
+
+            var pointer = new PointerEventData();
+            target.GetComponents<IPointerDownHandler>().ToList().ForEach(handler => handler.OnPointerDown(pointer));
+            target.GetComponents<IPointerUpHandler>().ToList().ForEach(handler => handler.OnPointerUp(pointer));
+            target.GetComponents<IPointerClickHandler>().ToList().ForEach(handler => handler.OnPointerClick(pointer));
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Brarorix.JobTests.Round
             var message = gameView.GetComponentsInChildren<Text>(true).First(text => text.name == "messageText");
             Assert.That(gameView.activeSelf, Is.True);
             Assert.That(message.text, Is.EqualTo("Kill all the enemies"));
-            swarmManager.Received(1).SpawnEnemy("BaseEnemy", new Vector3(0, 0, 20), Arg.Any<Quaternion>(), 3, Arg.Any<string>());
+            swarmManager.Received(1).SpawnEnemy("BaseEnemy", new Vector3(0, 0, 12), Arg.Any<Quaternion>(), 3, Arg.Any<string>());
             var events = scenario.GetEventsProcessor();
             events.EnemyKilled("BaseEnemy");
             events.EnemyKilled("BaseEnemy");

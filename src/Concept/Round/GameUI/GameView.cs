@@ -28,7 +28,7 @@ namespace Brarorix.Concept.Round.GameUI
         [SerializeField] private GameObject turnButton;
         [SerializeField] private RectTransform marksContainer;
         [SerializeField] private RectTransform gameplayLogContainer;
-        [SerializeField] private GameObject abilityButton;
+        [SerializeField] private Button abilityButton;
         [SerializeField] private Slider abilityCooldownSlider;
         [SerializeField] private BloodEmitter bloodEmitter;
 
@@ -135,7 +135,7 @@ namespace Brarorix.Concept.Round.GameUI
 
         public void SwithAblityButtonToCooldownSlider(bool isAvailable)
         {
-            abilityButton.SetActive(isAvailable);
+            abilityButton.gameObject.SetActive(isAvailable);
             abilityCooldownSlider.gameObject.SetActive(!isAvailable);
         }
 

@@ -33,14 +33,6 @@ namespace Brarorix.Concept.Round.PickUp
 
         private readonly List<DroppedPickUp> droppedPickUps = new List<DroppedPickUp>();
 
-        public void DropPickUp(PickUpType[] pickUpTypes, Vector3 position)
-        {
-            foreach (var pickUpType in pickUpTypes)
-            {
-                DropPickUp(pickUpType, position);
-            }
-        }
-
         public void DropPickUp(PickUpType pickUpType, Vector3 position)
         {
             var info = Array.Find(pickUps, pickUp => pickUp.Type == pickUpType);
@@ -53,6 +45,14 @@ namespace Brarorix.Concept.Round.PickUp
             var pickUpObject = poolManager.GetFromPool(info.Prefab);
             pickUpObject.transform.position = GetDropPosition(position);
             droppedPickUps.Add(new DroppedPickUp {Object = pickUpObject, Info = info, ExpireTime = Time.time + lifeTime});
+        }
+
+        public void DropPickUp(PickUpType[] pickUpTypes, Vector3 position)
+        {
+            foreach (var pickUpType in pickUpTypes)
+            {
+                DropPickUp(pickUpType, position);
+            }
         }
 
         public void PlayerCollectPickUp(BasePickUpObject pickUpObject)

@@ -5,17 +5,18 @@ using UnityEngine;
 namespace Brarorix.Concept.Round.Scenario.Tasks
 {
     /// <summary>
-    /// Brings the boss in where the task stands.
+    /// Brings the boss in at its spawn point.
     /// </summary>
     public class SpawnBossTask : BaseTask
     {
         [Inject] private IBossManager bossManager;
 
         [SerializeField] private BaseBoss bossPrefab;
+        [SerializeField] private Transform spawnPoint;
 
         protected override void OnStart()
         {
-            bossManager.SpawnBoss(bossPrefab, transform.position, transform.rotation);
+            bossManager.SpawnBoss(bossPrefab, spawnPoint.position, spawnPoint.rotation);
             Finish();
         }
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Brarorix.Concept.Round.Scenario.Tasks
 {
     /// <summary>
-    /// Spawns a wave of enemies where the task stands.
+    /// Spawns a wave of enemies at its spawn point.
     /// </summary>
     public class SpawnEnemiesTask : BaseTask
     {
@@ -13,13 +13,14 @@ namespace Brarorix.Concept.Round.Scenario.Tasks
 
         [SelectiveString("MobNames")]
         [SerializeField] private string enemyType = "BaseEnemy";
+        [SerializeField] private Transform spawnPoint;
         [SerializeField] private int count = 1;
         [SelectiveString("VisualEffect")]
         [SerializeField] private string spawnVisualEffect;
 
         protected override void OnStart()
         {
-            swarmManager.SpawnEnemy(enemyType, transform.position, transform.rotation, count, spawnVisualEffect);
+            swarmManager.SpawnEnemy(enemyType, spawnPoint.position, spawnPoint.rotation, count, spawnVisualEffect);
             Finish();
         }
     }
