@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Brarorix.Concept.Global.InfoStash;
-using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Round.Camera;
 using Brarorix.Concept.Round.GameUI;
 using Brarorix.Concept.Round.Player;
@@ -35,7 +33,6 @@ namespace Brarorix.JobTests.Round
             Mocks.Add(cameraManager);
             cameraManager.GetGameCameraForward().Returns(Vector3.forward);
             yield return LoadComposed("InitScene");
-            Global<IInfoStashManager>().SetOverridedWeaponsInfo(new[] {new OverridedWeaponInfo {WeaponID = 0, WeaponUpgrades = new int[0]}});
             yield return Load("RoundMainT1_1");
             yield return null;
 

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Linq;
-using Brarorix.Concept.Global.InfoStash;
-using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Round.Camera;
 using Brarorix.Concept.Round.GameStatus;
 using Brarorix.Concept.Round.Path;
@@ -32,7 +30,6 @@ namespace Brarorix.JobTests.Round
             Mocks.Add(cameraManager);
             cameraManager.GetMainCamera().Returns(new GameObject("Main Camera").AddComponent<UnityEngine.Camera>());
             yield return LoadComposed("InitScene");
-            Global<IInfoStashManager>().SetOverridedWeaponsInfo(new[] {new OverridedWeaponInfo {WeaponID = 0, WeaponUpgrades = new int[0]}});
             yield return Load("RoundMainT1_1");
             Random.InitState(7);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Brarorix.Concept.Global.InfoStash;
-using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Round.GameUI;
 using Brarorix.Concept.Round.Path;
 using Brarorix.Concept.Round.Scenario;
@@ -103,7 +102,6 @@ namespace Brarorix.JobTests.Round
             pathManager.WhenForAnyArgs(manager => manager.LoadMapAsync(null, null)).Do(info => ((Action) info[1])());
             pathManager.WhenForAnyArgs(manager => manager.RebuildMapAsync(Vector3.zero, null)).Do(info => mapReady = (Action) info[1]);
             yield return LoadComposed("InitScene");
-            Global<IInfoStashManager>().SetOverridedWeaponsInfo(new[] {new OverridedWeaponInfo {WeaponID = 0, WeaponUpgrades = new int[0]}});
             yield return Load("RoundMainT1_1");
             yield return Load("LocationSceneAlpha", LoadSceneMode.Additive);
             for (int frame = 0; frame < 30 && mapReady == null; frame++)
