@@ -271,11 +271,11 @@ namespace Brarorix.JobTests.Round
             var input = Round<IInputManager>();
             input.SetSensivity(1f);
             yield return null;
-            var before = camera.position - model.position;
+            var before = camera.position - model.position - Vector3.up * 1.5f;
             input.RaiseInputEvent(InputType.Horizontal, 1f);
             yield return new WaitForSeconds(0.75f);
             input.RaiseInputEvent(InputType.Horizontal, 0f);
-            var after = camera.position - model.position;
+            var after = camera.position - model.position - Vector3.up * 1.5f;
             // 120 degrees a second at full input, for three quarters of a second.
             Assert.That(Vector3.Angle(new Vector3(before.x, 0f, before.z), new Vector3(after.x, 0f, after.z)), Is.EqualTo(90f).Within(3f));
             Assert.That(after.magnitude, Is.EqualTo(6f).Within(0.01f));

@@ -111,7 +111,7 @@ namespace Brarorix.Concept.Round.Camera
 
             var cameraTransform = mainCamera.transform;
             var pivot = target.position + Vector3.up * mode.LookHeight;
-            var place = target.position + turn * mode.Offset;
+            var place = pivot + turn * mode.Offset;
             if (mode.Damping > 0f)
             {
                 place = Vector3.Lerp(cameraTransform.position, place, Time.deltaTime / mode.Damping);
@@ -148,8 +148,8 @@ namespace Brarorix.Concept.Round.Camera
     {
         public string Name;
         /// <summary>
-        /// From the target, turned with the target's heading, or with the orbit in a controllable
-        /// mode.
+        /// From the point looked at, turned with the target's heading, or with the orbit in a
+        /// controllable mode.
         /// </summary>
         public Vector3 Offset = new Vector3(0f, 2f, -5f);
         /// <summary>
