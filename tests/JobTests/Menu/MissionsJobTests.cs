@@ -1,9 +1,15 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.InfoStash;
 using Brarorix.Concept.Global.LoadScene;
+using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Level;
+using Brarorix.Concept.Menu.LowPower;
 using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Menu.Result;
 using Brarorix.Injectro.Core;
@@ -28,6 +34,7 @@ namespace Brarorix.JobTests.Menu
                 SceneRegistry.Register(scene, () => { });
             }
 
+            Global<IGoodsManager>().SetGoodsValue(GoodsType.EquipedWeapons, new[] {0, 1});
             var view = (MissionsView) SceneContext.Instance.GetBean<IMissionsView>();
             view.Open();
             // The main line starts on its first round, the tutorial's, and the next opens once it is passed.
@@ -60,7 +67,11 @@ namespace Brarorix.JobTests.Menu
             view = (MissionsView) context.GetBean<IMissionsView>();
             view.Open();
             Assert.That(view.RoundNumberText.text, Is.EqualTo("2/6"));
+            // The round needs power 12, the pistol in the first slot has 10: the player is warned first.
             view.PlayClick();
+            var lowPower = (LowPowerView) context.GetBean<ILowPowerView>();
+            Assert.That(lowPower.gameObject.activeSelf, Is.True);
+            lowPower.ProceedClick();
             yield return WaitForScene("RoundMainT1_1");
 
             stash.SetRoundStatus(RoundStatus.Lose);
@@ -70,6 +81,32 @@ namespace Brarorix.JobTests.Menu
             var lose = (LoseView) SceneContext.Instance.GetBean<ILoseView>();
             Assert.That(lose.gameObject.activeSelf, Is.True);
             Assert.That(lose.TotalText.text, Is.EqualTo("15"));
+        }
+
+        [UnityTest]
+        public IEnumerator Missions_a_round_waits_for_the_energy_it_costs_and_a_challenge_for_its_next_day()
+        {
+            yield return LoadMenu();
+            var preferences = Global<IPreferenceManager>();
+            preferences.SaveValue(KeysContainer.MissionsKeys.PassedRoundsKey, new List<int> {11, 12});
+            preferences.SaveValue(KeysContainer.MissionsKeys.NewChallengeAvailableDateKey, DateTime.Now.Date.AddDays(1));
+            DestroyEverything();
+            yield return LoadMenu();
+            var context = SceneContext.Instance;
+            var view = (MissionsView) context.GetBean<IMissionsView>();
+            view.Open();
+            var energy = context.GetBean<IEnergyManager>();
+            energy.ChangeEnergy(-energy.GetEnergyCount());
+            var round = Global<IInfoStashManager>().GetRoundID();
+            view.PlayClick();
+            Assert.That(context.GetBean<IEnergyView>().GetGameObject().activeSelf, Is.True);
+            Assert.That(Global<IInfoStashManager>().GetRoundID(), Is.EqualTo(round));
+            energy.RestoreEnergy();
+
+            view.GetComponentsInChildren<MissionsLineUIItem>().First(item => item.LineNameText.text == "挑战").ItemClick();
+            Assert.That(view.PlayButton.activeSelf, Is.False);
+            view.PlayClick();
+            Assert.That(Global<IInfoStashManager>().GetRoundID(), Is.EqualTo(round));
         }
     }
 }

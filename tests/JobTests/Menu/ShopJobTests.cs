@@ -5,8 +5,10 @@ using System.Linq;
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.TimeManager;
+using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Equip;
+using Brarorix.Concept.Menu.FeaturedWeapon;
 using Brarorix.Concept.Menu.GunShop;
 using Brarorix.Concept.Menu.Items;
 using Brarorix.Concept.Menu.Loadout;
@@ -19,6 +21,7 @@ using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
+using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Menu
 {
@@ -53,9 +56,7 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M7_a_weapon_bought_and_equipped_and_an_upgrade_bought_for_coins_done_after_its_time()
         {
             var now = new DateTime(2026, 5, 1, 12, 0, 0);
-            var time = Substitute.For<ITimeManager>();
-            time.GetCurrentDateTime().Returns(_ => now);
-            Mocks.Add(time);
+            MockTime(() => now);
             yield return LoadStartingMenu();
             var shop = (GunShopView) Bean<IGunShopView>();
             shop.OpenOnWeapon(2);
@@ -129,6 +130,75 @@ namespace Brarorix.JobTests.Menu
             Assert.That(new[] {equip.Item1Image.gameObject.activeSelf, equip.EquipWeaponText.gameObject.activeSelf}, Is.All.True);
             equip.Item1Click();
             Assert.That(goods.GetEquippedWeapons()[0].ID, Is.EqualTo(1));
+        }
+
+        [UnityTest]
+        public IEnumerator Featured_weapon_sells_at_the_discount_drawn_for_the_day_and_shows_sold_once_bought()
+        {
+            var now = new DateTime(2026, 5, 1, 9, 0, 0);
+            MockTime(() => now);
+            yield return LoadStartingMenu();
+            goods.SetGoodsValue(GoodsType.BoughtWeapons, new List<int> {0});
+            goods.Crystalls = 100;
+            var featured = (FeaturedWeaponView) Bean<IFeaturedWeaponView>();
+            featured.Open();
+            var manager = Bean<IGunShopManager>();
+            var weapon = Global<IWeaponManager>().GetWeapon(manager.GetWeaponOnSale(), new int[0]);
+            var price = (int) weapon.GemPrice - (int) weapon.GemPrice * manager.GetSaleValue() / 100;
+            Assert.That(Texts(featured)["newPriceText"], Is.EqualTo(price.ToString()));
+            now = now.AddHours(14);
+            featured.BuyGunWithDiscount();
+            ((YesOrNoPopupView) Bean<IYesOrNoPopupView>()).YesClick();
+            Assert.That(goods.Crystalls, Is.EqualTo(100 - price));
+            Assert.That(goods.GetBoughtWeapons().Select(bought => bought.ID), Does.Contain(weapon.ID));
+            Assert.That(Texts(featured)["discountText"], Is.Empty);
+        }
+
+        [UnityTest]
+        public IEnumerator Upgrades_for_gems_or_skipped_are_done_at_once_none_past_the_limit_or_the_money_and_one_due_is_done_after_a_restart()
+        {
+            var now = new DateTime(2026, 5, 1, 9, 0, 0);
+            MockTime(() => now);
+            yield return LoadStartingMenu();
+            goods.Crystalls = 10;
+            var controller = Bean<IGunShopUIController>();
+            Bean<IUpgradeView>().OpenOnWeapon(1);
+            controller.SelectUpgrade(1);
+            controller.BuyUpgradeWithGems();
+            controller.SelectUpgrade(2);
+            controller.BuyUpgradeWithCoins();
+            controller.SkipUpgradeTimer();
+            Assert.That(goods.GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {0, 1, 1, 0, 0, 0}));
+            Assert.That(new[] {goods.Crystalls, goods.Money}, Is.EqualTo(new[] {9, 4900}));
+
+            goods.SetGoodsValue(GoodsType.BoughtUpgrades, new Dictionary<int, int[]> {{1, new[] {5, 0, 0, 0, 0, 0}}});
+            controller.SelectUpgrade(0);
+            controller.BuyUpgradeWithCoins();
+            goods.Money = 50;
+            controller.SelectUpgrade(3);
+            controller.BuyUpgradeWithCoins();
+            Assert.That(goods.Money, Is.EqualTo(50));
+            Assert.That(Bean<IYesOrNoPopupView>().GetGameObject().activeSelf, Is.True);
+            goods.Money = 100;
+            controller.BuyUpgradeWithCoins();
+            DestroyEverything();
+
+            now = now.AddMinutes(2);
+            MockTime(() => now);
+            yield return LoadMenu();
+            Assert.That(Global<IGoodsManager>().GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {5, 0, 0, 1, 0, 0}));
+        }
+
+        private static void MockTime(Func<DateTime> now)
+        {
+            var time = Substitute.For<ITimeManager>();
+            time.GetCurrentDateTime().Returns(_ => now());
+            Mocks.Add(time);
+        }
+
+        private static Dictionary<string, string> Texts(Component view)
+        {
+            return view.GetComponentsInChildren<Text>(true).ToDictionary(text => text.name, text => text.text);
         }
 
         private static T Bean<T>()

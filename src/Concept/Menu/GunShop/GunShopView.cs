@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Common.Pool;
 using Brarorix.Concept.Global.Localization;
-using Brarorix.Concept.Global.ModelPreview;
 using Brarorix.Concept.Global.Weapons;
-using Brarorix.Concept.Menu.BackButton;
-using Brarorix.Concept.Menu.Loadout;
 using Brarorix.Injectro.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,20 +14,12 @@ namespace Brarorix.Concept.Menu.GunShop
 	/// ones marked, and the chosen weapon with its power, model and prices, or its use button once
 	/// bought.
 	/// </summary>
-	public class GunShopView : BaseView, IGunShopView
+	public class GunShopView : GunShopPanelView, IGunShopView
 	{
-		[Inject]
-		private IGunShopUIController controller;
 		[Inject]
 		private IPoolManager poolManager;
 		[Inject]
-		private IModelPreviewManager modelPreviewManager;
-		[Inject]
 		private ILocalizationManager localizationManager;
-		[Inject]
-		private IBackButtonManager backButtonManager;
-		[Inject]
-		private ILoadoutView loadoutView;
 
 		/// <summary>
 		/// One a weapon type, in the order of WeaponType.
@@ -39,7 +27,6 @@ namespace Brarorix.Concept.Menu.GunShop
 		public Text[] GunTypeButtonTexts;
 		public RectTransform GunsContent;
 		public ViewGunContainer GunContainerPrefab;
-		public RectTransform GunPreviewRect;
 		public Text GunNameText;
 		public Text PowerText;
 		public GameObject BuyButtons;
@@ -50,17 +37,6 @@ namespace Brarorix.Concept.Menu.GunShop
 
 		private readonly List<ViewGunContainer> gunContainers = new List<ViewGunContainer>();
 		private int[] equippedIds = new int[0];
-		private GameObject currentPreviewModel;
-
-		public override IUIController GetCurrrentController()
-		{
-			return controller;
-		}
-
-		public override ViewType GetViewType()
-		{
-			return ViewType.Content;
-		}
 
 		public override void Open()
 		{
@@ -69,8 +45,7 @@ namespace Brarorix.Concept.Menu.GunShop
 
 		public void OpenOnWeapon(int weaponId)
 		{
-			base.Open();
-			backButtonManager.SetBackPanel(loadoutView);
+			OpenFromLoadout();
 			controller.InitGunShopPanel(weaponId);
 		}
 
@@ -78,25 +53,6 @@ namespace Brarorix.Concept.Menu.GunShop
 		{
 			OpenOnWeapon(-1);
 			controller.GunTypeButtonClicked(weaponType);
-		}
-
-		public override void Close()
-		{
-			currentPreviewModel = null;
-			modelPreviewManager.StopShow();
-			base.Close();
-		}
-
-		public override void OnFocus()
-		{
-			modelPreviewManager.StartShow(currentPreviewModel, GunPreviewRect);
-			base.OnFocus();
-		}
-
-		public override void OnFocusLost()
-		{
-			modelPreviewManager.StopShow();
-			base.OnFocusLost();
 		}
 
 		/// <summary>
@@ -153,8 +109,7 @@ namespace Brarorix.Concept.Menu.GunShop
 			BuyButtons.SetActive(!isBought);
 			UseButton.SetActive(isBought);
 			UseButtonText.text = localizationManager.Translate(isEquipped ? "UPGRADE" : "EQUIP");
-			currentPreviewModel = selectedWeapon.PreviewModel;
-			modelPreviewManager.StartShow(currentPreviewModel, GunPreviewRect);
+			ShowPreview(selectedWeapon.PreviewModel);
 		}
 	}
 }

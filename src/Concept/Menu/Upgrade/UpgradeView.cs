@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Common.Pool;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Localization;
-using Brarorix.Concept.Global.ModelPreview;
 using Brarorix.Concept.Global.Weapons;
-using Brarorix.Concept.Menu.BackButton;
 using Brarorix.Concept.Menu.GunShop;
-using Brarorix.Concept.Menu.Loadout;
 using Brarorix.Injectro.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,10 +15,8 @@ namespace Brarorix.Concept.Menu.Upgrade
 	/// The upgrade screen: the weapons to choose from, the chosen weapon's model and the level of
 	/// each of its upgrades, and the selected upgrade's prices, or its timer while it installs.
 	/// </summary>
-	public class UpgradeView : BaseView, IUpgradeView
+	public class UpgradeView : GunShopPanelView, IUpgradeView
 	{
-		[Inject]
-		private IGunShopUIController controller;
 		[Inject]
 		private IGoodsManager goodsManager;
 		[Inject]
@@ -30,17 +24,10 @@ namespace Brarorix.Concept.Menu.Upgrade
 		[Inject]
 		private IPoolManager poolManager;
 		[Inject]
-		private IModelPreviewManager modelPreviewManager;
-		[Inject]
 		private ILocalizationManager localizationManager;
-		[Inject]
-		private IBackButtonManager backButtonManager;
-		[Inject]
-		private ILoadoutView loadoutView;
 
 		public RectTransform WeaponsContent;
 		public ViewGunContainer GunContainerPrefab;
-		public RectTransform GunPreviewRect;
 		public Text WeaponNameText;
 
 		/// <summary>
@@ -56,17 +43,6 @@ namespace Brarorix.Concept.Menu.Upgrade
 		public Text TimerText;
 
 		private readonly List<ViewGunContainer> gunContainers = new List<ViewGunContainer>();
-		private GameObject currentPreviewModel;
-
-		public override IUIController GetCurrrentController()
-		{
-			return controller;
-		}
-
-		public override ViewType GetViewType()
-		{
-			return ViewType.Content;
-		}
 
 		public override void Open()
 		{
@@ -90,28 +66,8 @@ namespace Brarorix.Concept.Menu.Upgrade
 
 		public void OpenOnWeapon(int weaponId)
 		{
-			base.Open();
-			backButtonManager.SetBackPanel(loadoutView);
+			OpenFromLoadout();
 			controller.InitUpgradePanelByID(weaponId);
-		}
-
-		public override void Close()
-		{
-			currentPreviewModel = null;
-			modelPreviewManager.StopShow();
-			base.Close();
-		}
-
-		public override void OnFocus()
-		{
-			modelPreviewManager.StartShow(currentPreviewModel, GunPreviewRect);
-			base.OnFocus();
-		}
-
-		public override void OnFocusLost()
-		{
-			modelPreviewManager.StopShow();
-			base.OnFocusLost();
 		}
 
 		public void UpgradeClick(int upgradeIndex)
@@ -141,8 +97,7 @@ namespace Brarorix.Concept.Menu.Upgrade
 
 		public void UpdateWeaponPrewiew(GameObject previewModel)
 		{
-			currentPreviewModel = previewModel;
-			modelPreviewManager.StartShow(currentPreviewModel, GunPreviewRect);
+			ShowPreview(previewModel);
 		}
 
 		public void RepaintWeapons(WeaponConfig[] weapons, List<WeaponConfig> boughtWeapons, int selectedWeaponId)
