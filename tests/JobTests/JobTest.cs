@@ -39,14 +39,18 @@ namespace Brarorix.JobTests
         }
 
         /// <summary>
-        /// Starts as a player who has seen the tutorial: the privacy policy accepted, the menu loaded.
+        /// Loads the menu as a player who has passed the tutorial reaches it: InitScene, then the
+        /// privacy policy accepted.
         /// </summary>
         protected static IEnumerator LoadMenu()
         {
             yield return LoadComposed("InitScene");
             Global<IPreferenceManager>().SaveValue("TutorialPassed", true);
-            Global<PrivacyPolicyView>().AcceptClick();
-            yield return WaitForScene("Menu");
+            ((PrivacyPolicyView) Global<IPrivacyPolicyView>()).AcceptClick();
+            for (int frame = 0; frame < 30 && SceneContext.Instance == null; frame++)
+            {
+                yield return null;
+            }
         }
 
         /// <summary>
@@ -65,6 +69,14 @@ namespace Brarorix.JobTests
         protected static T Global<T>()
         {
             return GlobalContext.Instance.GetBean<T>();
+        }
+
+        /// <summary>
+        /// A bean of the scene loaded last (the menu, a round).
+        /// </summary>
+        protected static T Scene<T>()
+        {
+            return SceneContext.Instance.GetBean<T>();
         }
 
         protected static IEnumerator Load(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)

@@ -37,7 +37,7 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M6_the_loadout_shows_the_equipped_items_and_the_selected_weapon_and_an_empty_slot_opens_its_shop()
         {
             yield return LoadStartingMenu();
-            var loadout = (LoadoutView) Bean<ILoadoutView>();
+            var loadout = (LoadoutView) Scene<ILoadoutView>();
             loadout.Open();
             Assert.That(loadout.WeaponSlot1.ItemName.text, Is.EqualTo("Pistol"));
             Assert.That(loadout.WeaponSlot2.ItemName.text, Is.EqualTo("Revolver"));
@@ -49,7 +49,7 @@ namespace Brarorix.JobTests.Menu
             loadout.SlotClick(1);
             Assert.That(loadout.CurrentItemName.text, Is.EqualTo("Revolver"));
             loadout.SlotClick(2);
-            Assert.That(Global<IPanelManager>().GetCurrentOpenedContentView(), Is.SameAs(Bean<IItemShopView>()));
+            Assert.That(Global<IPanelManager>().GetCurrentOpenedContentView(), Is.SameAs(Scene<IItemShopView>()));
         }
 
         [UnityTest]
@@ -58,22 +58,22 @@ namespace Brarorix.JobTests.Menu
             var now = new DateTime(2026, 5, 1, 12, 0, 0);
             MockTime(() => now);
             yield return LoadStartingMenu();
-            var shop = (GunShopView) Bean<IGunShopView>();
+            var shop = (GunShopView) Scene<IGunShopView>();
             shop.OpenOnWeapon(2);
             shop.BuyForGoldClick();
-            ((YesOrNoPopupView) Bean<IYesOrNoPopupView>()).YesClick();
+            ((YesOrNoPopupView) Scene<IYesOrNoPopupView>()).YesClick();
             Assert.That(goods.GetBoughtWeapons().Select(weapon => weapon.ID), Does.Contain(2));
             Assert.That(goods.Money, Is.EqualTo(3000));
             Assert.That(shop.UseButtonText.text, Is.EqualTo("Equip"));
             shop.UseButtonClick();
-            ((EquipView) Bean<IEquipView>()).Item2Click();
+            ((EquipView) Scene<IEquipView>()).Item2Click();
             Assert.That(goods.GetEquippedWeapons()[1].ID, Is.EqualTo(2));
             Assert.That(shop.UseButtonText.text, Is.EqualTo("Upgrade"));
 
             shop.UseButtonClick();
-            var upgrade = (UpgradeView) Bean<IUpgradeView>();
+            var upgrade = (UpgradeView) Scene<IUpgradeView>();
             Assert.That(upgrade.WeaponNameText.text, Is.EqualTo("Magnum"));
-            Bean<IGunShopUIController>().SelectWeaponForUpgrade(1);
+            Scene<IGunShopUIController>().SelectWeaponForUpgrade(1);
             upgrade.UpgradeClick(0);
             upgrade.BuyWithCoinsClick();
             Assert.That(goods.Money, Is.EqualTo(2900));
@@ -89,17 +89,17 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M8_items_bought_an_item_for_the_round_equipped_a_battery_used_and_a_crate_opened()
         {
             yield return LoadStartingMenu();
-            var shop = (ItemShopView) Bean<IItemShopView>();
-            var controller = Bean<IItemShopUIController>();
+            var shop = (ItemShopView) Scene<IItemShopView>();
+            var controller = Scene<IItemShopUIController>();
             shop.Open();
             controller.SelectItem(GoodsType.AmmoBag);
             shop.BuyForGoldClick();
             Assert.That(new[] {goods.AmmoBags, goods.Money}, Is.EqualTo(new[] {1, 4900}));
             shop.InteractionClick();
-            ((EquipView) Bean<IEquipView>()).Item1Click();
+            ((EquipView) Scene<IEquipView>()).Item1Click();
             Assert.That(goods.GetEquipedConsumables()[0].ItemType, Is.EqualTo(GoodsType.AmmoBag));
 
-            var energy = Bean<IEnergyManager>();
+            var energy = Scene<IEnergyManager>();
             energy.ChangeEnergy(-3);
             var spent = energy.GetEnergyCount();
             controller.SelectItem(GoodsType.SmallBattery);
@@ -112,14 +112,14 @@ namespace Brarorix.JobTests.Menu
             shop.BuyForGoldClick();
             shop.InteractionClick();
             Assert.That(goods.GetGoodsValue<int>(GoodsType.BronzeCrate), Is.EqualTo(0));
-            Assert.That(Bean<IRewardView>().GetGameObject().activeSelf, Is.True);
+            Assert.That(Scene<IRewardView>().GetGameObject().activeSelf, Is.True);
         }
 
         [UnityTest]
         public IEnumerator M9_the_equip_pop_up_shows_both_slots_and_puts_the_offer_into_the_one_chosen()
         {
             yield return LoadStartingMenu();
-            var equip = (EquipView) Bean<IEquipView>();
+            var equip = (EquipView) Scene<IEquipView>();
             equip.OpenItemEquipOffer(GoodsType.Grenades);
             Assert.That(new[] {equip.Item1EmptyImage.gameObject.activeSelf, equip.EquipItemText.gameObject.activeSelf}, Is.All.True);
             equip.Item2Click();
@@ -140,15 +140,15 @@ namespace Brarorix.JobTests.Menu
             yield return LoadStartingMenu();
             goods.SetGoodsValue(GoodsType.BoughtWeapons, new List<int> {0});
             goods.Crystalls = 100;
-            var featured = (FeaturedWeaponView) Bean<IFeaturedWeaponView>();
+            var featured = (FeaturedWeaponView) Scene<IFeaturedWeaponView>();
             featured.Open();
-            var manager = Bean<IGunShopManager>();
+            var manager = Scene<IGunShopManager>();
             var weapon = Global<IWeaponManager>().GetWeapon(manager.GetWeaponOnSale(), new int[0]);
             var price = (int) weapon.GemPrice - (int) weapon.GemPrice * manager.GetSaleValue() / 100;
             Assert.That(Texts(featured)["newPriceText"], Is.EqualTo(price.ToString()));
             now = now.AddHours(14);
             featured.BuyGunWithDiscount();
-            ((YesOrNoPopupView) Bean<IYesOrNoPopupView>()).YesClick();
+            ((YesOrNoPopupView) Scene<IYesOrNoPopupView>()).YesClick();
             Assert.That(goods.Crystalls, Is.EqualTo(100 - price));
             Assert.That(goods.GetBoughtWeapons().Select(bought => bought.ID), Does.Contain(weapon.ID));
             Assert.That(Texts(featured)["discountText"], Is.Empty);
@@ -161,8 +161,8 @@ namespace Brarorix.JobTests.Menu
             MockTime(() => now);
             yield return LoadStartingMenu();
             goods.Crystalls = 10;
-            var controller = Bean<IGunShopUIController>();
-            Bean<IUpgradeView>().OpenOnWeapon(1);
+            var controller = Scene<IGunShopUIController>();
+            Scene<IUpgradeView>().OpenOnWeapon(1);
             controller.SelectUpgrade(1);
             controller.BuyUpgradeWithGems();
             controller.SelectUpgrade(2);
@@ -178,7 +178,7 @@ namespace Brarorix.JobTests.Menu
             controller.SelectUpgrade(3);
             controller.BuyUpgradeWithCoins();
             Assert.That(goods.Money, Is.EqualTo(50));
-            Assert.That(Bean<IYesOrNoPopupView>().GetGameObject().activeSelf, Is.True);
+            Assert.That(Scene<IYesOrNoPopupView>().GetGameObject().activeSelf, Is.True);
             goods.Money = 100;
             controller.BuyUpgradeWithCoins();
             DestroyEverything();
@@ -199,11 +199,6 @@ namespace Brarorix.JobTests.Menu
         private static Dictionary<string, string> Texts(Component view)
         {
             return view.GetComponentsInChildren<Text>(true).ToDictionary(text => text.name, text => text.text);
-        }
-
-        private static T Bean<T>()
-        {
-            return SceneContext.Instance.GetBean<T>();
         }
 
         private IEnumerator LoadStartingMenu()
