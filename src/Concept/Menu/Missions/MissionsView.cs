@@ -126,7 +126,10 @@ namespace Brarorix.Concept.Menu.Missions
 
             item.SetHighlightItem(passedRoundsCount < line.Rounds.Length);
             item.SetNeedDownload(needDownload);
-            item.SetDownloadText((int) (downloadProgress * 100) + " %");
+            if (needDownload)
+            {
+                item.SetDownloadText((int) (downloadProgress * 100) + " %");
+            }
         }
 
         public void SelectLine(MissionsLine line)
