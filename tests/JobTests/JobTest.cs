@@ -47,10 +47,7 @@ namespace Brarorix.JobTests
             yield return LoadComposed("InitScene");
             Global<IPreferenceManager>().SaveValue("TutorialPassed", true);
             ((PrivacyPolicyView) Global<IPrivacyPolicyView>()).AcceptClick();
-            for (int frame = 0; frame < 30 && SceneContext.Instance == null; frame++)
-            {
-                yield return null;
-            }
+            yield return WaitForScene("Menu");
         }
 
         /// <summary>
