@@ -174,8 +174,6 @@ namespace Brarorix.JobTests.Menu
         [UnityTest]
         public IEnumerator M13_home_opens_with_the_toolbar_escape_goes_back_home_then_exits_and_yes_or_no_runs_the_answer()
         {
-            // The loadout's own slots and weapon preview are not this job's.
-            Mocks.Add(Substitute.For<ILoadoutUIController>());
             yield return LoadMenu();
             var panels = Global<IPanelManager>();
             var home = (HomeView) Scene<IHomeView>();
