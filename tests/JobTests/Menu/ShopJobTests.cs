@@ -5,8 +5,10 @@ using System.Linq;
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.TimeManager;
+using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Equip;
+using Brarorix.Concept.Menu.FeaturedWeapon;
 using Brarorix.Concept.Menu.GunShop;
 using Brarorix.Concept.Menu.Items;
 using Brarorix.Concept.Menu.Loadout;
@@ -19,6 +21,7 @@ using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
+using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Menu
 {
@@ -34,7 +37,7 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M6_the_loadout_shows_the_equipped_items_and_the_selected_weapon_and_an_empty_slot_opens_its_shop()
         {
             yield return LoadStartingMenu();
-            var loadout = (LoadoutView) Bean<ILoadoutView>();
+            var loadout = (LoadoutView) Scene<ILoadoutView>();
             loadout.Open();
             Assert.That(loadout.WeaponSlot1.ItemName.text, Is.EqualTo("Pistol"));
             Assert.That(loadout.WeaponSlot2.ItemName.text, Is.EqualTo("Revolver"));
@@ -46,33 +49,31 @@ namespace Brarorix.JobTests.Menu
             loadout.SlotClick(1);
             Assert.That(loadout.CurrentItemName.text, Is.EqualTo("Revolver"));
             loadout.SlotClick(2);
-            Assert.That(Global<IPanelManager>().GetCurrentOpenedContentView(), Is.SameAs(Bean<IItemShopView>()));
+            Assert.That(Global<IPanelManager>().GetCurrentOpenedContentView(), Is.SameAs(Scene<IItemShopView>()));
         }
 
         [UnityTest]
         public IEnumerator M7_a_weapon_bought_and_equipped_and_an_upgrade_bought_for_coins_done_after_its_time()
         {
             var now = new DateTime(2026, 5, 1, 12, 0, 0);
-            var time = Substitute.For<ITimeManager>();
-            time.GetCurrentDateTime().Returns(_ => now);
-            Mocks.Add(time);
+            MockTime(() => now);
             yield return LoadStartingMenu();
-            var shop = (GunShopView) Bean<IGunShopView>();
+            var shop = (GunShopView) Scene<IGunShopView>();
             shop.OpenOnWeapon(2);
             shop.BuyForGoldClick();
-            ((YesOrNoPopupView) Bean<IYesOrNoPopupView>()).YesClick();
+            ((YesOrNoPopupView) Scene<IYesOrNoPopupView>()).YesClick();
             Assert.That(goods.GetBoughtWeapons().Select(weapon => weapon.ID), Does.Contain(2));
             Assert.That(goods.Money, Is.EqualTo(3000));
             Assert.That(shop.UseButtonText.text, Is.EqualTo("Equip"));
             shop.UseButtonClick();
-            ((EquipView) Bean<IEquipView>()).Item2Click();
+            ((EquipView) Scene<IEquipView>()).Item2Click();
             Assert.That(goods.GetEquippedWeapons()[1].ID, Is.EqualTo(2));
             Assert.That(shop.UseButtonText.text, Is.EqualTo("Upgrade"));
 
             shop.UseButtonClick();
-            var upgrade = (UpgradeView) Bean<IUpgradeView>();
+            var upgrade = (UpgradeView) Scene<IUpgradeView>();
             Assert.That(upgrade.WeaponNameText.text, Is.EqualTo("Magnum"));
-            Bean<IGunShopUIController>().SelectWeaponForUpgrade(1);
+            Scene<IGunShopUIController>().SelectWeaponForUpgrade(1);
             upgrade.UpgradeClick(0);
             upgrade.BuyWithCoinsClick();
             Assert.That(goods.Money, Is.EqualTo(2900));
@@ -88,17 +89,17 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M8_items_bought_an_item_for_the_round_equipped_a_battery_used_and_a_crate_opened()
         {
             yield return LoadStartingMenu();
-            var shop = (ItemShopView) Bean<IItemShopView>();
-            var controller = Bean<IItemShopUIController>();
+            var shop = (ItemShopView) Scene<IItemShopView>();
+            var controller = Scene<IItemShopUIController>();
             shop.Open();
             controller.SelectItem(GoodsType.AmmoBag);
             shop.BuyForGoldClick();
             Assert.That(new[] {goods.AmmoBags, goods.Money}, Is.EqualTo(new[] {1, 4900}));
             shop.InteractionClick();
-            ((EquipView) Bean<IEquipView>()).Item1Click();
+            ((EquipView) Scene<IEquipView>()).Item1Click();
             Assert.That(goods.GetEquipedConsumables()[0].ItemType, Is.EqualTo(GoodsType.AmmoBag));
 
-            var energy = Bean<IEnergyManager>();
+            var energy = Scene<IEnergyManager>();
             energy.ChangeEnergy(-3);
             var spent = energy.GetEnergyCount();
             controller.SelectItem(GoodsType.SmallBattery);
@@ -111,14 +112,14 @@ namespace Brarorix.JobTests.Menu
             shop.BuyForGoldClick();
             shop.InteractionClick();
             Assert.That(goods.GetGoodsValue<int>(GoodsType.BronzeCrate), Is.EqualTo(0));
-            Assert.That(Bean<IRewardView>().GetGameObject().activeSelf, Is.True);
+            Assert.That(Scene<IRewardView>().GetGameObject().activeSelf, Is.True);
         }
 
         [UnityTest]
         public IEnumerator M9_the_equip_pop_up_shows_both_slots_and_puts_the_offer_into_the_one_chosen()
         {
             yield return LoadStartingMenu();
-            var equip = (EquipView) Bean<IEquipView>();
+            var equip = (EquipView) Scene<IEquipView>();
             equip.OpenItemEquipOffer(GoodsType.Grenades);
             Assert.That(new[] {equip.Item1EmptyImage.gameObject.activeSelf, equip.EquipItemText.gameObject.activeSelf}, Is.All.True);
             equip.Item2Click();
@@ -131,9 +132,73 @@ namespace Brarorix.JobTests.Menu
             Assert.That(goods.GetEquippedWeapons()[0].ID, Is.EqualTo(1));
         }
 
-        private static T Bean<T>()
+        [UnityTest]
+        public IEnumerator Featured_weapon_sells_at_the_discount_drawn_for_the_day_and_shows_sold_once_bought()
         {
-            return SceneContext.Instance.GetBean<T>();
+            var now = new DateTime(2026, 5, 1, 9, 0, 0);
+            MockTime(() => now);
+            yield return LoadStartingMenu();
+            goods.SetGoodsValue(GoodsType.BoughtWeapons, new List<int> {0});
+            goods.Crystalls = 100;
+            var featured = (FeaturedWeaponView) Scene<IFeaturedWeaponView>();
+            featured.Open();
+            var manager = Scene<IGunShopManager>();
+            var weapon = Global<IWeaponManager>().GetWeapon(manager.GetWeaponOnSale(), new int[0]);
+            var price = (int) weapon.GemPrice - (int) weapon.GemPrice * manager.GetSaleValue() / 100;
+            Assert.That(Texts(featured)["newPriceText"], Is.EqualTo(price.ToString()));
+            now = now.AddHours(14);
+            featured.BuyGunWithDiscount();
+            ((YesOrNoPopupView) Scene<IYesOrNoPopupView>()).YesClick();
+            Assert.That(goods.Crystalls, Is.EqualTo(100 - price));
+            Assert.That(goods.GetBoughtWeapons().Select(bought => bought.ID), Does.Contain(weapon.ID));
+            Assert.That(Texts(featured)["discountText"], Is.Empty);
+        }
+
+        [UnityTest]
+        public IEnumerator Upgrades_for_gems_or_skipped_are_done_at_once_none_past_the_limit_or_the_money_and_one_due_is_done_after_a_restart()
+        {
+            var now = new DateTime(2026, 5, 1, 9, 0, 0);
+            MockTime(() => now);
+            yield return LoadStartingMenu();
+            goods.Crystalls = 10;
+            var controller = Scene<IGunShopUIController>();
+            Scene<IUpgradeView>().OpenOnWeapon(1);
+            controller.SelectUpgrade(1);
+            controller.BuyUpgradeWithGems();
+            controller.SelectUpgrade(2);
+            controller.BuyUpgradeWithCoins();
+            controller.SkipUpgradeTimer();
+            Assert.That(goods.GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {0, 1, 1, 0, 0, 0}));
+            Assert.That(new[] {goods.Crystalls, goods.Money}, Is.EqualTo(new[] {9, 4900}));
+
+            goods.SetGoodsValue(GoodsType.BoughtUpgrades, new Dictionary<int, int[]> {{1, new[] {5, 0, 0, 0, 0, 0}}});
+            controller.SelectUpgrade(0);
+            controller.BuyUpgradeWithCoins();
+            goods.Money = 50;
+            controller.SelectUpgrade(3);
+            controller.BuyUpgradeWithCoins();
+            Assert.That(goods.Money, Is.EqualTo(50));
+            Assert.That(Scene<IYesOrNoPopupView>().GetGameObject().activeSelf, Is.True);
+            goods.Money = 100;
+            controller.BuyUpgradeWithCoins();
+            DestroyEverything();
+
+            now = now.AddMinutes(2);
+            MockTime(() => now);
+            yield return LoadMenu();
+            Assert.That(Global<IGoodsManager>().GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {5, 0, 0, 1, 0, 0}));
+        }
+
+        private static void MockTime(Func<DateTime> now)
+        {
+            var time = Substitute.For<ITimeManager>();
+            time.GetCurrentDateTime().Returns(_ => now());
+            Mocks.Add(time);
+        }
+
+        private static Dictionary<string, string> Texts(Component view)
+        {
+            return view.GetComponentsInChildren<Text>(true).ToDictionary(text => text.name, text => text.text);
         }
 
         private IEnumerator LoadStartingMenu()
