@@ -57,6 +57,10 @@ namespace UnityEngine
             return (float)(Math.Acos(cos) * 180.0 / Math.PI);
         }
 
+        /// <summary>The angle from one direction to the other, negative when it turns against the axis.</summary>
+        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) =>
+            Dot(axis, Cross(from, to)) < 0f ? -Angle(from, to) : Angle(from, to);
+
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -102,5 +106,8 @@ namespace UnityEngine
         public bool Equals(Vector3 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z);
         public override bool Equals(object other) => other is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
+
+        /// <summary>The three coordinates in brackets, two decimals each.</summary>
+        public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 }
