@@ -51,7 +51,8 @@ namespace Brarorix.JobTests.Round
             Assert.That(Global<IGoodsManager>().Money, Is.EqualTo(money + int.Parse(win.TotalText.text)));
 
             win.ContinueClick();
-            yield return StartMission();
+            // The tutorial's round again: the next one needs more power than the pistol has.
+            yield return StartMission(true);
             for (int frame = 0; frame < 1800 && !SceneManager.GetSceneByName("Menu").isLoaded; frame++)
             {
                 yield return null;
@@ -140,10 +141,15 @@ namespace Brarorix.JobTests.Round
             return view.GetComponentsInChildren<Text>().Select(text => text.name + ": " + text.text).ToArray();
         }
 
-        private static IEnumerator StartMission()
+        private static IEnumerator StartMission(bool previous = false)
         {
             var missions = (MissionsView) SceneContext.Instance.GetBean<IMissionsView>();
             missions.Open();
+            if (previous)
+            {
+                missions.PreviousRoundClick();
+            }
+
             missions.PlayClick();
             yield return WaitForScene("LocationSceneAlpha");
             // The location's path map loads on a worker thread; the scenario starts once it is there.
