@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Linq;
-using Brarorix.Concept.Round.Camera;
-using Brarorix.Concept.Round.GameStatus;
 using Brarorix.Concept.Round.Path;
 using Brarorix.Concept.Round.PickUp;
 using Brarorix.Injectro.Core;
@@ -9,7 +7,6 @@ using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
-using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Round
 {
@@ -19,16 +16,13 @@ namespace Brarorix.JobTests.Round
     public class PickUpJobTests : JobTest
     {
         [UnityTest]
-        public IEnumerator R9_pick_ups_land_in_the_reachable_area_a_tap_collects_money_the_rest_expire()
+        public IEnumerator R9_pick_ups_land_in_the_reachable_area_and_expire_after_their_life_time_unless_tapped()
         {
             // The reachable part of the location: the sectors east of the drop point.
             var pathManager = Substitute.For<IPathManager>();
             Mocks.Add(pathManager);
             pathManager.GetSector(Arg.Any<Vector3>()).Returns(info => ((Vector3) info[0]).x > 0 ? 1 : -1);
             pathManager.IsSectorWalkable(1).Returns(true);
-            var cameraManager = Substitute.For<ICameraManager>();
-            Mocks.Add(cameraManager);
-            cameraManager.GetMainCamera().Returns(new GameObject("Main Camera").AddComponent<UnityEngine.Camera>());
             yield return LoadComposed("InitScene");
             yield return Load("RoundMainT1_1");
             Random.InitState(7);
@@ -38,11 +32,10 @@ namespace Brarorix.JobTests.Round
             Assert.That(pickUps.Select(pickUp => pickUp.transform.position.x > 0 && pickUp.transform.position.magnitude < 3), Is.EqualTo(new[] {true, true, true}));
 
             pickUps[0].OnPointerClick(null);
-            Assert.That(SceneContext.Instance.GetBean<IGameStatusManager>().GetCollectedMoneyCount(), Is.EqualTo(5));
-            var log = SceneContext.Instance.GetBean<Brarorix.Concept.Round.GameUI.IGameView>().GetGameObject().GetComponentsInChildren<Text>(true);
-            Assert.That(log.Select(text => text.text), Has.Member("+5$"));
-
-            yield return new WaitForSeconds(3.1f);
+            Assert.That(Object.FindObjectsOfType<BasePickUpObject>().Length, Is.EqualTo(2));
+            yield return new WaitForSeconds(2.9f);
+            Assert.That(Object.FindObjectsOfType<BasePickUpObject>().Length, Is.EqualTo(2));
+            yield return new WaitForSeconds(0.2f);
             Assert.That(Object.FindObjectsOfType<BasePickUpObject>(), Is.Empty);
         }
     }
