@@ -39,6 +39,7 @@ namespace Brarorix.JobTests.Round
             events = Substitute.For<IGameplayEvents>();
             scenario.GetEventsProcessor().Returns(events);
             scenario.GetActualWeapons().Returns(new[] {new WeaponConfig()});
+            scenario.GetPlayerStartTransform().Returns(new GameObject("PlayerStart").transform);
             Mocks.Add(player);
             Mocks.Add(scenario);
             yield return LoadComposed("InitScene");
