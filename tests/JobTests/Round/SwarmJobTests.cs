@@ -107,6 +107,65 @@ namespace Brarorix.JobTests.Round
         }
 
         [UnityTest]
+        public IEnumerator The_path_map_answers_with_its_old_directions_until_an_async_rebuild_is_done()
+        {
+            yield return LoadRound();
+            var path = Round<IPathManager>();
+            path.LoadMap("LocationSceneAlpha");
+            path.RebuildMapForTarget(new Vector3(20f, 0f, 0f));
+            var rebuilt = false;
+            path.RebuildMapAsync(new Vector3(-20f, 0f, 0f), () => rebuilt = true);
+            Assert.That(path.GetDirection(new Vector3(1f, 0f, 1f)), Is.EqualTo(Vector3.right));
+            while (!rebuilt)
+            {
+                yield return null;
+            }
+
+            Assert.That(path.GetDirection(new Vector3(1f, 0f, 1f)), Is.EqualTo(Vector3.left));
+            Assert.That(path.GetSector(new Vector3(60f, 0f, 0f)), Is.EqualTo(-1));
+            Assert.That(path.GetDirection(new Vector3(60f, 0f, 0f)), Is.EqualTo(Vector3.zero));
+        }
+
+        [UnityTest]
+        public IEnumerator Enemies_walk_around_a_dynamic_obstacle_in_their_way()
+        {
+            yield return LoadRound();
+            var target = new Vector3(0f, 0f, 10f);
+            scenario.GetEnemyTargetPosition().Returns(target);
+            var swarm = Round<ISwarmManager>();
+            swarm.AddDynamicObstacle(Vector3.zero, 2f);
+            swarm.SpawnEnemy("BaseEnemy", new Vector3(0f, 0f, -10f), Quaternion.identity, 3);
+            var enemies = Object.FindObjectsOfType<BonesHelper>();
+            for (var frame = 0; frame < 1500 && enemies.Any(e => Vector3.Distance(e.transform.position, target) > 1.6f); frame++)
+            {
+                Assert.That(enemies.Min(e => Vector3.Distance(e.transform.position, Vector3.zero)), Is.GreaterThanOrEqualTo(2f));
+                yield return null;
+            }
+
+            Assert.That(enemies.Max(e => Vector3.Distance(e.transform.position, target)), Is.LessThanOrEqualTo(1.6f));
+        }
+
+        [UnityTest]
+        public IEnumerator Hits_hold_an_enemy_still_and_put_off_its_attack()
+        {
+            yield return LoadRound();
+            scenario.GetEnemyTargetPosition().Returns(new Vector3(0f, 0f, 1f));
+            var swarm = Round<ISwarmManager>();
+            swarm.SpawnEnemy("BaseEnemy", new Vector3(0f, 0f, -2f), Quaternion.identity, 1);
+            var hittable = Object.FindObjectsOfType<SwarmHittable>().First();
+            for (var time = 0f; time < 3f; time += Time.deltaTime)
+            {
+                swarm.TransmitHit(hittable, 0f, hittable.transform.position);
+                yield return null;
+            }
+
+            Assert.That(hittable.transform.position, Is.EqualTo(new Vector3(0f, 0f, -2f)));
+            player.DidNotReceive().HitPlayer(Arg.Any<float>(), Arg.Any<Vector3>());
+            yield return new WaitForSeconds(3f);
+            player.Received().HitPlayer(10f, Arg.Any<Vector3>());
+        }
+
+        [UnityTest]
         public IEnumerator R6_pedestrians_spawn_in_the_areas_near_the_player_walk_their_routes_and_die_dropping_their_pickups()
         {
             var pickUps = Substitute.For<IPickUpManager>();
