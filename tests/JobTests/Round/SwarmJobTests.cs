@@ -41,7 +41,6 @@ namespace Brarorix.JobTests.Round
             // The round's player manager, beside the mocked one, takes its model to the start.
             scenario.GetPlayerStartTransform().Returns(new GameObject("Start").transform);
             scenario.GetActualWeapons().Returns(new[] {new WeaponConfig()});
-            scenario.GetPlayerStartTransform().Returns(new GameObject("PlayerStart").transform);
             Mocks.Add(player);
             Mocks.Add(scenario);
             yield return LoadComposed("InitScene");
