@@ -116,13 +116,13 @@ namespace Brarorix.JobTests.Round
             path.RebuildMapForTarget(new Vector3(20f, 0f, 0f));
             var rebuilt = false;
             path.RebuildMapAsync(new Vector3(-20f, 0f, 0f), () => rebuilt = true);
-            Assert.That(path.GetDirection(new Vector3(1f, 0f, 1f)), Is.EqualTo(Vector3.right));
+            Assert.That(path.GetDirection(Vector3.zero), Is.EqualTo(Vector3.right));
             while (!rebuilt)
             {
                 yield return null;
             }
 
-            Assert.That(path.GetDirection(new Vector3(1f, 0f, 1f)), Is.EqualTo(Vector3.left));
+            Assert.That(path.GetDirection(Vector3.zero), Is.EqualTo(Vector3.left));
             Assert.That(path.GetSector(new Vector3(60f, 0f, 0f)), Is.EqualTo(-1));
             Assert.That(path.GetDirection(new Vector3(60f, 0f, 0f)), Is.EqualTo(Vector3.zero));
         }
