@@ -116,8 +116,8 @@ namespace Brarorix.Example
         }
 
         /// <summary>
-        /// An argument: enums by name, vectors as x,y,z (a rotation as its angles), a prefab by its
-        /// class name.
+        /// An argument: enums by name, vectors as x,y,z (a rotation as its angles), a part of the
+        /// scene or a prefab by its class name.
         /// </summary>
         private static object Parse(string arg, Type type)
         {
@@ -130,7 +130,10 @@ namespace Brarorix.Example
 
             if (typeof(UnityEngine.Object).IsAssignableFrom(type))
             {
-                return SceneComposition.Prefab(arg, type);
+                // A live part of that class or name, as a shot would find it; else a prefab of the class.
+                var live = SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>())
+                    .FirstOrDefault(c => type.IsInstanceOfType(c) && (c.GetType().Name == arg || c.gameObject.name == arg));
+                return live != null ? live : SceneComposition.Prefab(arg, type);
             }
 
             return type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
