@@ -107,7 +107,7 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
 
-        /// <summary>As (x, y, z), two decimals each; the host prints returned vectors so.</summary>
+        /// <summary>The three coordinates in brackets, two decimals each.</summary>
         public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
     }
 }

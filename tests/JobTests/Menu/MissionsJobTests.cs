@@ -1,12 +1,17 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.InfoStash;
 using Brarorix.Concept.Global.LoadScene;
+using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Level;
+using Brarorix.Concept.Menu.LowPower;
 using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Menu.Result;
-using Brarorix.Injectro.Core;
 using NUnit.Framework;
 using UnityEngine.SceneManagement;
 using UnityEngine.TestTools;
@@ -28,13 +33,14 @@ namespace Brarorix.JobTests.Menu
                 SceneRegistry.Register(scene, () => { });
             }
 
-            var view = (MissionsView) SceneContext.Instance.GetBean<IMissionsView>();
+            Global<IGoodsManager>().SetGoodsValue(GoodsType.EquipedWeapons, new[] {0, 1});
+            var view = (MissionsView) Scene<IMissionsView>();
             view.Open();
             // The main line starts on its first round, the tutorial's, and the next opens once it is passed.
             view.NextRoundClick();
             Assert.That(view.RoundNumberText.text, Is.EqualTo("1/6"));
-            var energy = SceneContext.Instance.GetBean<IEnergyManager>().GetEnergyCount();
-            var level = SceneContext.Instance.GetBean<ILevelManager>();
+            var energy = Scene<IEnergyManager>().GetEnergyCount();
+            var level = Scene<ILevelManager>();
             var experience = level.GetProgress();
             view.PlayClick();
             yield return WaitForScene("LocationSceneAlpha");
@@ -48,28 +54,56 @@ namespace Brarorix.JobTests.Menu
             stash.SetRewardForRound(new MissionReward(10, 0, 0, 5, 1, 0, 0, 0));
             Global<ILoadSceneManager>().LoadSceneAsync("Menu");
             yield return WaitForScene("Menu");
-            var context = SceneContext.Instance;
-            var win = (WinView) context.GetBean<IWinView>();
+            var win = (WinView) Scene<IWinView>();
             Assert.That(win.gameObject.activeSelf, Is.True);
             // The round's own reward, 100, with the points and the money collected.
             Assert.That(win.TotalText.text, Is.EqualTo("115"));
             Assert.That(Global<IGoodsManager>().Money, Is.EqualTo(money + 115));
-            Assert.That(context.GetBean<ILevelManager>().GetProgress(), Is.EqualTo(experience + 20));
-            Assert.That(context.GetBean<IEnergyManager>().GetEnergyCount(), Is.EqualTo(energy - 1));
+            Assert.That(Scene<ILevelManager>().GetProgress(), Is.EqualTo(experience + 20));
+            Assert.That(Scene<IEnergyManager>().GetEnergyCount(), Is.EqualTo(energy - 1));
             win.ContinueClick();
-            view = (MissionsView) context.GetBean<IMissionsView>();
+            view = (MissionsView) Scene<IMissionsView>();
             view.Open();
             Assert.That(view.RoundNumberText.text, Is.EqualTo("2/6"));
+            // The round needs power 12, the pistol in the first slot has 10: the player is warned first.
             view.PlayClick();
+            var lowPower = (LowPowerView) Scene<ILowPowerView>();
+            Assert.That(lowPower.gameObject.activeSelf, Is.True);
+            lowPower.ProceedClick();
             yield return WaitForScene("RoundMainT1_1");
 
             stash.SetRoundStatus(RoundStatus.Lose);
             stash.SetRewardForRound(new MissionReward(10, 0, 0, 5, 1, 0, 0, 0));
             Global<ILoadSceneManager>().LoadSceneAsync("Menu");
             yield return WaitForScene("Menu");
-            var lose = (LoseView) SceneContext.Instance.GetBean<ILoseView>();
+            var lose = (LoseView) Scene<ILoseView>();
             Assert.That(lose.gameObject.activeSelf, Is.True);
             Assert.That(lose.TotalText.text, Is.EqualTo("15"));
+        }
+
+        [UnityTest]
+        public IEnumerator Missions_a_round_waits_for_the_energy_it_costs_and_a_challenge_for_its_next_day()
+        {
+            yield return LoadMenu();
+            var preferences = Global<IPreferenceManager>();
+            preferences.SaveValue(KeysContainer.MissionsKeys.PassedRoundsKey, new List<int> {11, 12});
+            preferences.SaveValue(KeysContainer.MissionsKeys.NewChallengeAvailableDateKey, DateTime.Now.Date.AddDays(1));
+            DestroyEverything();
+            yield return LoadMenu();
+            var view = (MissionsView) Scene<IMissionsView>();
+            view.Open();
+            var energy = Scene<IEnergyManager>();
+            energy.ChangeEnergy(-energy.GetEnergyCount());
+            var round = Global<IInfoStashManager>().GetRoundID();
+            view.PlayClick();
+            Assert.That(Scene<IEnergyView>().GetGameObject().activeSelf, Is.True);
+            Assert.That(Global<IInfoStashManager>().GetRoundID(), Is.EqualTo(round));
+            energy.RestoreEnergy();
+
+            view.GetComponentsInChildren<MissionsLineUIItem>().First(item => item.LineNameText.text == "挑战").ItemClick();
+            Assert.That(view.PlayButton.activeSelf, Is.False);
+            view.PlayClick();
+            Assert.That(Global<IInfoStashManager>().GetRoundID(), Is.EqualTo(round));
         }
     }
 }
