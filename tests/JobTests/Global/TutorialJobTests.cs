@@ -48,7 +48,7 @@ namespace Brarorix.JobTests.Global
                 yield return null;
             }
 
-            Assert.That(SceneManager.GetActiveScene().name, Is.EqualTo("RoundMainT1_Tutorial"));
+            Assert.That(SceneManager.GetSceneByName("RoundMainT1_Tutorial").isLoaded && SceneManager.GetSceneByName("LocationSceneAlpha").isLoaded, Is.True);
             Assert.That(Global<IPreferenceManager>().LoadValue("TutorialPassed", false), Is.True);
             Assert.That(tutorialView.GetComponentInChildren<Text>().text, Is.EqualTo("Learn to move, aim and shoot."));
 

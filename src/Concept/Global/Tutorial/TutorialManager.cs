@@ -27,6 +27,8 @@ namespace Brarorix.Concept.Global.Tutorial
 		[SerializeField, SelectiveString("SceneNames")]
 		private string              firstTutorialScene;
 		[SerializeField, SelectiveString("SceneNames")]
+		private string              firstTutorialLocationScene;
+		[SerializeField, SelectiveString("SceneNames")]
 		private string              defaultScene;
 
 		[SerializeField]
@@ -193,6 +195,11 @@ namespace Brarorix.Concept.Global.Tutorial
 			}
 			var scene = (!isTutorialActive) ? defaultScene : firstTutorialScene;
 			loadSceneManager.LoadSceneAsync(scene);
+			if (isTutorialActive)
+			{
+				// The tutorial round's location is loaded beside it, as the missions screen loads a round's.
+				loadSceneManager.LoadSceneAsync(firstTutorialLocationScene, UnityEngine.SceneManagement.LoadSceneMode.Additive, true);
+			}
 			
 		}
 
