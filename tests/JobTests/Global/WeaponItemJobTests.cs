@@ -37,7 +37,7 @@ namespace Brarorix.JobTests.Global
             var consumables = new List<ItemConfig> {new ItemConfig(GoodsType.None)};
             items.GetConsumableConfigs(ref consumables);
             Assert.That(consumables.Select(c => c.ItemType), Is.EqualTo(new[]
-                {GoodsType.None, GoodsType.HealthPacks, GoodsType.Grenades, GoodsType.AmmoBag, GoodsType.SmallBattery, GoodsType.BigBattery,
+                {GoodsType.None, GoodsType.HealthPacks, GoodsType.Grenades, GoodsType.AmmoBag, GoodsType.QuadDamage, GoodsType.Adrenalin, GoodsType.SmallBattery, GoodsType.BigBattery,
                 GoodsType.BronzeCrate, GoodsType.SilverCrate, GoodsType.GoldCrate}));
         }
     }
