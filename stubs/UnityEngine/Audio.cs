@@ -14,7 +14,7 @@ namespace UnityEngine
         private float pauseTime = -1f;
 
         public AudioClip clip { get; set; }
-        public bool loop;
+        public bool loop { get; set; }
         public float pitch { get; set; } = 1f;
         public float volume { get; set; } = 1f;
 
