@@ -18,11 +18,6 @@ namespace UnityEngine
         public float height { get; set; }
 
         public Vector2 size => new Vector2(width, height);
-        public Vector2 min => new Vector2(xMin, yMin);
-
-        public float xMin => x;
-        public float xMax => x + width;
-        public float yMin => y;
-        public float yMax => y + height;
+        public Vector2 min => new Vector2(x, y);
     }
 }
