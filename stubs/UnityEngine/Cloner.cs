@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        public static Object Clone(Object original, Transform parent, bool worldPositionStays, (Vector3 position, Quaternion rotation)? placement)
+        public static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? placement)
         {
             if (original is ScriptableObject asset)
             {
@@ -33,7 +33,7 @@ namespace UnityEngine
                 root.name = sourceRoot.name + "(Clone)";
                 if (parent != null)
                 {
-                    root.transform.SetParent(parent, worldPositionStays);
+                    root.transform.SetParent(parent, false);
                 }
 
                 if (placement.HasValue)

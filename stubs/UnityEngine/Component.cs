@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
@@ -65,13 +63,9 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(routine, this);
 
-        public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
 
         /// <summary>Calls the named method of this behaviour after time seconds of game time.</summary>
         public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -147,20 +147,18 @@ namespace UnityEngine
                 .SelectMany(t => t.gameObject.ComponentList.OfType<T>())
                 .ToArray();
 
-        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        public T GetComponentInParent<T>()
         {
             var found = new List<T>();
             for (var t = transform; t != null; t = t.parent)
             {
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (t.gameObject.activeInHierarchy)
                 {
                     found.AddRange(t.gameObject.ComponentList.OfType<T>());
                 }
             }
 
-            return found.ToArray();
+            return found.FirstOrDefault();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type) =>
