@@ -22,7 +22,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<(MonoBehaviour target, string method, float time)> invokes = new List<(MonoBehaviour, string, float)>();
-        private static readonly List<(Object target, float time)> pendingDestroys = new List<(Object, float)>();
+        private static readonly List<Object> pendingDestroys = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         private static Phase phase = Phase.Idle;
         private static float fixedTimeDebt;
@@ -62,9 +62,9 @@ namespace UnityEngine
             phase = Phase.EndOfFrame;
             ResumeCoroutines(c => c.Waiting is WaitForEndOfFrame);
             phase = Phase.Idle;
-            foreach (var (target, _) in pendingDestroys.Where(d => d.time <= Time.time).ToList())
+            foreach (var target in pendingDestroys.ToList())
             {
-                pendingDestroys.RemoveAll(d => ReferenceEquals(d.target, target));
+                pendingDestroys.RemoveAll(d => ReferenceEquals(d, target));
                 Object.DestroyImmediate(target);
             }
         }
@@ -210,7 +210,7 @@ namespace UnityEngine
             component.IsDestroyed = true;
         }
 
-        internal static void ScheduleDestroy(Object target, float delay) => pendingDestroys.Add((target, Time.time + delay));
+        internal static void ScheduleDestroy(Object target) => pendingDestroys.Add(target);
 
         internal static void Invoke(MonoBehaviour target, string method, float delay) => invokes.Add((target, method, Time.time + delay));
 

@@ -42,14 +42,12 @@ namespace UnityEngine
 
         public override int GetHashCode() => instanceId;
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        /// <summary>Destroys the object at the end of the frame, or once t seconds have passed.</summary>
-        public static void Destroy(Object obj, float t)
+        /// <summary>Destroys the object at the end of the frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (!IsNull(obj))
             {
-                EngineLoop.ScheduleDestroy(obj, t);
+                EngineLoop.ScheduleDestroy(obj);
             }
         }
 
