@@ -37,8 +37,6 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded => data != null && data.IsLoaded;
 
-        public bool IsValid() => data != null;
-
         public GameObject[] GetRootGameObjects() => data?.Roots.ToArray() ?? new GameObject[0];
 
         internal SceneData Data => data;
@@ -130,19 +128,17 @@ namespace UnityEngine.SceneManagement
             return operation;
         }
 
-        /// <summary>Brings in the scenes whose loading was asked for and may activate; called by the frame loop.</summary>
+        /// <summary>Brings in the scenes whose loading was asked for; called by the frame loop.</summary>
         internal static void ProcessLoads()
         {
             // A load asked for while a scene comes in (a sceneLoaded handler's) comes in with it.
-            while (pending.Any(l => l.operation.allowSceneActivation))
+            while (pending.Count > 0)
             {
-                var load = pending.First(l => l.operation.allowSceneActivation);
-                pending.Remove(load);
+                var load = pending[0];
+                pending.RemoveAt(0);
                 Load(load.name, load.mode);
                 load.operation.Complete();
             }
-
-            pending.ForEach(l => l.operation.progress = 0.9f);
         }
 
         private static void Load(string sceneName, LoadSceneMode mode)
