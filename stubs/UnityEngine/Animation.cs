@@ -14,25 +14,13 @@ namespace UnityEngine
     {
         public float time;
         public float value;
-
-        public Keyframe(float time, float value)
-        {
-            this.time = time;
-            this.value = value;
-        }
     }
 
     /// <summary>A curve through its keys, evaluated linearly between them and held flat beyond the ends.</summary>
     [System.Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve() : this(new Keyframe[0])
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
+        public Keyframe[] keys = new Keyframe[0];
 
         public float Evaluate(float time)
         {

@@ -1,14 +1,11 @@
 // Stand-in for the Unity engine: ScriptableObject and TextAsset (data assets), written from what the game's code calls.
 using System;
 using System.Reflection;
-using System.Text;
 
 namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var asset = Create(type);
@@ -33,7 +30,5 @@ namespace UnityEngine
         public TextAsset(string text) => this.text = text;
 
         public string text { get; }
-
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)realTime.Elapsed.TotalSeconds;
@@ -22,8 +20,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             frameCount++;
-            unscaledDeltaTime = captureDeltaTime;
-            unscaledTime += unscaledDeltaTime;
             deltaTime = captureDeltaTime * timeScale;
             time += deltaTime;
         }

@@ -24,14 +24,13 @@ namespace UnityEngine.UI
     {
         private float sliderValue;
 
-        public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
 
-        /// <summary>Kept between minValue and maxValue, as the slider does.</summary>
+        /// <summary>Kept between 0 and maxValue, as the slider does.</summary>
         public float value
         {
             get => sliderValue;
-            set => sliderValue = Mathf.Clamp(value, minValue, maxValue);
+            set => sliderValue = Mathf.Clamp(value, 0f, maxValue);
         }
     }
 
