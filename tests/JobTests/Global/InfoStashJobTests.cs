@@ -31,7 +31,7 @@ namespace Brarorix.JobTests.Global
 
             SceneRegistry.Register("G16Scene", () => Add<SceneContext>());
             yield return Load("G16Scene");
-            var stash = SceneContext.Instance.GetBean<IInfoStashManager>();
+            var stash = Scene<IInfoStashManager>();
             Assert.That(stash.GetRoundID(), Is.EqualTo(7));
             Assert.That(stash.GetOverridedWeaponsInfo()[0].WeaponID, Is.EqualTo(3));
             Assert.That(stash.GetOverridedWeaponsInfo()[0].WeaponUpgrades, Is.EqualTo(new[] {1, 2}));

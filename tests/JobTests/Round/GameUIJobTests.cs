@@ -36,7 +36,7 @@ namespace Brarorix.JobTests.Round
             yield return Load("RoundMainT1_1");
             yield return null;
 
-            var gameView = SceneContext.Instance.GetBean<IGameView>().GetGameObject().transform;
+            var gameView = Scene<IGameView>().GetGameObject().transform;
             var indicators = Shown(gameView).OrderBy(indicator => indicator.CanvasGroup.alpha).ToList();
             Assert.That(indicators.Select(indicator => indicator.CanvasGroup.alpha), Is.EqualTo(new[] {1 - 20 / 30f, 1 - 10 / 30f}).Within(1e-4f));
             Assert.That(indicators.Select(indicator => indicator.RectTransform.localEulerAngles.z), Is.EqualTo(new[] {180f, 270f}).Within(1e-2f));

@@ -27,7 +27,7 @@ namespace Brarorix.JobTests.Round
             yield return Load("RoundMainT1_1");
             Random.InitState(7);
 
-            SceneContext.Instance.GetBean<IPickUpManager>().DropPickUp(new[] {PickUpType.MoneySmall, PickUpType.MoneySmall, PickUpType.MoneySmall}, Vector3.zero);
+            Scene<IPickUpManager>().DropPickUp(new[] {PickUpType.MoneySmall, PickUpType.MoneySmall, PickUpType.MoneySmall}, Vector3.zero);
             var pickUps = Object.FindObjectsOfType<BasePickUpObject>();
             Assert.That(pickUps.Select(pickUp => pickUp.transform.position.x > 0 && pickUp.transform.position.magnitude < 3), Is.EqualTo(new[] {true, true, true}));
 

@@ -70,11 +70,6 @@ namespace Brarorix.JobTests.Round
             Time.timeScale = 1f;
         }
 
-        private static T Round<T>()
-        {
-            return SceneContext.Instance.GetBean<T>();
-        }
-
         private static GameObject PlayerModel()
         {
             return Object.FindObjectOfType<IKReceiver>().gameObject;
@@ -84,10 +79,10 @@ namespace Brarorix.JobTests.Round
         public IEnumerator R3_the_player_spawns_with_the_weapon_is_hit_healed_and_killed_into_a_ragdoll()
         {
             yield return LoadRound();
-            var player = Round<IPlayerManager>();
+            var player = Scene<IPlayerManager>();
             var model = PlayerModel();
             Assert.That(model.transform.position, Is.EqualTo(start.position));
-            var weapon = Round<IInventoryManager>().GetCurrentWeaponConfig();
+            var weapon = Scene<IInventoryManager>().GetCurrentWeaponConfig();
             Assert.That(weapon.NameKey, Is.EqualTo("Weapon_Pistol"));
             Assert.That(Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith(weapon.GameModel.name) && t.IsChildOf(model.transform)), Is.EqualTo(1));
 
@@ -121,8 +116,8 @@ namespace Brarorix.JobTests.Round
                 goods.ChangeEquipedConsumable(GoodsType.HealthPacks, 0);
                 goods.ChangeEquipedConsumable(GoodsType.AmmoBag, 1);
             });
-            var inventory = Round<IInventoryManager>();
-            var input = Round<IInputManager>();
+            var inventory = Scene<IInventoryManager>();
+            var input = Scene<IInputManager>();
             input.RaiseLogicalInputEvent(InputType.ChangeWeapon, true);
             Assert.That(inventory.GetCurrentWeaponConfig().NameKey, Is.EqualTo("Weapon_Revolver"));
             input.RaiseLogicalInputEvent(InputType.ChangeWeapon, true);
@@ -141,7 +136,7 @@ namespace Brarorix.JobTests.Round
             Assert.That(pistol.CartrigeAmmo + " " + pistol.CarriedAmmo, Is.EqualTo("12 48"));
             Assert.That(inventory.AvaibleToShoot(), Is.True);
 
-            var player = Round<IPlayerManager>();
+            var player = Scene<IPlayerManager>();
             var goods = Global<IGoodsManager>();
             player.HitPlayer(60f, Vector3.zero);
             input.RaiseLogicalInputEvent(InputType.UseConsumableSlotOne, true);
@@ -155,14 +150,14 @@ namespace Brarorix.JobTests.Round
 
             // No grenade in stock: the slot does nothing and starts no cooldown.
             yield return LoadRound(g => g.ChangeEquipedConsumable(GoodsType.Grenades, 0));
-            inventory = Round<IInventoryManager>();
+            inventory = Scene<IInventoryManager>();
             var enemy = Add<SwarmHittable>();
             enemy.gameObject.AddComponent<SphereCollider>();
             enemy.transform.position = new Vector3(0f, 0f, 10f);
-            Round<IInputManager>().RaiseLogicalInputEvent(InputType.UseConsumableSlotOne, true);
+            Scene<IInputManager>().RaiseLogicalInputEvent(InputType.UseConsumableSlotOne, true);
             Assert.That(inventory.GetEquipedItemColldownEnd(0), Is.EqualTo(-1));
             Global<IGoodsManager>().Grenades = 1;
-            Round<IInputManager>().RaiseLogicalInputEvent(InputType.UseConsumableSlotOne, true);
+            Scene<IInputManager>().RaiseLogicalInputEvent(InputType.UseConsumableSlotOne, true);
             yield return new WaitForSeconds(0.25f);
             var grenade = Object.FindObjectOfType<GrenadeInstance>();
             Assert.That(grenade.gameObject.activeSelf, Is.True);
@@ -171,7 +166,7 @@ namespace Brarorix.JobTests.Round
             Assert.That(grenade.gameObject.activeSelf, Is.False);
 
             // Quad damage and adrenalin, which have no item settings to be equipped with.
-            var shoot = Round<IShootManager>();
+            var shoot = Scene<IShootManager>();
             var inventoryManager = (InventoryManager) inventory;
             inventoryManager.UseBonus(GoodsType.QuadDamage);
             Assert.That(shoot.GetDamageMultiplier(), Is.EqualTo(4f));
@@ -216,12 +211,12 @@ namespace Brarorix.JobTests.Round
             button.OnPointerDown(press);
             button.OnPointerUp(press);
             Assert.That(hits, Is.EqualTo(4));
-            Assert.That(Round<IInventoryManager>().GetCurrentWeaponConfig().CartrigeAmmo, Is.EqualTo(7));
+            Assert.That(Scene<IInventoryManager>().GetCurrentWeaponConfig().CartrigeAmmo, Is.EqualTo(7));
             Object.DestroyImmediate(wall.gameObject);
 
             for (var i = 0; i < 7; i++)
             {
-                Round<IInventoryManager>().DecreaseAmmo();
+                Scene<IInventoryManager>().DecreaseAmmo();
             }
 
             yield return new WaitForSeconds(0.5f);
@@ -237,10 +232,10 @@ namespace Brarorix.JobTests.Round
         public IEnumerator R10_the_camera_follows_the_player_on_its_route_switches_modes_orbits_on_input_and_stays_before_a_wall()
         {
             yield return LoadRound();
-            var camera = Round<ICameraManager>().GetMainCamera().transform;
+            var camera = Scene<ICameraManager>().GetMainCamera().transform;
             var model = PlayerModel().transform;
             yield return new WaitForSeconds(1f);
-            Round<IPlayerManager>().MoveOnRoute(new[] {Add<Transform>(), Add<Transform>()});
+            Scene<IPlayerManager>().MoveOnRoute(new[] {Add<Transform>(), Add<Transform>()});
             var route = Object.FindObjectsOfType<Transform>().Where(t => t.name == "Transform").ToArray();
             route[0].position = new Vector3(0f, 0f, 6f);
             route[1].position = new Vector3(6f, 0f, 6f);
@@ -255,7 +250,7 @@ namespace Brarorix.JobTests.Round
             Assert.That(model.position, Is.EqualTo(route[1].position));
             Assert.That(Vector3.Distance(camera.position, model.position + new Vector3(0f, 2f, -5f)), Is.LessThan(0.01f));
 
-            var cameraManager = Round<ICameraManager>();
+            var cameraManager = Scene<ICameraManager>();
             cameraManager.SetMode(CameraBehaviourNames.HardFollowName);
             yield return null;
             Assert.That(Vector3.Distance(camera.position, model.position + new Vector3(0.5f, 1.8f, -3f)), Is.LessThan(1e-4f));
@@ -268,7 +263,7 @@ namespace Brarorix.JobTests.Round
             Object.DestroyImmediate(wall.gameObject);
 
             cameraManager.SetMode(CameraBehaviourNames.ControllableOrbitCameraName);
-            var input = Round<IInputManager>();
+            var input = Scene<IInputManager>();
             input.SetSensivity(1f);
             yield return null;
             var before = camera.position - model.position - Vector3.up * 1.5f;
@@ -285,7 +280,7 @@ namespace Brarorix.JobTests.Round
         public IEnumerator R1_the_touch_pad_and_the_joystick_reach_their_subscribers_scaled_by_the_sensitivity_kept_after_a_restart()
         {
             yield return LoadRound();
-            var input = Round<IInputManager>();
+            var input = Scene<IInputManager>();
             input.SetSensivity(0.5f);
             float look = 0f, move = 0f;
             input.SubscribeToInputEvent(InputType.Horizontal, value => look = value);
@@ -306,14 +301,14 @@ namespace Brarorix.JobTests.Round
             Assert.That(move, Is.EqualTo(0.5f).Within(1e-5f));
             stick.OnPointerUp(new PointerEventData());
 
-            Round<StandaloneInputsManager>().ChangeUseStandaloneInputsStatus(true);
+            Scene<StandaloneInputsManager>().ChangeUseStandaloneInputsStatus(true);
             pad.OnDrag(drag);
             drag.position = new Vector2(100f, 100f);
             yield return null;
             Assert.That(look, Is.EqualTo(0f));
 
             yield return LoadRound();
-            Assert.That(Round<IInputManager>().GetSensivity(), Is.EqualTo(0.5f));
+            Assert.That(Scene<IInputManager>().GetSensivity(), Is.EqualTo(0.5f));
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Brarorix.JobTests.Round
             }
 
             yield return WaitForScene("Menu");
-            var win = (WinView) SceneContext.Instance.GetBean<IWinView>();
+            var win = (WinView) Scene<IWinView>();
             Assert.That(win.gameObject.activeSelf, Is.True);
             Assert.That(new[] {win.KillCountText.text, win.CollectedMoneyText.text, win.MissionPointsText.text}, Is.EqualTo(new[] {"3", "5", "100"}));
             Assert.That(Global<IGoodsManager>().Money, Is.EqualTo(money + int.Parse(win.TotalText.text)));
@@ -59,7 +59,7 @@ namespace Brarorix.JobTests.Round
             }
 
             yield return null;
-            var lose = (LoseView) SceneContext.Instance.GetBean<ILoseView>();
+            var lose = (LoseView) Scene<ILoseView>();
             Assert.That(lose.gameObject.activeSelf && lose.KillCountText.text == "0", Is.True);
         }
 
@@ -98,10 +98,10 @@ namespace Brarorix.JobTests.Round
         {
             yield return LoadMenu();
             yield return StartMission();
-            var gameView = (GameView) SceneContext.Instance.GetBean<IGameView>();
+            var gameView = (GameView) Scene<IGameView>();
             Global<ISoundManager>().Play("Music/MenuMusic", 1f);
             gameView.PauseClick();
-            var pause = (PauseView) SceneContext.Instance.GetBean<IPauseView>();
+            var pause = (PauseView) Scene<IPauseView>();
             Assert.That(Texts(pause.gameObject), Has.Member("missionDescriptionText: Learn to move, aim and shoot."));
             Assert.That(gameView.gameObject.activeSelf || Time.timeScale != 0 || Object.FindObjectsOfType<AudioSource>().Any(source => source.isPlaying), Is.False);
 
@@ -143,7 +143,7 @@ namespace Brarorix.JobTests.Round
 
         private static IEnumerator StartMission(bool previous = false)
         {
-            var missions = (MissionsView) SceneContext.Instance.GetBean<IMissionsView>();
+            var missions = (MissionsView) Scene<IMissionsView>();
             missions.Open();
             if (previous)
             {
@@ -153,7 +153,7 @@ namespace Brarorix.JobTests.Round
             missions.PlayClick();
             yield return WaitForScene("LocationSceneAlpha");
             // The location's path map loads on a worker thread; the scenario starts once it is there.
-            for (int frame = 0; frame < 300 && !SceneContext.Instance.GetBean<IGameView>().GetGameObject().activeSelf; frame++)
+            for (int frame = 0; frame < 300 && !Scene<IGameView>().GetGameObject().activeSelf; frame++)
             {
                 yield return null;
             }

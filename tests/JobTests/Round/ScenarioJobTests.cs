@@ -37,7 +37,7 @@ namespace Brarorix.JobTests.Round
             JsonUtility.FromJsonOverwrite("{\"count\":1,\"timeout\":0.5}", Add<WaitKillTask>(scenario.transform));
             mapReady();
 
-            var gameView = SceneContext.Instance.GetBean<IGameView>().GetGameObject();
+            var gameView = Scene<IGameView>().GetGameObject();
             var message = gameView.GetComponentsInChildren<Text>(true).First(text => text.name == "messageText");
             Assert.That(gameView.activeSelf, Is.True);
             Assert.That(message.text, Is.EqualTo("Kill all the enemies"));
@@ -70,7 +70,7 @@ namespace Brarorix.JobTests.Round
             mapReady();
             yield return new WaitForSeconds(0.6f);
             Assert.That(Global<IInfoStashManager>().GetRoundStatus(), Is.EqualTo(RoundStatus.Lose));
-            Assert.That(SceneContext.Instance.GetBean<IGameView>().GetGameObject().activeSelf, Is.False);
+            Assert.That(Scene<IGameView>().GetGameObject().activeSelf, Is.False);
 
             // The scenario's end would win, but the round is over.
             for (int i = 0; i < 3; i++)
@@ -85,7 +85,7 @@ namespace Brarorix.JobTests.Round
 
         private static ScenarioManager Scenario()
         {
-            return (ScenarioManager) SceneContext.Instance.GetBean<IScenarioManager>();
+            return (ScenarioManager) Scene<IScenarioManager>();
         }
 
         /// <summary>

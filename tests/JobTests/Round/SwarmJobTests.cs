@@ -50,11 +50,6 @@ namespace Brarorix.JobTests.Round
             ground.transform.position = new Vector3(0f, -0.5f, 0f);
         }
 
-        private static T Round<T>()
-        {
-            return SceneContext.Instance.GetBean<T>();
-        }
-
         [UnityTest]
         public IEnumerator R5_a_wave_walks_the_path_map_around_a_wall_to_the_target_hits_the_player_and_each_death_counts_once()
         {
@@ -65,7 +60,7 @@ namespace Brarorix.JobTests.Round
             wall.transform.position = new Vector3(0f, 1.5f, 0f);
             var target = new Vector3(0f, 0f, 10f);
             scenario.GetEnemyTargetPosition().Returns(target);
-            var path = Round<IPathManager>();
+            var path = Scene<IPathManager>();
             path.SaveMapWithName("R5Map", path.GenerateMap(new Vector3(-20f, 0f, -20f), 40, 40, 1f));
             var rebuilt = false;
             path.LoadMapAsync("R5Map", () => path.RebuildMapAsync(target, () => rebuilt = true));
@@ -75,7 +70,7 @@ namespace Brarorix.JobTests.Round
             }
 
             File.Delete(Path.Combine(Application.dataPath, "Resources", "R5Map.json"));
-            var swarm = Round<ISwarmManager>();
+            var swarm = Scene<ISwarmManager>();
             swarm.SpawnEnemy("BaseEnemy", new Vector3(0f, 0f, -10f), Quaternion.identity, 5);
             var enemies = Object.FindObjectsOfType<BonesHelper>();
             Assert.That(enemies.Length, Is.EqualTo(5));
@@ -111,7 +106,7 @@ namespace Brarorix.JobTests.Round
         public IEnumerator The_path_map_answers_with_its_old_directions_until_an_async_rebuild_is_done()
         {
             yield return LoadRound();
-            var path = Round<IPathManager>();
+            var path = Scene<IPathManager>();
             path.LoadMap("LocationSceneAlpha");
             path.RebuildMapForTarget(new Vector3(20f, 0f, 0f));
             var rebuilt = false;
@@ -133,7 +128,7 @@ namespace Brarorix.JobTests.Round
             yield return LoadRound();
             var target = new Vector3(0f, 0f, 10f);
             scenario.GetEnemyTargetPosition().Returns(target);
-            var swarm = Round<ISwarmManager>();
+            var swarm = Scene<ISwarmManager>();
             swarm.AddDynamicObstacle(Vector3.zero, 2f);
             swarm.SpawnEnemy("BaseEnemy", new Vector3(0f, 0f, -10f), Quaternion.identity, 3);
             var enemies = Object.FindObjectsOfType<BonesHelper>();
@@ -151,7 +146,7 @@ namespace Brarorix.JobTests.Round
         {
             yield return LoadRound();
             scenario.GetEnemyTargetPosition().Returns(new Vector3(0f, 0f, 1f));
-            var swarm = Round<ISwarmManager>();
+            var swarm = Scene<ISwarmManager>();
             swarm.SpawnEnemy("BaseEnemy", new Vector3(0f, 0f, -2f), Quaternion.identity, 1);
             var hittable = Object.FindObjectsOfType<SwarmHittable>().First();
             for (var time = 0f; time < 3f; time += Time.deltaTime)
@@ -174,7 +169,7 @@ namespace Brarorix.JobTests.Round
             yield return LoadRound();
             Area(new Vector3(3f, 0f, -4f), new Vector3(7f, 0f, 0f), new Vector3(3f, 0f, 4f));
             var far = Area(new Vector3(500f, 0f, 0f), new Vector3(500f, 0f, 10f));
-            var pedestrians = Round<IPedestrianManager>();
+            var pedestrians = Scene<IPedestrianManager>();
             pedestrians.Init();
             PedestrianHittable body = null;
             for (var frame = 0; frame < 1500 && body == null; frame++)
@@ -218,9 +213,9 @@ namespace Brarorix.JobTests.Round
             barrel.ExplosionRadius = 4f;
             barrel.ExplosionDamage = 60f;
             Add<LocationContent>().EnvironmentObjects = new BaseEnvironmentObject[] {crate, barrel};
-            var environment = Round<IEnvironmentManager>();
+            var environment = Scene<IEnvironmentManager>();
             environment.InitEnvironmentObjects();
-            var swarm = Round<ISwarmManager>();
+            var swarm = Scene<ISwarmManager>();
             swarm.SpawnEnemy("BaseEnemy", new Vector3(6f, 0f, 0f), Quaternion.identity, 1);
             swarm.SpawnEnemy("BaseEnemy", new Vector3(-15f, 0f, 0f), Quaternion.identity, 1);
 
@@ -244,7 +239,7 @@ namespace Brarorix.JobTests.Round
             bool reached = false, finished = false;
             events.When(e => e.BossReachedFinalRoutePoint()).Do(call => reached = true);
             events.When(e => e.BossFinishActions()).Do(call => finished = true);
-            var bosses = Round<IBossManager>();
+            var bosses = Scene<IBossManager>();
             bosses.SpawnBoss((BaseBoss) SceneComposition.Prefab("SimpleBoss", typeof(BaseBoss)), Vector3.zero, Quaternion.identity);
             var point = new GameObject("RoutePoint").transform;
             point.position = new Vector3(0f, 0f, 8f);
