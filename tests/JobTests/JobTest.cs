@@ -51,16 +51,24 @@ namespace Brarorix.JobTests
         }
 
         /// <summary>
-        /// Runs frames until the scene is loaded and its beans resolved, for at most a few seconds of game time.
+        /// Runs frames until the scene is loaded and its beans resolved, for at most the given frames (a few seconds
+        /// of game time unless told).
         /// </summary>
-        protected static IEnumerator WaitForScene(string sceneName)
+        protected static IEnumerator WaitForScene(string sceneName, int frames = 300)
         {
-            for (int frame = 0; frame < 300 && !SceneManager.GetSceneByName(sceneName).isLoaded; frame++)
+            yield return Frames(frames, () => SceneManager.GetSceneByName(sceneName).isLoaded);
+            yield return null;
+        }
+
+        /// <summary>
+        /// Runs count frames, or fewer once until holds.
+        /// </summary>
+        protected static IEnumerator Frames(int count, System.Func<bool> until = null)
+        {
+            for (int frame = 0; frame < count && (until == null || !until()); frame++)
             {
                 yield return null;
             }
-
-            yield return null;
         }
 
         protected static T Global<T>()

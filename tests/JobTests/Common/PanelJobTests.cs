@@ -25,10 +25,7 @@ namespace Brarorix.JobTests.Common
             Assert.That(panels.IsHaveOpenedPopup(), Is.True);
             Global<IPreferenceManager>().SaveValue("TutorialPassed", true);
             ((PrivacyPolicyView) Global<IPrivacyPolicyView>()).AcceptClick();
-            for (int frame = 0; frame < 30 && SceneContext.Instance == null; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(30, () => SceneContext.Instance != null);
 
             var context = SceneContext.Instance;
             Assert.That(panels.IsHaveOpenedPopup(), Is.False);

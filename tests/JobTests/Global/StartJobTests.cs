@@ -76,17 +76,11 @@ namespace Brarorix.JobTests.Global
 
             loadSceneManager.LoadSceneAsync("Menu");
             Assert.That(Global<ILoadingView>().GetGameObject().activeSelf, Is.True);
-            for (int frame = 0; frame < 10 && events.Count < 2; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(10, () => events.Count >= 2);
 
             Assert.That(events, Is.EqualTo(new[] {"unload InitScene", "load Menu"}));
             var loadingView = Global<ILoadingView>().GetGameObject();
-            for (int frame = 0; frame < 30 && loadingView.activeSelf; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(30, () => !loadingView.activeSelf);
 
             Assert.That(loadingView.activeSelf, Is.False);
         }

@@ -77,10 +77,7 @@ namespace Brarorix.JobTests.Global
                 yield return null;
             }
 
-            for (int frame = 0; frame < 10 && ran < 400000; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(10, () => ran >= 400000);
 
             Assert.That(ran, Is.EqualTo(400000));
         }

@@ -43,10 +43,7 @@ namespace Brarorix.JobTests.Global
 
             Global<PrivacyPolicyView>().AcceptClick();
             var tutorialView = Global<ITutorialView>().GetGameObject();
-            for (int frame = 0; frame < 60 && !tutorialView.activeSelf; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(60, () => tutorialView.activeSelf);
 
             Assert.That(SceneManager.GetSceneByName("RoundMainT1_Tutorial").isLoaded && SceneManager.GetSceneByName("LocationSceneAlpha").isLoaded, Is.True);
             Assert.That(Global<IPreferenceManager>().LoadValue("TutorialPassed", false), Is.True);

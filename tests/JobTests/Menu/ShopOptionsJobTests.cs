@@ -169,10 +169,7 @@ namespace Brarorix.JobTests.Menu
             stash.SetRewardForRound(new MissionReward(0, 0, 0, 0, 0, 0, 0, 0));
             yield return Load("Menu");
             // The limited offer opens the frame after the load and its timer ticks every half second.
-            for (int frame = 0; frame < 40; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(40);
         }
     }
 }

@@ -53,12 +53,7 @@ namespace Brarorix.JobTests.Round
             win.ContinueClick();
             // The tutorial's round again: the next one needs more power than the pistol has.
             yield return StartMission(true);
-            for (int frame = 0; frame < 1800 && !SceneManager.GetSceneByName("Menu").isLoaded; frame++)
-            {
-                yield return null;
-            }
-
-            yield return null;
+            yield return WaitForScene("Menu", 1800);
             var lose = (LoseView) Scene<ILoseView>();
             Assert.That(lose.gameObject.activeSelf && lose.KillCountText.text == "0", Is.True);
         }
@@ -153,18 +148,7 @@ namespace Brarorix.JobTests.Round
             missions.PlayClick();
             yield return WaitForScene("LocationSceneAlpha");
             // The location's path map loads on a worker thread; the scenario starts once it is there.
-            for (int frame = 0; frame < 300 && !Scene<IGameView>().GetGameObject().activeSelf; frame++)
-            {
-                yield return null;
-            }
-        }
-
-        private static IEnumerator Frames(int count)
-        {
-            for (int frame = 0; frame < count; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(300, () => Scene<IGameView>().GetGameObject().activeSelf);
         }
     }
 }

@@ -104,10 +104,7 @@ namespace Brarorix.JobTests.Round
             yield return LoadComposed("InitScene");
             yield return Load("RoundMainT1_1");
             yield return Load("LocationSceneAlpha", LoadSceneMode.Additive);
-            for (int frame = 0; frame < 30 && mapReady == null; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(30, () => mapReady != null);
         }
     }
 }

@@ -244,17 +244,11 @@ namespace Brarorix.JobTests.Round
             var point = new GameObject("RoutePoint").transform;
             point.position = new Vector3(0f, 0f, 8f);
             bosses.MoveOnRoute(new[] {point});
-            for (var frame = 0; frame < 600 && !reached; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(600, () => reached);
 
             Assert.That(Vector3.Distance(bosses.GetBossPosition(), point.position), Is.LessThan(1f));
             bosses.StartActionByID((int) SimpleBossActionTypes.MeleeAttak, 2);
-            for (var frame = 0; frame < 600 && !finished; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(600, () => finished);
 
             player.Received(2).HitPlayer(Arg.Is<float>(damage => damage >= 10f && damage <= 20f), Arg.Any<Vector3>());
             var hittable = Object.FindObjectsOfType<BossHittable>().Single();
