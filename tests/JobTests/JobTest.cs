@@ -71,6 +71,18 @@ namespace Brarorix.JobTests
             }
         }
 
+        /// <summary>
+        /// Frames until the condition holds, for at most the given seconds of real time: what answers from a
+        /// background thread or a server answers in real time.
+        /// </summary>
+        protected static IEnumerator Until(System.Func<bool> condition, float seconds)
+        {
+            for (var deadline = Time.realtimeSinceStartup + seconds; !condition() && Time.realtimeSinceStartup < deadline;)
+            {
+                yield return null;
+            }
+        }
+
         protected static T Global<T>()
         {
             return GlobalContext.Instance.GetBean<T>();

@@ -8,7 +8,6 @@ using Brarorix.Injectro.Core;
 using NSubstitute;
 using NUnit.Framework;
 using Services;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.TestTools;
 
@@ -35,10 +34,7 @@ namespace Brarorix.JobTests.Global
             result = null;
             Global<IIAPManager>().Buy(id, e => result = e);
             // The store answers from a background thread, in real time.
-            for (var deadline = Time.realtimeSinceStartup + 5f; result == null && Time.realtimeSinceStartup < deadline;)
-            {
-                yield return null;
-            }
+            yield return Until(() => result != null, 5f);
         }
 
         [UnityTest]

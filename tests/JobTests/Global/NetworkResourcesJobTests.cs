@@ -32,7 +32,7 @@ namespace Brarorix.JobTests.Global
                 var loadSceneManager = Global<ILoadSceneManager>();
                 Assert.That(loadSceneManager.SceneIsReady("TestScene2", out float progress), Is.False);
                 Assert.That(progress, Is.EqualTo(0f));
-                yield return Until(() => loadSceneManager.SceneIsReady("TestScene2", out progress));
+                yield return Until(() => loadSceneManager.SceneIsReady("TestScene2", out progress), 10f);
                 Assert.That(progress, Is.EqualTo(1f));
             }
 
@@ -68,21 +68,10 @@ namespace Brarorix.JobTests.Global
                     }
 
                     return error != null;
-                });
+                }, 10f);
 
                 Assert.That(error?.DownloadErrorMessage, Does.Contain("404"));
                 Assert.That(resources.GetContentBundleDownloadedStatus("Test", false), Is.False);
-            }
-        }
-
-        /// <summary>
-        /// Frames until the condition holds; the server answers in real time.
-        /// </summary>
-        private static IEnumerator Until(Func<bool> condition)
-        {
-            for (var deadline = Time.realtimeSinceStartup + 10f; !condition() && Time.realtimeSinceStartup < deadline;)
-            {
-                yield return null;
             }
         }
 

@@ -8,7 +8,6 @@ using Brarorix.Concept.Global.LoadScene;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.RemoteConfig;
 using NUnit.Framework;
-using UnityEngine;
 using UnityEngine.TestTools;
 
 namespace Brarorix.JobTests.Global
@@ -48,10 +47,7 @@ namespace Brarorix.JobTests.Global
                 var arrived = false;
                 remoteConfig.AddListener(new OnLoadRemoteConfigEvent(), loaded => arrived = true, EventContextType.Global);
                 // The service answers from a background thread, in real time.
-                for (var deadline = Time.realtimeSinceStartup + 5f; !arrived && Time.realtimeSinceStartup < deadline;)
-                {
-                    yield return null;
-                }
+                yield return Until(() => arrived, 5f);
 
                 Assert.That(arrived, Is.True);
                 Assert.That(remoteConfig.GetDoubleValue(RemoteConfigParameterName.MobHealth), Is.EqualTo(2.5d));

@@ -56,10 +56,7 @@ namespace Brarorix.JobTests.Menu
             shop.GetComponentInChildren<IAPItem>().OnPointerClick(null);
             var popup = (YesOrNoPopupView) Scene<IYesOrNoPopupView>();
             // The store answers from a background thread, in real time.
-            for (var deadline = Time.realtimeSinceStartup + 5f; !popup.gameObject.activeSelf && Time.realtimeSinceStartup < deadline;)
-            {
-                yield return null;
-            }
+            yield return Until(() => popup.gameObject.activeSelf, 5f);
 
             Assert.That(popup.HeaderText.text, Is.EqualTo("Purchase failed"));
             Assert.That(new[] {goods.Money, goods.Crystalls}, Is.EqualTo(new[] {money, crystalls}));
