@@ -1,8 +1,10 @@
 using System.Collections;
 using Brarorix.Concept.Global.Preference;
+using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Example;
 using Brarorix.Injectro.Core;
+using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -81,6 +83,16 @@ namespace Brarorix.JobTests
             {
                 yield return null;
             }
+        }
+
+        /// <summary>
+        /// The game's clock, mocked to tell the time now gives.
+        /// </summary>
+        protected static void MockTime(System.Func<System.DateTime> now)
+        {
+            var time = Substitute.For<ITimeManager>();
+            time.GetCurrentDateTime().Returns(_ => now());
+            Mocks.Add(time);
         }
 
         protected static T Global<T>()

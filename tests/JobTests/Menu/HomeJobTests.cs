@@ -6,7 +6,6 @@ using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Items;
 using Brarorix.Concept.Global.Preference;
-using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Menu.Crate;
 using Brarorix.Concept.Menu.DailyReward;
@@ -18,8 +17,6 @@ using Brarorix.Concept.Menu.Reward;
 using Brarorix.Concept.Menu.Toolbar;
 using Brarorix.Concept.Menu.YesOrNoDialog;
 using Brarorix.Concept.Round.UIPanel;
-using Brarorix.Injectro.Core;
-using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
@@ -62,9 +59,7 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M2_energy_is_spent_comes_back_every_five_minutes_across_a_restart_and_is_refilled()
         {
             var now = DateTime.Now;
-            var clock = Substitute.For<ITimeManager>();
-            clock.GetCurrentDateTime().Returns(_ => now);
-            Mocks.Add(clock);
+            MockTime(() => now);
             yield return LoadMenu();
             Scene<IEnergyManager>().ChangeEnergy(-5);
             now = now.AddMinutes(12);
@@ -75,7 +70,7 @@ namespace Brarorix.JobTests.Menu
             Assert.That(view.TimerText.text, Is.EqualTo("03:00"));
 
             DestroyEverything();
-            Mocks.Add(clock);
+            MockTime(() => now);
             now = now.AddMinutes(3);
             yield return LoadMenu();
             var energy = Scene<IEnergyManager>();
@@ -90,9 +85,7 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator Energy_counts_no_refill_while_full_nor_back_when_the_clock_is_set_back()
         {
             var now = DateTime.Now;
-            var clock = Substitute.For<ITimeManager>();
-            clock.GetCurrentDateTime().Returns(_ => now);
-            Mocks.Add(clock);
+            MockTime(() => now);
             yield return LoadMenu();
             var energy = Scene<IEnergyManager>();
             now = now.AddHours(1);

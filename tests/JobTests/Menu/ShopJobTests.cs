@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.Goods;
-using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Equip;
@@ -16,8 +15,6 @@ using Brarorix.Concept.Menu.Reward;
 using Brarorix.Concept.Menu.Upgrade;
 using Brarorix.Concept.Menu.YesOrNoDialog;
 using Brarorix.Concept.Round.UIPanel;
-using Brarorix.Injectro.Core;
-using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
@@ -187,13 +184,6 @@ namespace Brarorix.JobTests.Menu
             MockTime(() => now);
             yield return LoadMenu();
             Assert.That(Global<IGoodsManager>().GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {5, 0, 0, 1, 0, 0}));
-        }
-
-        private static void MockTime(Func<DateTime> now)
-        {
-            var time = Substitute.For<ITimeManager>();
-            time.GetCurrentDateTime().Returns(_ => now());
-            Mocks.Add(time);
         }
 
         private static Dictionary<string, string> Texts(Component view)

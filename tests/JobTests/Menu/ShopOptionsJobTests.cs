@@ -7,7 +7,6 @@ using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.IAPManager;
 using Brarorix.Concept.Global.InfoStash;
 using Brarorix.Concept.Global.Sound;
-using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Menu.Home;
 using Brarorix.Concept.Menu.IAP;
 using Brarorix.Concept.Menu.LimitedOffer;
@@ -83,13 +82,11 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M10_a_reward_ad_runs_once_its_pause_is_over_and_gives_its_rewards_only_on_success()
         {
             var now = DateTime.Now;
-            var clock = Substitute.For<ITimeManager>();
-            clock.GetCurrentDateTime().Returns(_ => now);
             var ads = Substitute.For<IAdsManager>();
             ads.IsRewardReady().Returns(true);
             Action<AdsResult> answer = null;
             ads.RunRewardAds(Arg.Do<Action<AdsResult>>(a => answer = a));
-            Mocks.Add(clock);
+            MockTime(() => now);
             Mocks.Add(ads);
             yield return LoadMenu();
             ((ToolbarView) Scene<IToolbarView>()).FreeGemsClick();
