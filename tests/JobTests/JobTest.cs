@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Menu.PrivacyPolicy;
@@ -8,6 +9,7 @@ using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Brarorix.JobTests
 {
@@ -93,6 +95,14 @@ namespace Brarorix.JobTests
             var time = Substitute.For<ITimeManager>();
             time.GetCurrentDateTime().Returns(_ => now());
             Mocks.Add(time);
+        }
+
+        /// <summary>
+        /// The text of a view's child text of that name, shown or not.
+        /// </summary>
+        protected static string Text(Component view, string name)
+        {
+            return view.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
         }
 
         protected static T Global<T>()

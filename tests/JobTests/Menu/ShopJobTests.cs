@@ -18,7 +18,6 @@ using Brarorix.Concept.Round.UIPanel;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
-using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Menu
 {
@@ -142,13 +141,13 @@ namespace Brarorix.JobTests.Menu
             var manager = Scene<IGunShopManager>();
             var weapon = Global<IWeaponManager>().GetWeapon(manager.GetWeaponOnSale(), new int[0]);
             var price = (int) weapon.GemPrice - (int) weapon.GemPrice * manager.GetSaleValue() / 100;
-            Assert.That(Texts(featured)["newPriceText"], Is.EqualTo(price.ToString()));
+            Assert.That(Text(featured, "newPriceText"), Is.EqualTo(price.ToString()));
             now = now.AddHours(14);
             featured.BuyGunWithDiscount();
             ((YesOrNoPopupView) Scene<IYesOrNoPopupView>()).YesClick();
             Assert.That(goods.Crystalls, Is.EqualTo(100 - price));
             Assert.That(goods.GetBoughtWeapons().Select(bought => bought.ID), Does.Contain(weapon.ID));
-            Assert.That(Texts(featured)["discountText"], Is.Empty);
+            Assert.That(Text(featured, "discountText"), Is.Empty);
         }
 
         [UnityTest]
@@ -184,11 +183,6 @@ namespace Brarorix.JobTests.Menu
             MockTime(() => now);
             yield return LoadMenu();
             Assert.That(Global<IGoodsManager>().GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {5, 0, 0, 1, 0, 0}));
-        }
-
-        private static Dictionary<string, string> Texts(Component view)
-        {
-            return view.GetComponentsInChildren<Text>(true).ToDictionary(text => text.name, text => text.text);
         }
 
         private IEnumerator LoadStartingMenu()

@@ -22,7 +22,6 @@ using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
-using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Menu
 {
@@ -137,11 +136,6 @@ namespace Brarorix.JobTests.Menu
         private static IEnumerable<string> Offers(IAPView shop)
         {
             return shop.GetComponentsInChildren<IAPItem>().Select(i => i.curId);
-        }
-
-        private static string Text(Component view, string name)
-        {
-            return view.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
         }
 
         private static string MissionTask()
