@@ -147,10 +147,17 @@ namespace Brarorix.JobTests.Round
             Assert.That(player.GetCurrentPlayerHP() + " " + goods.HealthPacks, Is.EqualTo("30 1"));
             input.RaiseLogicalInputEvent(InputType.UseConsumableSlotTwo, true);
             Assert.That(pistol.CarriedAmmo + " " + goods.AmmoBags, Is.EqualTo("148 0"));
+        }
 
-            // No grenade in stock: the slot does nothing and starts no cooldown.
-            yield return LoadRound(g => g.ChangeEquipedConsumable(GoodsType.Grenades, 0));
-            inventory = Scene<IInventoryManager>();
+        [UnityTest]
+        public IEnumerator A_grenade_slot_does_nothing_without_stock_and_a_thrown_grenade_hits_what_lies_in_its_range()
+        {
+            yield return LoadRound(g =>
+            {
+                g.Grenades = 0;
+                g.ChangeEquipedConsumable(GoodsType.Grenades, 0);
+            });
+            var inventory = Scene<IInventoryManager>();
             var enemy = Add<SwarmHittable>();
             enemy.gameObject.AddComponent<SphereCollider>();
             enemy.transform.position = new Vector3(0f, 0f, 10f);
@@ -164,10 +171,14 @@ namespace Brarorix.JobTests.Round
             yield return new WaitForSeconds(1.5f);
             swarm.Received(1).TransmitHit(enemy, 300f, Arg.Any<Vector3>());
             Assert.That(grenade.gameObject.activeSelf, Is.False);
+        }
 
-            // Quad damage and adrenalin, which have no item settings to be equipped with.
+        [UnityTest]
+        public IEnumerator Quad_damage_and_adrenalin_wear_off_after_their_time()
+        {
+            yield return LoadRound();
             var shoot = Scene<IShootManager>();
-            var inventoryManager = (InventoryManager) inventory;
+            var inventoryManager = (InventoryManager) Scene<IInventoryManager>();
             inventoryManager.UseBonus(GoodsType.QuadDamage);
             Assert.That(shoot.GetDamageMultiplier(), Is.EqualTo(4f));
             inventoryManager.UseBonus(GoodsType.Adrenalin);
