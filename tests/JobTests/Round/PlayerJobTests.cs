@@ -29,7 +29,6 @@ namespace Brarorix.JobTests.Round
     /// </summary>
     public class PlayerJobTests : JobTest
     {
-        private IScenarioManager scenario;
         private IGameplayEvents events;
         private ISwarmManager swarm;
         private Transform start;
@@ -46,7 +45,7 @@ namespace Brarorix.JobTests.Round
                 start = new GameObject("Start").transform;
                 start.position = new Vector3(0f, 0f, -1f);
                 Object.DontDestroyOnLoad(start.gameObject);
-                scenario = Substitute.For<IScenarioManager>();
+                var scenario = Substitute.For<IScenarioManager>();
                 events = Substitute.For<IGameplayEvents>();
                 swarm = Substitute.For<ISwarmManager>();
                 scenario.GetEventsProcessor().Returns(events);
