@@ -1,4 +1,5 @@
 using Brarorix.Concept.Common.BaseUIClasses;
+using Brarorix.Concept.Global;
 using Brarorix.Injectro.Core;
 using UnityEngine.UI;
 
@@ -6,15 +7,19 @@ namespace Brarorix.Concept.Menu.Energy
 {
     /// <summary>
     /// Pop-up that shows the energy against its maximum and, while it is not full, the time until
-    /// the next energy comes back; both are redrawn every frame while it is open.
+    /// the next energy comes back; both are redrawn every half second while it is open.
     /// </summary>
     public class EnergyView : BaseView, IEnergyView
     {
+        private const float RepaintPeriod = .5f;
+
         public Text EnergyText;
         public Text TimerText;
 
         [Inject]
         private IEnergyManager energyManager;
+
+        private SlowUpdateProc repaintUpdate;
 
         public override IUIController GetCurrrentController()
         {
@@ -37,9 +42,14 @@ namespace Brarorix.Concept.Menu.Energy
             Close();
         }
 
+        private void Awake()
+        {
+            repaintUpdate = new SlowUpdateProc(Repaint, RepaintPeriod);
+        }
+
         private void Update()
         {
-            Repaint();
+            repaintUpdate.ProceedOnFixedUpdate();
         }
 
         private void Repaint()
