@@ -96,14 +96,10 @@ namespace Brarorix.Concept.Menu.GunShop
 
 		public void BuyGun(GoodsType currencyType, int price, int weaponId)
 		{
-			if (goodsManager.GetGoodsValue<int>(currencyType) < price)
+			if (Pay(currencyType, price))
 			{
-				yesOrNoPopupView.OpenNotEnoghCurrencyPopup(currencyType == GoodsType.Crystalls);
-				return;
+				goodsManager.AddBoughtWeapon(weaponId);
 			}
-
-			goodsManager.ChangeGoodsValue(currencyType, -price);
-			goodsManager.AddBoughtWeapon(weaponId);
 		}
 
 		/// <summary>
@@ -281,15 +277,28 @@ namespace Brarorix.Concept.Menu.GunShop
 
 			bool forGems = currencyType == GoodsType.Crystalls;
 			int price = forGems ? nextLevel.GemPrice : nextLevel.GoldPrice;
-			if (goodsManager.GetGoodsValue<int>(currencyType) < price)
+			if (!Pay(currencyType, price))
 			{
-				yesOrNoPopupView.OpenNotEnoghCurrencyPopup(forGems);
 				return;
 			}
 
-			goodsManager.ChangeGoodsValue(currencyType, -price);
 			gunShopManager.InstalUpgrade(selectedWeaponId, selectedUpgrade, forGems ? 0f : nextLevel.TimeToInstal);
 			RepaintUpgrades();
+		}
+
+		/// <summary>
+		/// Takes the price, or tells the player the currency is short and takes nothing.
+		/// </summary>
+		private bool Pay(GoodsType currencyType, int price)
+		{
+			if (goodsManager.GetGoodsValue<int>(currencyType) < price)
+			{
+				yesOrNoPopupView.OpenNotEnoghCurrencyPopup(currencyType == GoodsType.Crystalls);
+				return false;
+			}
+
+			goodsManager.ChangeGoodsValue(currencyType, -price);
+			return true;
 		}
 
 		private void RepaintUpgrades()
