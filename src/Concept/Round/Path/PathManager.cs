@@ -47,7 +47,6 @@ namespace Brarorix.Concept.Round.Path
         private DirectionsMap directionsMap;
         private DirectionField[] directionFields = new DirectionField[2];
         private int currentField;
-        private readonly List<int> aroundSectors = new List<int>();
 
         public int GetSector(Vector3 position)
         {
