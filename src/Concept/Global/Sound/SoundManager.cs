@@ -189,10 +189,15 @@ namespace Brarorix.Concept.Global.Sound
             playing.Source.transform.position = position;
             playing.Source.clip = sound.Clip;
             playing.Source.pitch = 1f;
-            playing.Source.volume = volume * (sound.IsMusic ? musicVolume : soundVolume);
+            playing.Source.volume = VolumeOf(playing);
             playing.Source.Play();
             playingSounds.Add(++lastSoundId, playing);
             return lastSoundId;
+        }
+
+        private float VolumeOf(PlayingSound sound)
+        {
+            return sound.Volume * (sound.IsMusic ? musicVolume : soundVolume);
         }
 
         private void ApplyVolumes()
@@ -201,7 +206,7 @@ namespace Brarorix.Concept.Global.Sound
             {
                 if (sound.Source != null)
                 {
-                    sound.Source.volume = sound.Volume * (sound.IsMusic ? musicVolume : soundVolume);
+                    sound.Source.volume = VolumeOf(sound);
                 }
             }
         }
