@@ -61,10 +61,9 @@ namespace Brarorix.Concept.Global.Tournament
                     mainPlayer.MoveDown(tournamentID, daysAway * MoveDownPlacesPerDay);
                     // Only whole days count, so the part of a day left over still counts next time.
                     lastPlayTimes[tournamentID] = lastPlayTimes[tournamentID].AddDays(daysAway);
+                    Save();
                 }
             }
-
-            Save();
         }
 
         public void TournamentMissionCompleted(MissionReward reward, int tournamentID)
