@@ -14,8 +14,7 @@ namespace Brarorix.Concept.Round.AvaliableArea
 
         public bool IsInArea(Vector3 position)
         {
-            int sector = pathManager.GetSector(position);
-            return sector != -1 && pathManager.IsSectorWalkable(sector);
+            return pathManager.IsSectorWalkable(pathManager.GetSector(position));
         }
     }
 }
