@@ -59,7 +59,6 @@ namespace Brarorix.Concept.Round.Scenario
         private Scene location;
         private BaseTask[] tasks;
         private int currentTask = -1;
-        private bool startingTask;
         private bool roundEnded;
 
         public void PostResolved()
@@ -129,37 +128,31 @@ namespace Brarorix.Concept.Round.Scenario
         }
 
         /// <summary>
-        /// Starts the tasks from the next one on until one has to wait; after the last one the
+        /// Starts the next task, whose finish starts the one after it; after the last one the
         /// scenario's end is an event of its own.
         /// </summary>
         private void StartNextTask()
         {
-            while (!roundEnded && ++currentTask < tasks.Length)
+            if (roundEnded)
             {
-                var task = tasks[currentTask];
-                eventsProcessor.AddListener(task);
-                startingTask = true;
-                task.StartTask(OnTaskFinished);
-                startingTask = false;
-                if (task.IsRunning)
-                {
-                    return;
-                }
+                return;
             }
 
-            if (!roundEnded && currentTask == tasks.Length)
+            if (++currentTask == tasks.Length)
             {
                 eventsProcessor.ScenarioEnd();
+                return;
             }
+
+            var task = tasks[currentTask];
+            eventsProcessor.AddListener(task);
+            task.StartTask(OnTaskFinished);
         }
 
         private void OnTaskFinished(BaseTask task)
         {
             eventsProcessor.RemoveListener(task);
-            if (!startingTask)
-            {
-                StartNextTask();
-            }
+            StartNextTask();
         }
 
         private void EndRound(bool win)
