@@ -28,11 +28,6 @@ namespace Brarorix.Concept.Round.Scenario.Tasks
 
         public override void PlayerReachedFinalRoutePoint()
         {
-            if (!IsRunning)
-            {
-                return;
-            }
-
             uiMarkManager.HideMark(markId);
             pathManager.RebuildMapAsync(playerManager.GetCurrentPlayerPosition());
             Finish();
