@@ -67,8 +67,7 @@ namespace Brarorix.Example
         /// </summary>
         private static void Tap(string name)
         {
-            var target = SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>())
-                .FirstOrDefault(c => c is IEventSystemHandler && (c.GetType().Name == name || c.gameObject.name == name))?.gameObject;
+            var target = Live(typeof(IEventSystemHandler), name)?.gameObject;
             if (target == null)
             {
                 Console.WriteLine("Nothing live to tap named " + name);
@@ -79,6 +78,15 @@ namespace Brarorix.Example
             target.GetComponents<IPointerDownHandler>().ToList().ForEach(handler => handler.OnPointerDown(pointer));
             target.GetComponents<IPointerUpHandler>().ToList().ForEach(handler => handler.OnPointerUp(pointer));
             target.GetComponents<IPointerClickHandler>().ToList().ForEach(handler => handler.OnPointerClick(pointer));
+        }
+
+        /// <summary>
+        /// The first live part of that type of the scenes, of that class or on an object of that name.
+        /// </summary>
+        private static Component Live(Type type, string name)
+        {
+            return SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>())
+                .FirstOrDefault(c => type.IsInstanceOfType(c) && (c.GetType().Name == name || c.gameObject.name == name));
         }
 
         /// <summary>
@@ -131,8 +139,7 @@ namespace Brarorix.Example
             if (typeof(UnityEngine.Object).IsAssignableFrom(type))
             {
                 // A live part of that class or name, as a shot would find it; else a prefab of the class.
-                var live = SceneComposition.Roots().SelectMany(r => r.GetComponentsInChildren<Component>())
-                    .FirstOrDefault(c => type.IsInstanceOfType(c) && (c.GetType().Name == arg || c.gameObject.name == arg));
+                var live = Live(type, arg);
                 return live != null ? live : SceneComposition.Prefab(arg, type);
             }
 
