@@ -7,7 +7,6 @@ using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.IAPManager;
 using Brarorix.Concept.Global.InfoStash;
 using Brarorix.Concept.Global.Sound;
-using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Menu.Home;
 using Brarorix.Concept.Menu.IAP;
 using Brarorix.Concept.Menu.LimitedOffer;
@@ -23,7 +22,6 @@ using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
-using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Menu
 {
@@ -56,10 +54,7 @@ namespace Brarorix.JobTests.Menu
             shop.GetComponentInChildren<IAPItem>().OnPointerClick(null);
             var popup = (YesOrNoPopupView) Scene<IYesOrNoPopupView>();
             // The store answers from a background thread, in real time.
-            for (var deadline = Time.realtimeSinceStartup + 5f; !popup.gameObject.activeSelf && Time.realtimeSinceStartup < deadline;)
-            {
-                yield return null;
-            }
+            yield return Until(() => popup.gameObject.activeSelf, 5f);
 
             Assert.That(popup.HeaderText.text, Is.EqualTo("Purchase failed"));
             Assert.That(new[] {goods.Money, goods.Crystalls}, Is.EqualTo(new[] {money, crystalls}));
@@ -86,13 +81,11 @@ namespace Brarorix.JobTests.Menu
         public IEnumerator M10_a_reward_ad_runs_once_its_pause_is_over_and_gives_its_rewards_only_on_success()
         {
             var now = DateTime.Now;
-            var clock = Substitute.For<ITimeManager>();
-            clock.GetCurrentDateTime().Returns(_ => now);
             var ads = Substitute.For<IAdsManager>();
             ads.IsRewardReady().Returns(true);
             Action<AdsResult> answer = null;
             ads.RunRewardAds(Arg.Do<Action<AdsResult>>(a => answer = a));
-            Mocks.Add(clock);
+            MockTime(() => now);
             Mocks.Add(ads);
             yield return LoadMenu();
             ((ToolbarView) Scene<IToolbarView>()).FreeGemsClick();
@@ -145,11 +138,6 @@ namespace Brarorix.JobTests.Menu
             return shop.GetComponentsInChildren<IAPItem>().Select(i => i.curId);
         }
 
-        private static string Text(Component view, string name)
-        {
-            return view.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
-        }
-
         private static string MissionTask()
         {
             var missions = (MissionsView) Scene<IMissionsView>();
@@ -169,10 +157,7 @@ namespace Brarorix.JobTests.Menu
             stash.SetRewardForRound(new MissionReward(0, 0, 0, 0, 0, 0, 0, 0));
             yield return Load("Menu");
             // The limited offer opens the frame after the load and its timer ticks every half second.
-            for (int frame = 0; frame < 40; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(40);
         }
     }
 }
