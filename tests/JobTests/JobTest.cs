@@ -1,11 +1,15 @@
 using System.Collections;
+using System.Linq;
 using Brarorix.Concept.Global.Preference;
+using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Example;
 using Brarorix.Injectro.Core;
+using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Brarorix.JobTests
 {
@@ -51,16 +55,54 @@ namespace Brarorix.JobTests
         }
 
         /// <summary>
-        /// Runs frames until the scene is loaded and its beans resolved, for at most a few seconds of game time.
+        /// Runs frames until the scene is loaded and its beans resolved, for at most the given frames (a few seconds
+        /// of game time unless told).
         /// </summary>
-        protected static IEnumerator WaitForScene(string sceneName)
+        protected static IEnumerator WaitForScene(string sceneName, int frames = 300)
         {
-            for (int frame = 0; frame < 300 && !SceneManager.GetSceneByName(sceneName).isLoaded; frame++)
+            yield return Frames(frames, () => SceneManager.GetSceneByName(sceneName).isLoaded);
+            yield return null;
+        }
+
+        /// <summary>
+        /// Runs count frames, or fewer once until holds.
+        /// </summary>
+        protected static IEnumerator Frames(int count, System.Func<bool> until = null)
+        {
+            for (int frame = 0; frame < count && (until == null || !until()); frame++)
             {
                 yield return null;
             }
+        }
 
-            yield return null;
+        /// <summary>
+        /// Frames until the condition holds, for at most the given seconds of real time: what answers from a
+        /// background thread or a server answers in real time.
+        /// </summary>
+        protected static IEnumerator Until(System.Func<bool> condition, float seconds)
+        {
+            for (var deadline = Time.realtimeSinceStartup + seconds; !condition() && Time.realtimeSinceStartup < deadline;)
+            {
+                yield return null;
+            }
+        }
+
+        /// <summary>
+        /// The game's clock, mocked to tell the time now gives.
+        /// </summary>
+        protected static void MockTime(System.Func<System.DateTime> now)
+        {
+            var time = Substitute.For<ITimeManager>();
+            time.GetCurrentDateTime().Returns(_ => now());
+            Mocks.Add(time);
+        }
+
+        /// <summary>
+        /// The text of a view's child text of that name, shown or not.
+        /// </summary>
+        protected static string Text(Component view, string name)
+        {
+            return view.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
         }
 
         protected static T Global<T>()

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.Goods;
-using Brarorix.Concept.Global.TimeManager;
 using Brarorix.Concept.Global.Weapons;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Equip;
@@ -16,12 +15,9 @@ using Brarorix.Concept.Menu.Reward;
 using Brarorix.Concept.Menu.Upgrade;
 using Brarorix.Concept.Menu.YesOrNoDialog;
 using Brarorix.Concept.Round.UIPanel;
-using Brarorix.Injectro.Core;
-using NSubstitute;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
-using UnityEngine.UI;
 
 namespace Brarorix.JobTests.Menu
 {
@@ -145,13 +141,13 @@ namespace Brarorix.JobTests.Menu
             var manager = Scene<IGunShopManager>();
             var weapon = Global<IWeaponManager>().GetWeapon(manager.GetWeaponOnSale(), new int[0]);
             var price = (int) weapon.GemPrice - (int) weapon.GemPrice * manager.GetSaleValue() / 100;
-            Assert.That(Texts(featured)["newPriceText"], Is.EqualTo(price.ToString()));
+            Assert.That(Text(featured, "newPriceText"), Is.EqualTo(price.ToString()));
             now = now.AddHours(14);
             featured.BuyGunWithDiscount();
             ((YesOrNoPopupView) Scene<IYesOrNoPopupView>()).YesClick();
             Assert.That(goods.Crystalls, Is.EqualTo(100 - price));
             Assert.That(goods.GetBoughtWeapons().Select(bought => bought.ID), Does.Contain(weapon.ID));
-            Assert.That(Texts(featured)["discountText"], Is.Empty);
+            Assert.That(Text(featured, "discountText"), Is.Empty);
         }
 
         [UnityTest]
@@ -187,18 +183,6 @@ namespace Brarorix.JobTests.Menu
             MockTime(() => now);
             yield return LoadMenu();
             Assert.That(Global<IGoodsManager>().GetWeaponUpgradesLevels(1), Is.EqualTo(new[] {5, 0, 0, 1, 0, 0}));
-        }
-
-        private static void MockTime(Func<DateTime> now)
-        {
-            var time = Substitute.For<ITimeManager>();
-            time.GetCurrentDateTime().Returns(_ => now());
-            Mocks.Add(time);
-        }
-
-        private static Dictionary<string, string> Texts(Component view)
-        {
-            return view.GetComponentsInChildren<Text>(true).ToDictionary(text => text.name, text => text.text);
         }
 
         private IEnumerator LoadStartingMenu()

@@ -45,7 +45,7 @@ namespace Brarorix.JobTests.Round
             }
 
             yield return WaitForScene("Menu");
-            var win = (WinView) SceneContext.Instance.GetBean<IWinView>();
+            var win = (WinView) Scene<IWinView>();
             Assert.That(win.gameObject.activeSelf, Is.True);
             Assert.That(new[] {win.KillCountText.text, win.CollectedMoneyText.text, win.MissionPointsText.text}, Is.EqualTo(new[] {"3", "5", "100"}));
             Assert.That(Global<IGoodsManager>().Money, Is.EqualTo(money + int.Parse(win.TotalText.text)));
@@ -53,13 +53,8 @@ namespace Brarorix.JobTests.Round
             win.ContinueClick();
             // The tutorial's round again: the next one needs more power than the pistol has.
             yield return StartMission(true);
-            for (int frame = 0; frame < 1800 && !SceneManager.GetSceneByName("Menu").isLoaded; frame++)
-            {
-                yield return null;
-            }
-
-            yield return null;
-            var lose = (LoseView) SceneContext.Instance.GetBean<ILoseView>();
+            yield return WaitForScene("Menu", 1800);
+            var lose = (LoseView) Scene<ILoseView>();
             Assert.That(lose.gameObject.activeSelf && lose.KillCountText.text == "0", Is.True);
         }
 
@@ -98,10 +93,10 @@ namespace Brarorix.JobTests.Round
         {
             yield return LoadMenu();
             yield return StartMission();
-            var gameView = (GameView) SceneContext.Instance.GetBean<IGameView>();
+            var gameView = (GameView) Scene<IGameView>();
             Global<ISoundManager>().Play("Music/MenuMusic", 1f);
             gameView.PauseClick();
-            var pause = (PauseView) SceneContext.Instance.GetBean<IPauseView>();
+            var pause = (PauseView) Scene<IPauseView>();
             Assert.That(Texts(pause.gameObject), Has.Member("missionDescriptionText: Learn to move, aim and shoot."));
             Assert.That(gameView.gameObject.activeSelf || Time.timeScale != 0 || Object.FindObjectsOfType<AudioSource>().Any(source => source.isPlaying), Is.False);
 
@@ -143,7 +138,7 @@ namespace Brarorix.JobTests.Round
 
         private static IEnumerator StartMission(bool previous = false)
         {
-            var missions = (MissionsView) SceneContext.Instance.GetBean<IMissionsView>();
+            var missions = (MissionsView) Scene<IMissionsView>();
             missions.Open();
             if (previous)
             {
@@ -153,18 +148,7 @@ namespace Brarorix.JobTests.Round
             missions.PlayClick();
             yield return WaitForScene("LocationSceneAlpha");
             // The location's path map loads on a worker thread; the scenario starts once it is there.
-            for (int frame = 0; frame < 300 && !SceneContext.Instance.GetBean<IGameView>().GetGameObject().activeSelf; frame++)
-            {
-                yield return null;
-            }
-        }
-
-        private static IEnumerator Frames(int count)
-        {
-            for (int frame = 0; frame < count; frame++)
-            {
-                yield return null;
-            }
+            yield return Frames(300, () => Scene<IGameView>().GetGameObject().activeSelf);
         }
     }
 }
