@@ -42,14 +42,12 @@ namespace UnityEngine
 
         public override int GetHashCode() => instanceId;
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        /// <summary>Destroys the object at the end of the frame, or once t seconds have passed.</summary>
-        public static void Destroy(Object obj, float t)
+        /// <summary>Destroys the object at the end of the frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (!IsNull(obj))
             {
-                EngineLoop.ScheduleDestroy(obj, t);
+                EngineLoop.ScheduleDestroy(obj);
             }
         }
 
@@ -63,20 +61,12 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() => IsDestroyed = true;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Cloner.Clone(original, parent, worldPositionStays, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Cloner.Clone(original, null, false, (position, rotation));
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Cloner.Clone(original, parent, false, (position, rotation));
-
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
+            (T)Cloner.Clone(original, null, (position, rotation));
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -88,8 +78,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-
-        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 
