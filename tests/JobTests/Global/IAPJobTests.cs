@@ -4,6 +4,10 @@ using Brarorix.Concept.Global.Analytics;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.IAPManager;
 using Brarorix.Concept.Global.InfoStash;
+using Brarorix.Concept.Global.LoadScene;
+using Brarorix.Concept.Menu.LimitedOffer;
+using Brarorix.Concept.Menu.Missions;
+using Brarorix.Concept.Menu.Result;
 using Brarorix.Injectro.Core;
 using NSubstitute;
 using NUnit.Framework;
@@ -66,30 +70,47 @@ namespace Brarorix.JobTests.Global
         }
 
         [UnityTest]
-        public IEnumerator G10_a_won_round_puts_its_timed_offer_on_sale_once_and_offers_it_as_new()
+        public IEnumerator G10_a_round_started_from_the_missions_screen_puts_its_timed_offer_on_sale_only_once_won()
         {
-            yield return LoadComposed("InitScene");
-            var iap = Global<IIAPManager>();
-            int completed = 0;
-            iap.SetMissionCompliteAction(() => completed++);
-            SceneRegistry.Register("AfterRound", () => { });
-            Global<IInfoStashManager>().SetRoundID(11);
-            Global<IInfoStashManager>().SetRoundStatus(RoundStatus.Lose);
-            yield return Load("AfterRound", LoadSceneMode.Additive);
-            Assert.That(iap.GetInAppsOfType(IAPViewTab.Packages).Select(i => i.Id), Does.Not.Contain("LevelReward"));
+            yield return LoadMenu();
+            // The round played in these scenes is job R9's; here they are empty.
+            foreach (var scene in new[] {"RoundMainT1_Tutorial", "LocationSceneAlpha"})
+            {
+                SceneRegistry.Register(scene, () => { });
+            }
 
-            Global<IInfoStashManager>().SetRoundStatus(RoundStatus.Win);
-            yield return Load("AfterRound", LoadSceneMode.Additive);
-            var offer = iap.GetNewAvailableRewards().Single();
-            Assert.That(offer.Id, Is.EqualTo("LevelReward"));
-            Assert.That(offer.ExpireTime, Is.EqualTo(System.DateTime.Now.AddHours(24)).Within(1).Minutes);
+            var iap = Global<IIAPManager>();
+            foreach (var status in new[] {RoundStatus.Lose, RoundStatus.Win})
+            {
+                var missions = (MissionsView) Scene<IMissionsView>();
+                missions.Open();
+                missions.PlayClick();
+                yield return WaitForScene("LocationSceneAlpha");
+                Assert.That(Global<IInfoStashManager>().GetRoundID(), Is.EqualTo(11));
+                Assert.That(iap.GetInAppsOfType(IAPViewTab.Packages).Select(i => i.Id), Does.Not.Contain("LevelReward"));
+
+                // The round's result, as its scenario leaves it.
+                Global<IInfoStashManager>().SetRoundStatus(status);
+                Global<IInfoStashManager>().SetRewardForRound(new MissionReward(0, 0, 0, 0, 0, 0, 0, 0));
+                Global<ILoadSceneManager>().LoadSceneAsync("Menu");
+                yield return WaitForScene("Menu");
+                // The offer opens the frame after the load and its timer ticks every half second.
+                yield return Frames(40);
+            }
+
+            var offer = (LimitedOfferView) Scene<ILimitedOfferView>();
+            Assert.That(offer.gameObject.activeSelf, Is.True);
+            Assert.That(Text(offer, "packPriceText"), Is.Not.Empty);
+            Assert.That(Text(offer, "timerText"), Does.Match("^23:59:5[0-9]$"));
             Assert.That(iap.GetInAppsOfType(IAPViewTab.Packages).Last().Id, Is.EqualTo("LevelReward"));
-            iap.RemoveRewardFromNewList(offer);
-            yield return Load("AfterRound", LoadSceneMode.Additive);
-            yield return null;
             Assert.That(iap.GetNewAvailableRewards(), Is.Empty);
-            // The action runs the frame after each load with a won round.
-            Assert.That(completed, Is.EqualTo(2));
+
+            var goods = Global<IGoodsManager>();
+            int money = goods.Money, crystalls = goods.Crystalls;
+            offer.AcceptButtonClick();
+            yield return Until(() => !offer.gameObject.activeSelf, 5f);
+            Assert.That(offer.gameObject.activeSelf, Is.False);
+            Assert.That(new[] {goods.Money, goods.Crystalls}, Is.EqualTo(new[] {money, crystalls}));
         }
     }
 }

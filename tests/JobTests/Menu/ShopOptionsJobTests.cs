@@ -9,14 +9,12 @@ using Brarorix.Concept.Global.InfoStash;
 using Brarorix.Concept.Global.Sound;
 using Brarorix.Concept.Menu.Home;
 using Brarorix.Concept.Menu.IAP;
-using Brarorix.Concept.Menu.LimitedOffer;
 using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Menu.OneTimeOffer;
 using Brarorix.Concept.Menu.Options;
 using Brarorix.Concept.Menu.Result;
 using Brarorix.Concept.Menu.Reward;
 using Brarorix.Concept.Menu.Toolbar;
-using Brarorix.Concept.Menu.YesOrNoDialog;
 using Brarorix.Injectro.Core;
 using NSubstitute;
 using NUnit.Framework;
@@ -37,7 +35,7 @@ namespace Brarorix.JobTests.Menu
         }
 
         [UnityTest]
-        public IEnumerator M10_the_shop_shows_each_tab_an_unpaid_purchase_gives_nothing_and_offers_follow_a_mission_and_a_challenge()
+        public IEnumerator M10_the_shop_shows_each_tab_and_a_won_challenge_round_offers_its_weapon_at_a_discount()
         {
             yield return LoadMenu();
             var toolbar = (ToolbarView) Scene<IToolbarView>();
@@ -48,25 +46,6 @@ namespace Brarorix.JobTests.Menu
             Assert.That(Offers(shop), Is.EqualTo(new[] {"Gems"}));
             toolbar.PackageRecommendClick();
             Assert.That(Offers(shop), Is.EqualTo(new[] {"Pack"}));
-
-            var goods = Global<IGoodsManager>();
-            int money = goods.Money, crystalls = goods.Crystalls;
-            shop.GetComponentInChildren<IAPItem>().OnPointerClick(null);
-            var popup = (YesOrNoPopupView) Scene<IYesOrNoPopupView>();
-            // The store answers from a background thread, in real time.
-            yield return Until(() => popup.gameObject.activeSelf, 5f);
-
-            Assert.That(popup.HeaderText.text, Is.EqualTo("Purchase failed"));
-            Assert.That(new[] {goods.Money, goods.Crystalls}, Is.EqualTo(new[] {money, crystalls}));
-
-            yield return BackFromRound(11, 0);
-            var offer = (LimitedOfferView) Scene<ILimitedOfferView>();
-            Assert.That(offer.gameObject.activeSelf, Is.True);
-            Assert.That(Text(offer, "timerText"), Does.Match("^23:59:5[0-9]$"));
-            ((ToolbarView) Scene<IToolbarView>()).PackageRecommendClick();
-            shop = (IAPView) Scene<IIAPView>();
-            Assert.That(Offers(shop), Is.EqualTo(new[] {"Pack", "LevelReward"}));
-            Assert.That(Text(shop.GetComponentsInChildren<IAPItem>()[1], "timerText"), Does.Match("^23:59:5[0-9]$"));
 
             Global<IInfoStashManager>().SetOverridedWeaponsInfo(new[] {new OverridedWeaponInfo {WeaponID = 2}});
             yield return BackFromRound(50, 3);

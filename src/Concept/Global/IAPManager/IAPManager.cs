@@ -121,13 +121,14 @@ namespace Brarorix.Concept.Global.IAPManager
         }
 
         /// <summary>
-        /// A scene loaded with a won round waiting (-1 means none) completes the mission: the timed
-        /// offers of that round that never were on sale go on sale.
+        /// A scene loaded with a won round's reward waiting (a round id of -1, or no reward, means none: a
+        /// started round has none until it ends) completes the mission: the timed offers of that round that
+        /// never were on sale go on sale.
         /// </summary>
         private void OnSceneLoad(SceneEvent sceneEvent)
         {
             int roundId = infoStashManager.GetRoundID();
-            if (roundId == -1 || infoStashManager.GetRoundStatus() != RoundStatus.Win)
+            if (roundId == -1 || infoStashManager.GetRewardForRound() == null || infoStashManager.GetRoundStatus() != RoundStatus.Win)
             {
                 return;
             }
