@@ -3,11 +3,11 @@ using Brarorix.Injectro.Core;
 
 namespace Brarorix.Concept.Menu.Options
 {
-    /// <summary>
-    /// The options screen.
-    /// </summary>
-    public interface IOptionsView : IView, IBean
-    {
-        void SetVolumes(float musicVolume, float soundVolume);
-    }
+  /// <summary>
+  /// The options screen.
+  /// </summary>
+  public interface IOptionsView : IView, IBean
+  {
+    void SetVolumes(float musicVolume, float soundVolume);
+  }
 }

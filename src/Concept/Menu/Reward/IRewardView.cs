@@ -6,13 +6,13 @@ using UnityEngine;
 
 namespace Brarorix.Concept.Menu.Reward
 {
-    /// <summary>
-    /// Pop-up that lists the rewards the player has just received.
-    /// </summary>
-    public interface IRewardView : IView, IBean
-    {
-        void OpenWithSingleReward(GoodsType goodType, int count);
-        void OpenWithRewards(Dictionary<GoodsType, int> rewards);
-        void DisplayReward(Sprite icon, string count);
-    }
+	/// <summary>
+	/// Pop-up that lists the rewards the player has just received.
+	/// </summary>
+	public interface IRewardView : IView, IBean
+	{
+		void OpenWithSingleReward(GoodsType goodType, int count);
+		void OpenWithRewards(Dictionary<GoodsType, int> rewards);
+		void DisplayReward(Sprite icon, string count);
+	}
 }

@@ -2,10 +2,10 @@ using Brarorix.Injectro.Core;
 
 namespace Brarorix.Concept.Global.Goods.Test
 {
-    /// <summary>
-    /// The goods manager as the tests substitute it.
-    /// </summary>
-    public interface IGoodsManagerForMock : IGoodsManager, IBean
-    {
-    }
+  /// <summary>
+  /// The goods manager as the tests substitute it.
+  /// </summary>
+  public interface IGoodsManagerForMock : IGoodsManager, IBean
+  {
+  }
 }
