@@ -74,11 +74,12 @@ namespace Brarorix.Concept
         };
 
         /// <summary>
-        /// Tutorial element keys live in the scenes and scenario assets, not in code, so none are
-        /// listed yet.
+        /// The keys of the tutorial agents on the game view's controls, which the scenarios name.
         /// </summary>
         public static string[] TutorialUIElements =
         {
+            "LookPad",
+            "ShootButton"
         };
     }
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.Tutorial;
 using Brarorix.Concept.Menu.PrivacyPolicy;
-using Brarorix.Injectro.Core;
+using Brarorix.Concept.Round.Input;
 using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,8 +12,8 @@ using UnityEngine.UI;
 namespace Brarorix.JobTests.Global
 {
     /// <summary>
-    /// The tutorial job: the first launch leads from the privacy policy into the tutorial scene,
-    /// whose steps its agents drive.
+    /// The tutorial job: the first launch leads from the privacy policy into the tutorial round,
+    /// whose scenario's steps the agents on its game view drive.
     /// </summary>
     public class TutorialJobTests : JobTest
     {
@@ -22,36 +22,25 @@ namespace Brarorix.JobTests.Global
         {
             PlayerPrefs.DeleteAll();
             yield return LoadComposed("InitScene");
-            // The tutorial round's content as the editor would make it: a canvas with two agents.
-            var agents = new ClickTutorialAgent[2];
-            SceneRegistry.Register("RoundMainT1_Tutorial", () =>
-            {
-                Add<SceneContext>();
-                var canvas = Add<Canvas>();
-                for (int i = 0; i < agents.Length; i++)
-                {
-                    agents[i] = new GameObject("Button" + i, typeof(RectTransform)).AddComponent<ClickTutorialAgent>();
-                    agents[i].transform.SetParent(canvas.transform, false);
-                    JsonUtility.FromJsonOverwrite("{\"agentKey\":\"Button" + i + "\"}", agents[i]);
-                    agents[i].OnFocus();
-                }
-            });
-            JsonUtility.FromJsonOverwrite("{\"scenarios\":[{\"ScenarioScene\":\"RoundMainT1_Tutorial\",\"CanSkipped\":true,\"ScenarioElements\":[" +
-                                          "{\"UIElementKey\":\"Button0\",\"DescriptionKey\":\"Tutorial_Round_Description_Key\"}," +
-                                          "{\"UIElementKey\":\"Button1\",\"DescriptionKey\":\"Tutorial_Task_Key\"}]}]}", Global<TutorialManager>());
             Assert.That(Global<PrivacyPolicyView>().GetGameObject().activeSelf, Is.True);
 
             Global<PrivacyPolicyView>().AcceptClick();
             var tutorialView = Global<ITutorialView>().GetGameObject();
-            yield return Frames(60, () => tutorialView.activeSelf);
+            yield return Frames(120, () => tutorialView.activeSelf);
 
             Assert.That(SceneManager.GetSceneByName("RoundMainT1_Tutorial").isLoaded && SceneManager.GetSceneByName("LocationSceneAlpha").isLoaded, Is.True);
             Assert.That(Global<IPreferenceManager>().LoadValue("TutorialPassed", false), Is.True);
-            Assert.That(tutorialView.GetComponentInChildren<Text>().text, Is.EqualTo("Learn to move, aim and shoot."));
+            Assert.That(tutorialView.GetComponentInChildren<Text>().text, Is.EqualTo("Swipe the screen to look around."));
 
-            agents[0].OnPointerDown(null);
-            agents[0].OnPointerUp(null);
-            Assert.That(tutorialView.GetComponentInChildren<Text>().text, Is.EqualTo("Kill all the enemies"));
+            // The look held over frames, for the agent's time on the game view's touch pad.
+            for (int frame = 0; frame < 15; frame++)
+            {
+                Scene<IInputManager>().RaiseInputEvent(InputType.Horizontal, 1f);
+                yield return null;
+            }
+
+            yield return null;
+            Assert.That(tutorialView.GetComponentInChildren<Text>().text, Is.EqualTo("Tap the button to shoot."));
             Assert.That(Global<ITutorialManager>().IsTutorialShowing(), Is.True);
 
             tutorialView.GetComponent<TutorialView>().SkipTutorialClick();
