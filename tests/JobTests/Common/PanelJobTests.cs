@@ -2,6 +2,7 @@ using System.Collections;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Menu.Equip;
 using Brarorix.Concept.Menu.FeaturedWeapon;
+using Brarorix.Concept.Menu.GunShop;
 using Brarorix.Concept.Menu.Level;
 using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Concept.Menu.Toolbar;
@@ -20,6 +21,9 @@ namespace Brarorix.JobTests.Common
         {
             var equipController = Substitute.For<IEquipUIController>();
             Mocks.Add(equipController);
+            // The featured weapon view's controller, the gun shop's.
+            var contentController = Substitute.For<IGunShopUIController>();
+            Mocks.Add(contentController);
             yield return LoadComposed("InitScene");
             var panels = Global<IPanelManager>();
             Assert.That(panels.IsHaveOpenedPopup(), Is.True);
@@ -30,9 +34,7 @@ namespace Brarorix.JobTests.Common
             var context = SceneContext.Instance;
             Assert.That(panels.IsHaveOpenedPopup(), Is.False);
             Assert.That(context.GetBean<IToolbarView>().GetGameObject().activeSelf, Is.True);
-            // The featured weapon view's controller, the gun shop's, is a substitute in test runs.
             var content = context.GetBean<IFeaturedWeaponView>();
-            var contentController = content.GetCurrrentController();
             content.Open();
             var equip = context.GetBean<IEquipView>();
             equip.Open();

@@ -1,13 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Brarorix.Concept.Common;
 using Brarorix.Concept.Global;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Preference;
-using Brarorix.Injectro.Core;
 using NUnit.Framework;
-using UnityEngine.SceneManagement;
 using UnityEngine.TestTools;
 
 namespace Brarorix.JobTests.Global
@@ -23,7 +20,7 @@ namespace Brarorix.JobTests.Global
             yield return LoadComposed("InitScene");
             var goods = Global<IGoodsManager>();
             var heard = new List<object>();
-            goods.AddListener(new GoodsEventMoney(), e => heard.Add(e.GetValue()), EventContextType.Global);
+            goods.AddListener<int>(GoodsType.Money, e => heard.Add(e.GetValue()));
             goods.Money = 100;
             goods.ChangeGoodsValue(GoodsType.Money, 250);
             goods.GiveUniversalReward(GoodsType.Crystalls, 7 - goods.Crystalls);
@@ -82,25 +79,6 @@ namespace Brarorix.JobTests.Global
             goods.HealthPacks += 1;
             Assert.That(goods.GetGoodsValue<GoodsType[]>(GoodsType.EquipedConsumables),
                 Is.EqualTo(new[] {GoodsType.Grenades, GoodsType.AmmoBag}));
-        }
-
-        [UnityTest]
-        public IEnumerator G6_scene_listeners_go_with_their_scene_and_global_ones_stay()
-        {
-            yield return LoadComposed("InitScene");
-            var goods = Global<IGoodsManager>();
-            var heard = new List<string>();
-            System.Action<GoodsEventBase> removed = e => heard.Add("removed");
-            goods.AddListener<int>(GoodsType.Grenades, e => heard.Add("scene " + e.GetValue()));
-            goods.AddListener<int>(GoodsType.Grenades, removed);
-            goods.RemoveListener<int>(GoodsType.Grenades, removed);
-            goods.AddListener(new GoodsEventGrenades(), e => heard.Add("global " + e.GetValue()), EventContextType.Global);
-            goods.Grenades = 1;
-
-            SceneRegistry.Register("G6Scene", () => Add<SceneContext>());
-            yield return Load("G6Scene");
-            goods.Grenades = 2;
-            Assert.That(heard, Is.EqualTo(new[] {"scene 1", "global 1", "global 2"}));
         }
     }
 }

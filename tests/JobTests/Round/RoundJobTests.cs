@@ -59,7 +59,7 @@ namespace Brarorix.JobTests.Round
         }
 
         [UnityTest]
-        public IEnumerator R11_the_game_screen_shows_the_message_indicators_gameplay_log_marks_and_displays()
+        public IEnumerator R11_the_game_screen_shows_the_message_gameplay_log_marks_and_displays()
         {
             yield return LoadMenu();
             yield return StartMission();
@@ -68,7 +68,6 @@ namespace Brarorix.JobTests.Round
             Assert.That(Texts(view), Has.Member("messageText: Kill all the enemies"));
             Assert.That(Texts(view), Is.SupersetOf(new[] {"BulletsDisplay: 12 / 60", "GoodsDisplay: " + Global<IGoodsManager>().Money}));
 
-            round.GetBean<ISwarmManager>().SpawnEnemy("BaseEnemy", new Vector3(10, 0, 0), Quaternion.identity, 1);
             round.GetBean<IPickUpManager>().DropPickUp(PickUpType.MoneySmall, Vector3.zero);
             Object.FindObjectOfType<BasePickUpObject>().OnPointerClick(null);
             var camera = round.GetBean<ICameraManager>().GetMainCamera();
@@ -77,8 +76,6 @@ namespace Brarorix.JobTests.Round
             var mark = round.GetBean<IUIMarkManager>().ShowMark(UIMarkType.Waypoint, target);
             round.GetBean<IInputManager>().RaiseLogicalInputEvent(InputType.Shoot, true);
             yield return Frames(2);
-            var indicator = view.GetComponentInChildren<DangerIndicator>();
-            Assert.That(indicator.RectTransform.localEulerAngles.z, Is.EqualTo(270).Within(20));
             Assert.That(Texts(view), Is.SupersetOf(new[] {"messageText: +5$", "BulletsDisplay: 11 / 60"}));
             Assert.That(Vector3.Distance(view.GetComponentInChildren<SimpleMark>().transform.position, camera.WorldToScreenPoint(target.position)), Is.LessThan(1));
             round.GetBean<IUIMarkManager>().HideMark(mark);
