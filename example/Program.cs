@@ -107,19 +107,19 @@ namespace Brarorix.Example
                 return;
             }
 
-            // Optional parameters left out take their default values.
-            var parameters = method.GetParameters().Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             try
             {
+                // Optional parameters left out take their default values.
+                var parameters = method.GetParameters().Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
                 var result = method.Invoke(bean, parameters);
                 if (method.ReturnType != typeof(void))
                 {
                     Console.WriteLine("=> " + result);
                 }
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                Debug.LogException(e.InnerException);
+                Debug.LogException(e is TargetInvocationException ? e.InnerException : e);
             }
         }
 

@@ -6,11 +6,6 @@ using Newtonsoft.Json.Linq;
 
 namespace FullSerializer
 {
-    public struct fsResult
-    {
-        public bool Succeeded { get; internal set; }
-    }
-
     /// <summary>A parsed JSON value.</summary>
     public sealed class fsData
     {
@@ -30,30 +25,21 @@ namespace FullSerializer
     {
         private static readonly JsonSerializer json = JsonSerializer.Create();
 
-        public fsResult TrySerialize(object instance, out fsData data)
+        public void TrySerialize(object instance, out fsData data)
         {
             data = new fsData(instance == null ? JValue.CreateNull() : JToken.FromObject(instance, json));
-            return new fsResult { Succeeded = true };
         }
 
         /// <summary>Fills result from the data; a whole number read as object comes back as an int where it fits.</summary>
-        public fsResult TryDeserialize<T>(fsData data, ref T result)
+        public void TryDeserialize<T>(fsData data, ref T result)
         {
-            try
+            object value = data.Token.ToObject(typeof(T), json);
+            if (typeof(T) == typeof(object) && value is long number && number >= int.MinValue && number <= int.MaxValue)
             {
-                object value = data.Token.ToObject(typeof(T), json);
-                if (typeof(T) == typeof(object) && value is long number && number >= int.MinValue && number <= int.MaxValue)
-                {
-                    value = (int)number;
-                }
+                value = (int)number;
+            }
 
-                result = (T)value;
-                return new fsResult { Succeeded = true };
-            }
-            catch (Exception e) when (e is JsonException || e is ArgumentException || e is InvalidCastException)
-            {
-                return new fsResult { Succeeded = false };
-            }
+            result = (T)value;
         }
     }
 }

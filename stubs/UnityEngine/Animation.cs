@@ -59,9 +59,7 @@ namespace UnityEngine
 
         public AnimatorOverrideController() { }
 
-        public AnimatorOverrideController(RuntimeAnimatorController controller) => runtimeAnimatorController = controller;
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimatorOverrideController(RuntimeAnimatorController controller) { }
 
         public AnimationClip this[string name]
         {
@@ -72,21 +70,19 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        public float length { get; internal set; }
+        public float length { get; }
 
         /// <summary>The hash of the state's full path (layer and state machine names included).</summary>
-        public int fullPathHash { get; internal set; }
+        public int fullPathHash { get; }
     }
 
     public struct AnimatorClipInfo
     {
-        public AnimationClip clip { get; internal set; }
+        public AnimationClip clip { get; }
     }
 
     public enum AvatarIKGoal
     {
-        LeftFoot,
-        RightFoot,
         LeftHand,
         RightHand
     }

@@ -8,8 +8,7 @@ namespace UnityEngine
     {
         English,
         French,
-        Russian,
-        Unknown
+        Russian
     }
 
     public static class Application
@@ -33,8 +32,8 @@ namespace UnityEngine
         /// <summary>The game's data folder, the one that holds Resources/: the program's folder.</summary>
         public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
 
-        /// <summary>The device's language; English unless the host sets another.</summary>
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        /// <summary>The device's language: English.</summary>
+        public static SystemLanguage systemLanguage { get; } = SystemLanguage.English;
 
         public static bool isQuitRequested { get; private set; }
 

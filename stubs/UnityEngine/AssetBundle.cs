@@ -73,11 +73,9 @@ namespace UnityEngine
 
         public WWW(string url) => download = client.GetByteArrayAsync(url);
 
-        public bool isDone => download.IsCompleted;
+        public float progress => download.IsCompleted ? 1f : 0f;
 
-        public float progress => isDone ? 1f : 0f;
-
-        public override bool keepWaiting => !isDone;
+        public override bool keepWaiting => !download.IsCompleted;
 
         public string error => download.IsFaulted ? download.Exception?.GetBaseException().Message : null;
 

@@ -21,24 +21,20 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The vertical field of view, in degrees.</summary>
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        public float farClipPlane { get; } = 1000f;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 
-        private float TanHalfFov => Mathf.Sin(fieldOfView * Mathf.PI / 360f) / Mathf.Cos(fieldOfView * Mathf.PI / 360f);
+        // The vertical field of view is 60 degrees.
+        private float TanHalfFov => Mathf.Sin(60f * Mathf.PI / 360f) / Mathf.Cos(60f * Mathf.PI / 360f);
 
         private float Aspect => (float)pixelWidth / pixelHeight;
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
+        public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var local = transform.InverseTransformPoint(position);
-            return new Vector3(0.5f + local.x / (local.z * TanHalfFov * Aspect) * 0.5f, 0.5f + local.y / (local.z * TanHalfFov) * 0.5f, local.z);
+            return ViewportToScreenPoint(new Vector3(0.5f + local.x / (local.z * TanHalfFov * Aspect) * 0.5f, 0.5f + local.y / (local.z * TanHalfFov) * 0.5f, local.z));
         }
-
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
 
         public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
@@ -47,7 +43,8 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             var direction = ViewportDirection(new Vector3(position.x / pixelWidth, position.y / pixelHeight));
-            return new Ray(transform.TransformPoint(direction * nearClipPlane), transform.TransformDirection(direction));
+            // From the near clip plane, 0.3 in front of the camera.
+            return new Ray(transform.TransformPoint(direction * 0.3f), transform.TransformDirection(direction));
         }
 
         /// <summary>The camera-space direction through a viewport point, scaled to a depth of one.</summary>

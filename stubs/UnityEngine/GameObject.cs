@@ -8,8 +8,7 @@ namespace UnityEngine
 {
     public enum PrimitiveType
     {
-        Sphere,
-        Cube
+        Sphere
     }
 
     public sealed class GameObject : Object
@@ -69,7 +68,7 @@ namespace UnityEngine
         /// <summary>Whether the object belongs to a loaded scene (prefab assets do not).</summary>
         internal bool IsInScene => transform.root.gameObject.OwnerScene != null;
 
-        public string tag { get; set; } = "Untagged";
+        public string tag { get; } = "Untagged";
 
         /// <summary>The physics layer, 0 to 31, that layer masks select.</summary>
         public int layer { get; set; }
@@ -162,7 +161,7 @@ namespace UnityEngine
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type) =>
-            new GameObject(type.ToString(), type == PrimitiveType.Sphere ? typeof(SphereCollider) : typeof(BoxCollider));
+            new GameObject(type.ToString(), typeof(SphereCollider));
 
         /// <summary>An active object of a loaded scene by name, or by a path of names joined with '/'.</summary>
         public static GameObject Find(string name)

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None,
         Escape,
         Space,
         UpArrow,

@@ -19,8 +19,5 @@ namespace UnityEngine.Serialization
     [System.AttributeUsage(System.AttributeTargets.Field)]
     public sealed class FormerlySerializedAsAttribute : System.Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
     }
 }

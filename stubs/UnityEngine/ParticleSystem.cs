@@ -33,11 +33,7 @@ namespace UnityEngine
                 set => system.startLifetime = value.constant;
             }
 
-            public float startSpeedMultiplier
-            {
-                get => system.startSpeedMultiplier;
-                set => system.startSpeedMultiplier = value;
-            }
+            public float startSpeedMultiplier => system.startSpeedMultiplier;
         }
 
         public struct MinMaxCurve

@@ -1,24 +1,24 @@
-// Stand-in for the Unity engine: PlayableDirector (timeline playback state; the timeline is an editor asset),
-// written from what the game's code calls.
+// Stand-in for the Unity engine: PlayableDirector (its settings kept; the timeline is an editor asset, and nothing
+// plays), written from what the game's code calls.
 namespace UnityEngine.Playables
 {
     public enum DirectorUpdateMode
     {
-        DSPClock,
-        GameTime,
-        UnscaledGameTime,
-        Manual
+        GameTime
     }
 
     public class PlayableDirector : Behaviour
     {
         public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
         public double initialTime { get; set; }
-        public double duration { get; set; }
-        public bool isPlaying { get; private set; }
+        public double duration { get; }
 
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+        }
 
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         private static readonly string[] textExtensions = { ".json", ".csv", ".txt" };
 
-        public static string Folder => Path.Combine(Application.dataPath, "Resources");
+        private static string Folder => Path.Combine(Application.dataPath, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 

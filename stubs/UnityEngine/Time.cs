@@ -7,20 +7,18 @@ namespace UnityEngine
     {
         private static readonly Stopwatch realTime = Stopwatch.StartNew();
 
-        /// <summary>The unscaled length of every frame: the game runs on simulated time, one frame at a time.</summary>
-        public static float captureDeltaTime { get; set; } = 1f / 60f;
-
         public static float timeScale { get; set; } = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)realTime.Elapsed.TotalSeconds;
 
         internal static void BeginFrame()
         {
             frameCount++;
-            deltaTime = captureDeltaTime * timeScale;
+            // Every frame is 1/60 s unscaled: the game runs on simulated time, one frame at a time.
+            deltaTime = 1f / 60f * timeScale;
             time += deltaTime;
         }
     }

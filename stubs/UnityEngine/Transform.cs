@@ -28,16 +28,14 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
-        public Matrix4x4 localToWorldMatrix
+        private Matrix4x4 LocalToWorld
         {
             get
             {
                 var local = Matrix4x4.TRS(localPosition, localRotation, localScale);
-                return parentTransform == null ? local : parentTransform.localToWorldMatrix * local;
+                return parentTransform == null ? local : parentTransform.LocalToWorld * local;
             }
         }
-
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Vector3 position
         {
@@ -80,9 +78,9 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(Vector3.up, value);
         }
 
-        public Vector3 TransformPoint(Vector3 point) => localToWorldMatrix.MultiplyPoint3x4(point);
+        public Vector3 TransformPoint(Vector3 point) => LocalToWorld.MultiplyPoint3x4(point);
 
-        public Vector3 InverseTransformPoint(Vector3 point) => worldToLocalMatrix.MultiplyPoint3x4(point);
+        public Vector3 InverseTransformPoint(Vector3 point) => LocalToWorld.inverse.MultiplyPoint3x4(point);
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
@@ -185,19 +183,17 @@ namespace UnityEngine
 
         public int GetSiblingIndex() => parentTransform?.children.IndexOf(this) ?? 0;
 
-        public void SetSiblingIndex(int index)
+        public void SetAsLastSibling()
         {
             if (parentTransform != null)
             {
                 parentTransform.children.Remove(this);
-                parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
+                parentTransform.children.Add(this);
             }
         }
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
     }
 
-    /// <summary>A transform with a rectangle, placed against its parent's rectangle by anchors and a pivot.</summary>
+    /// <summary>A transform with a rectangle, placed against its parent's rectangle by anchors; its pivot is its centre.</summary>
     public sealed class RectTransform : Transform
     {
         public enum Axis
@@ -208,7 +204,6 @@ namespace UnityEngine
 
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
         private Rect ParentRect => parent is RectTransform rectParent
@@ -221,7 +216,7 @@ namespace UnityEngine
             {
                 var parentRect = ParentRect;
                 var size = sizeDelta + Vector2.Scale(parentRect.size, anchorMax - anchorMin);
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+                return new Rect(-0.5f * size.x, -0.5f * size.y, size.x, size.y);
             }
         }
 
@@ -231,7 +226,7 @@ namespace UnityEngine
             get
             {
                 var parentRect = ParentRect;
-                var anchor = anchorMin + Vector2.Scale(anchorMax - anchorMin, pivot);
+                var anchor = anchorMin + (anchorMax - anchorMin) * 0.5f;
                 return parentRect.min + Vector2.Scale(parentRect.size, anchor);
             }
         }

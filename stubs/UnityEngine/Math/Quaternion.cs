@@ -164,8 +164,8 @@ namespace UnityEngine
             return angle <= maxDegreesDelta ? to : Slerp(from, to, maxDegreesDelta / angle);
         }
 
-        // The rotation taking +Z to forward and +Y as near to upwards as possible (X = up x forward).
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        // The rotation taking +Z to forward and +Y as near to world up as possible (X = up x forward).
+        public static Quaternion LookRotation(Vector3 forward)
         {
             Vector3 f = forward.normalized;
             if (f == Vector3.zero)
@@ -173,18 +173,16 @@ namespace UnityEngine
                 return identity;
             }
 
-            Vector3 r = Vector3.Cross(upwards, f).normalized;
+            Vector3 r = Vector3.Cross(Vector3.up, f).normalized;
             if (r == Vector3.zero)
             {
-                // upwards is parallel to forward: turn +Z onto forward by the shortest arc.
+                // Up is parallel to forward: turn +Z onto forward by the shortest arc.
                 return FromToRotation(Vector3.forward, f);
             }
 
             Vector3 u = Vector3.Cross(f, r);
             return FromBasis(r, u, f);
         }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
         // The shortest-arc rotation turning the direction from onto the direction to.
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)

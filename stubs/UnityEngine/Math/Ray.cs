@@ -11,13 +11,9 @@ namespace UnityEngine
             rayDirection = direction.normalized;
         }
 
-        public Vector3 origin { get; set; }
+        public Vector3 origin { get; }
 
         // Always stored normalized.
-        public Vector3 direction
-        {
-            get => rayDirection;
-            set => rayDirection = value.normalized;
-        }
+        public Vector3 direction => rayDirection;
     }
 }
