@@ -13,7 +13,7 @@ namespace Brarorix.Example
     /// <summary>
     /// The host: it plays the engine's part for the game's code. It composes the scenes, loads the
     /// first one, runs frames and reads commands from standard input, one a line:
-    /// frames N | call Type.Method arg... | tap Type | screen | quit
+    /// frames N | call Type.Method arg... | tap Type | key Name | screen | quit
     /// </summary>
     public static class Program
     {
@@ -45,6 +45,9 @@ namespace Brarorix.Example
                         break;
                     case "tap":
                         Tap(words[1]);
+                        break;
+                    case "key":
+                        Key(words[1]);
                         break;
                     case "screen":
                         PrintScreen();
@@ -78,6 +81,27 @@ namespace Brarorix.Example
             target.GetComponents<IPointerDownHandler>().ToList().ForEach(handler => handler.OnPointerDown(pointer));
             target.GetComponents<IPointerUpHandler>().ToList().ForEach(handler => handler.OnPointerUp(pointer));
             target.GetComponents<IPointerClickHandler>().ToList().ForEach(handler => handler.OnPointerClick(pointer));
+        }
+
+        /// <summary>
+        /// The device's part for a key of that name: pressed for one frame, then released.
+        /// </summary>
+        private static void Key(string name)
+        {
+            KeyCode key;
+            try
+            {
+                key = (KeyCode) Enum.Parse(typeof(KeyCode), name);
+            }
+            catch (ArgumentException e)
+            {
+                Debug.LogException(e);
+                return;
+            }
+
+            Input.SetKey(key, true);
+            EngineLoop.Frame();
+            Input.SetKey(key, false);
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Concept.Round.Input;
 using NUnit.Framework;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.TestTools;
 using UnityEngine.UI;
@@ -18,7 +19,29 @@ namespace Brarorix.JobTests.Global
     public class TutorialJobTests : JobTest
     {
         [UnityTest]
-        public IEnumerator G12_first_launch_runs_the_tutorial_steps_through_agents_and_skips()
+        public IEnumerator G12_first_launch_runs_the_tutorial_steps_through_agents_and_no_step_shows_after_the_last()
+        {
+            yield return FirstLaunchToTheShootStep();
+            var agent = Object.FindObjectOfType<ClickTutorialAgent>();
+            agent.OnPointerDown(new PointerEventData());
+            agent.OnPointerUp(new PointerEventData());
+
+            Assert.That(Global<ITutorialView>().GetGameObject().activeSelf, Is.False);
+            // The back key waits while a step shows.
+            Assert.That(Global<ITutorialManager>().IsTutorialShowing(), Is.False);
+        }
+
+        [UnityTest]
+        public IEnumerator G12_the_skip_button_ends_the_tutorial()
+        {
+            yield return FirstLaunchToTheShootStep();
+            var tutorialView = Global<ITutorialView>().GetGameObject();
+            tutorialView.GetComponent<TutorialView>().SkipTutorialClick();
+            Assert.That(tutorialView.activeSelf, Is.False);
+            Assert.That(Global<ITutorialManager>().IsTutorialShowing(), Is.False);
+        }
+
+        private static IEnumerator FirstLaunchToTheShootStep()
         {
             PlayerPrefs.DeleteAll();
             yield return LoadComposed("InitScene");
@@ -42,10 +65,6 @@ namespace Brarorix.JobTests.Global
             yield return null;
             Assert.That(tutorialView.GetComponentInChildren<Text>().text, Is.EqualTo("Tap the button to shoot."));
             Assert.That(Global<ITutorialManager>().IsTutorialShowing(), Is.True);
-
-            tutorialView.GetComponent<TutorialView>().SkipTutorialClick();
-            Assert.That(tutorialView.activeSelf, Is.False);
-            Assert.That(Global<ITutorialManager>().IsTutorialShowing(), Is.False);
         }
     }
 }

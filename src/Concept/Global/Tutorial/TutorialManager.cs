@@ -111,6 +111,7 @@ namespace Brarorix.Concept.Global.Tutorial
 				analyticsManager.SendEventReliable(AnalyticsEventType.TutMenu, currentScenarioElement.AnalyticsKey);
 			}
 			tutorialView.Close();
+			agentShow = false;
 			
 			currentExpectedAgent = null;
 			
