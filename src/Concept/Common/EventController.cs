@@ -88,11 +88,14 @@ namespace Brarorix.Concept.Common
                     continue;
                 
                 // Count is re-read on each pass, so a listener added during the raise also runs.
-                // Removing one during the raise shifts the list and can skip the next listener.
+                // Removing one at or before this index during the raise shifts the list down, so
+                // the same index is read again rather than skipping the next listener.
                 for (var index = 0; index < eventListOfType.Count; index++)
                 {
                     var eventHandler = eventListOfType[index];
                     eventHandler?.Invoke(eventToRaise);
+                    if (index < eventListOfType.Count && eventListOfType[index] != eventHandler)
+                        index--;
                 }
             }
         }

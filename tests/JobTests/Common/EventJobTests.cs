@@ -18,7 +18,14 @@ namespace Brarorix.JobTests.Common
             var heard = new List<string>();
             Action<SceneEvent> global = e => heard.Add("global " + e.Scene.name);
             Action<SceneEvent> removed = e => heard.Add("removed");
+            Action<SceneEvent> once = null;
+            once = e =>
+            {
+                heard.Add("once");
+                scenes.RemoveListener(new LoadSceneEvent(), once, EventContextType.Global);
+            };
             scenes.AddListener(new UnloadSceneEvent(), e => heard.Add("scene unload " + e.Scene.name));
+            scenes.AddListener(new LoadSceneEvent(), once, EventContextType.Global);
             scenes.AddListener(new LoadSceneEvent(), global, EventContextType.Global);
             scenes.AddListener(new LoadSceneEvent(), global, EventContextType.Global);
             scenes.AddListener(new UnloadSceneEvent(), removed, EventContextType.Global);
@@ -26,7 +33,7 @@ namespace Brarorix.JobTests.Common
 
             yield return Load("Menu");
             yield return Load("Menu");
-            Assert.That(heard, Is.EqualTo(new[] {"scene unload InitScene", "global Menu", "global Menu"}));
+            Assert.That(heard, Is.EqualTo(new[] {"scene unload InitScene", "once", "global Menu", "global Menu"}));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections;
+using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Menu.Equip;
 using Brarorix.Concept.Menu.FeaturedWeapon;
@@ -59,6 +60,15 @@ namespace Brarorix.JobTests.Common
                 equipController.OnFocusLost();
                 contentController.OnFocus();
             });
+
+            // A pop-up that leaves the focus beneath it, still open when the one above the content closes.
+            var aside = Substitute.For<IView>();
+            aside.GetViewType().Returns(ViewType.PopUp);
+            contentController.ClearReceivedCalls();
+            equip.Open();
+            panels.OpenPanel(aside);
+            equip.Close();
+            contentController.Received(1).OnFocus();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using Brarorix.Concept.Common.BaseUIClasses;
 using Brarorix.Concept.Global.Goods;
 using Brarorix.Concept.Global.Weapons;
+using Brarorix.Concept.Menu.BackButton;
 using Brarorix.Concept.Menu.Energy;
 using Brarorix.Concept.Menu.Equip;
 using Brarorix.Concept.Menu.FeaturedWeapon;
@@ -46,6 +47,15 @@ namespace Brarorix.JobTests.Menu
             Assert.That(loadout.CurrentItemName.text, Is.EqualTo("Revolver"));
             loadout.SlotClick(2);
             Assert.That(Global<IPanelManager>().GetCurrentOpenedContentView(), Is.SameAs(Scene<IItemShopView>()));
+
+            // With no weapon equipped, the gun shop an empty slot opened is left by the back key for the loadout, which stays.
+            goods.SetGoodsValue(GoodsType.EquipedWeapons, new[] {-1, -1});
+            loadout.Open();
+            loadout.SlotClick(0);
+            Scene<IBackButtonManager>().BackButtonClicked();
+            var shown = Global<IPanelManager>().GetCurrentOpenedContentView();
+            goods.SetGoodsValue(GoodsType.EquipedWeapons, new[] {0, 1});
+            Assert.That(shown, Is.SameAs(loadout));
         }
 
         [UnityTest]

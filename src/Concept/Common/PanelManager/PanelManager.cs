@@ -76,18 +76,17 @@ namespace Brarorix.Concept.Common.PanelManager
 
         private void OpenContent(BaseUIClasses.IView contentView)
         {
-            // Close re-enters ClosePanel for the old view, which clears currentContent before it
-            // is reassigned here.
+            // Close re-enters ClosePanel for the old view, which tells it it lost focus and clears
+            // currentContent before it is reassigned here.
             if (currentContent != null)
             {
-                currentContent.OnFocusLost();
                 currentContent.Close();
             }
 
             currentContent = contentView;
-            // With a pop-up open, the new content gets no focus until the last overlapping pop-up
-            // closes.
-            if (openedPopUps.Count == 0)
+            // With an overlapping pop-up open, the new content gets no focus until the last
+            // overlapping pop-up closes.
+            if (!openedPopUps.Exists(popUp => popUp.IsOverlapFocus()))
             {
                 currentContent.OnFocus();
             }
@@ -99,7 +98,7 @@ namespace Brarorix.Concept.Common.PanelManager
             // views can hold focus at once.
             if (popUpView.IsOverlapFocus())
             {
-                if (openedPopUps.Count <= 0)
+                if (!openedPopUps.Exists(popUp => popUp.IsOverlapFocus()))
                 {
                     if (currentContent != null)
                     {
@@ -113,9 +112,9 @@ namespace Brarorix.Concept.Common.PanelManager
                 }
                 else
                 {
-                    // Only the previous top pop-up is told it lost focus; content and toolbar are
-                    // not notified again.
-                    openedPopUps[openedPopUps.Count - 1].OnFocusLost();
+                    // Only the previous top overlapping pop-up is told it lost focus; content and
+                    // toolbar are not notified again.
+                    openedPopUps.FindLast(popUp => popUp.IsOverlapFocus()).OnFocusLost();
                 }
             }
 
@@ -135,14 +134,14 @@ namespace Brarorix.Concept.Common.PanelManager
 
         private void OpenToolbar(BaseUIClasses.IView toolbarView)
         {
+            // Close re-enters ClosePanel for the old toolbar, which tells it it lost focus.
             if (currentToolbar != null)
             {
-                currentToolbar.OnFocusLost();
                 currentToolbar.Close();
             }
 
             currentToolbar = toolbarView;
-            if (openedPopUps.Count == 0)
+            if (!openedPopUps.Exists(popUp => popUp.IsOverlapFocus()))
             {
                 currentToolbar.OnFocus();
             }
@@ -169,16 +168,17 @@ namespace Brarorix.Concept.Common.PanelManager
         private void ClosePopUp(BaseUIClasses.IView popUpView)
         {
             // Works wherever the pop-up sits in the list. Closing one below the top sends the top
-            // another OnFocus, and a pop-up missing from the list is simply not removed.
+            // overlapping one another OnFocus, and a pop-up missing from the list is simply not
+            // removed.
             popUpView.OnFocusLost();
 
             openedPopUps.Remove(popUpView);
 
             if (popUpView.IsOverlapFocus())
             {
-                // Once the last pop-up is gone, focus returns to the content first and then to the
-                // toolbar.
-                if (openedPopUps.Count == 0)
+                // Once the last overlapping pop-up is gone, focus returns to the content first and
+                // then to the toolbar.
+                if (!openedPopUps.Exists(popUp => popUp.IsOverlapFocus()))
                 {
                     if (currentContent != null)
                     {
@@ -192,7 +192,7 @@ namespace Brarorix.Concept.Common.PanelManager
                 }
                 else
                 {
-                    openedPopUps[openedPopUps.Count - 1].OnFocus();
+                    openedPopUps.FindLast(popUp => popUp.IsOverlapFocus()).OnFocus();
                 }
             }
         }

@@ -36,9 +36,14 @@ namespace Brarorix.Concept.Menu.Loadout
         {
             UpdateWeaponSlots();
             UpdateItemSlots();
-            // Re-selecting the remembered slot rebuilds the preview each time focus returns. It
-            // can open a shop if that slot is now empty.
-            ItemClicked(currentGoodsType, currentSlotIndex);
+            // Re-selecting the remembered slot rebuilds the preview each time focus returns. An
+            // empty slot is left as it is, so focus coming back does not open its shop again.
+            if (currentGoodsType == GoodsType.EquipedWeapons
+                ? goodsManager.GetEquippedWeapons()[currentSlotIndex] != null
+                : goodsManager.GetEquipedConsumables()[currentSlotIndex] != null)
+            {
+                ItemClicked(currentGoodsType, currentSlotIndex);
+            }
         }
 
         public override void OnFocusLost()

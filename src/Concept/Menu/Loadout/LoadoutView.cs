@@ -305,7 +305,7 @@ namespace Brarorix.Concept.Menu.Loadout
         private void UpdateSelectedSlotAfterSwitch(bool switchWeapon)
         {
             // A swap in the other group, or no selection at all, leaves the selection as it is.
-            if (switchWeapon && currentSelectedIndex > 1 || !switchWeapon && currentSelectedIndex < 2)
+            if (currentSelectedIndex == -1 || switchWeapon && currentSelectedIndex > 1 || !switchWeapon && currentSelectedIndex < 2)
             {
                 return;
             }

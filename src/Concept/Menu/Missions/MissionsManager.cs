@@ -186,9 +186,9 @@ namespace Brarorix.Concept.Menu.Missions
 						break;
 				}
 
-				// The analytics event is sent only when the round is in the passed list, which
+				// The analytics event is sent only for a won round in the passed list, which
 				// support and tournament wins never update.
-				if (passedRounds.Contains(lastRoundId))
+				if (infoStashManager.GetRoundStatus() == RoundStatus.Win && passedRounds.Contains(lastRoundId))
 				{
 					Round round = Database.GetRoundByID(lastRoundId);
 					if(round != null && round.AnalyticsKey != string.Empty)
@@ -335,9 +335,9 @@ namespace Brarorix.Concept.Menu.Missions
 					case MissionsLineType.Main:
 					case MissionsLineType.Challenge:
 					case MissionsLineType.Boss:
-						// Day and month are checked separately against the current device date,
-						// not as one combined date.
-						if(DateTime.Now.Day < line.UnlockDay)
+						// Day and month are checked as one date of the current year against the
+						// current device date: the day counts only within the unlock month.
+						if(DateTime.Now.Month == line.UnlockMonth && DateTime.Now.Day < line.UnlockDay)
 							continue;
 
 						if (DateTime.Now.Month < line.UnlockMonth || !IsRoundPassed(line.UnlockRoundID))

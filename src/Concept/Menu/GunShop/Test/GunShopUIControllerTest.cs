@@ -105,7 +105,7 @@ namespace Brarorix.Concept.Menu.GunShop.Test
 			
 			controller.GunButtonClicked(2);
 			controller.UseButtonClicked();
-			equipView.OpenWeaponEquipOffer(2);
+			equipView.Received().OpenWeaponEquipOffer(2);
 			
 			//When
 			Assert.That(Crystals == 1000);
