@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Brarorix.Concept.Global.Ads;
 using Brarorix.Concept.Global.Analytics;
 using Brarorix.Concept.Global.Preference;
@@ -66,7 +67,7 @@ namespace Brarorix.JobTests.Global
         }
 
         [UnityTest]
-        public IEnumerator G8_interstitials_wait_out_the_cooldown_reward_ads_start_and_ad_free_is_kept()
+        public IEnumerator G8_interstitials_and_reward_ads_wait_out_the_cooldown_reward_ads_answer_and_ad_free_is_kept()
         {
             yield return LoadWithAdapter();
             var ads = Global<IAdsManager>();
@@ -82,7 +83,13 @@ namespace Brarorix.JobTests.Global
             yield return WaitUntilTime(Time.time + AdsManager.InterstitialShowMinTime);
             ads.ShowInterstitial();
             Assert.That(adapter.Sent.Count(e => e.StartsWith("AdsFSStart")), Is.EqualTo(2));
-            Assert.That(results, Is.Empty);
+            // The one within the pause fails at once; the SDK's answer to the other, played here, reaches its callback.
+            Assert.That(results, Is.EqualTo(new[] {AdsResult.Failed}));
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            var adMob = typeof(AdsManager).GetField("adMob", flags).GetValue(Global<AdsManager>());
+            var video = adMob.GetType().GetField("adMobRewardVideo", flags).GetValue(adMob);
+            video.GetType().GetMethod("RewardCallbackRezult", flags).Invoke(video, new object[] {AdsResult.Success});
+            Assert.That(results, Is.EqualTo(new[] {AdsResult.Failed, AdsResult.Success}));
 
             Global<AdsManager>().MakeAdsFree();
             DestroyEverything();

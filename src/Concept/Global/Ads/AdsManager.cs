@@ -118,6 +118,8 @@ namespace Brarorix.Concept.Global.Ads
 			}
 			catch (Exception exception)
 			{
+				bannerToggled = !show;
+				Debug.LogException(exception);
 			}
 		}
 
@@ -157,6 +159,7 @@ namespace Brarorix.Concept.Global.Ads
 			}
 			catch (Exception exception)
 			{
+				Debug.LogException(exception);
 			}
 		}
 
@@ -187,6 +190,7 @@ namespace Brarorix.Concept.Global.Ads
 		{
 			if (!IsRewardTimeOk())
 			{
+				callback(AdsResult.Failed);
 				return;
 			}
 
@@ -196,19 +200,24 @@ namespace Brarorix.Concept.Global.Ads
 				if (!adMob.IsRewardFailed())
 				{
 					analyticsManager.SendEvent(AnalyticsEventType.AdsRWStart, adMobRWAnalyticId);
+					adMob.RunReward(callback);
 				}
 				else
 				{
 					if (unityAds.IsRewardReady())
 					{
 						analyticsManager.SendEvent(AnalyticsEventType.AdsRWStart, unityAnalyticId);
+						unityAds.RunRewardAds(callback);
+					}
+					else
+					{
+						callback(AdsResult.Failed);
 					}
 				}
 			}
 			catch (Exception exception)
 			{
-				// The callback is only invoked when an exception occurs, so it must not be null on
-				// that path.
+				// A start that throws shows no ad, so the callback is told it failed.
 				callback(AdsResult.Failed);
 			}
 		}
