@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: AssetBundle and WWW (downloadable content), written from what the game's code
 // calls. A bundle built by the editor is engine data; here a bundle file is a JSON list of the asset names and
 // scene names it holds. Its assets come out as blank placeholders of the type asked for (missing art); its scenes
-// are the registered scenes of those names. WWW fetches a URL for real over HTTP.
+// are the registered scenes of those names. As in the engine, a file is not loaded again while a bundle of it is
+// loaded, and an unloaded bundle is destroyed. WWW fetches a URL for real over HTTP.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,12 +20,23 @@ namespace UnityEngine
         [JsonProperty] private string[] assets = new string[0];
         [JsonProperty] private string[] scenes = new string[0];
         private readonly Dictionary<string, Object> loadedAssets = new Dictionary<string, Object>();
+        private string file;
 
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? FromBytes(File.ReadAllBytes(path)) : null;
+        public static AssetBundle LoadFromFile(string path)
+        {
+            if (loaded.Any(b => b.file == Path.GetFullPath(path)))
+            {
+                Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
+                return null;
+            }
 
-        internal static AssetBundle FromBytes(byte[] bytes)
+            return File.Exists(path) ? FromBytes(File.ReadAllBytes(path), Path.GetFullPath(path)) : null;
+        }
+
+        internal static AssetBundle FromBytes(byte[] bytes, string file = null)
         {
             var bundle = JsonConvert.DeserializeObject<AssetBundle>(System.Text.Encoding.UTF8.GetString(bytes));
+            bundle.file = file;
             loaded.Add(bundle);
             return bundle;
         }
@@ -60,6 +72,7 @@ namespace UnityEngine
 
             loadedAssets.Clear();
             loaded.Remove(this);
+            DestroyImmediate(this);
         }
 
         public static void UnloadAllAssetBundles(bool unloadAllObjects) => loaded.ToList().ForEach(b => b.Unload(unloadAllObjects));

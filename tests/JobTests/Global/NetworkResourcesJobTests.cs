@@ -43,6 +43,12 @@ namespace Brarorix.JobTests.Global
             Assert.That(cached, Is.EqualTo(1f));
             Assert.That(resources.GetObjectFromBundle<GameObject>("Test", "TestPrefab").name, Is.EqualTo("TestPrefab"));
             Assert.That(resources.GetSceneFromBundle("TestScene2"), Is.EqualTo("TestScene2"));
+
+            // Taken while the scene's bundles are held for it, the asset outlives the scene's opening.
+            var asset = resources.GetObjectFromBundle<GameObject>("Test", "TestPrefab");
+            Global<ILoadSceneManager>().LoadSceneAsync("TestScene2");
+            yield return WaitForScene("TestScene2");
+            Assert.That(asset != null, Is.True);
         }
 
         [UnityTest]

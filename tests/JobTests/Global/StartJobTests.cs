@@ -8,6 +8,7 @@ using Brarorix.Concept.Global.LoadScene;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.RemoteConfig;
 using NUnit.Framework;
+using UnityEngine.SceneManagement;
 using UnityEngine.TestTools;
 
 namespace Brarorix.JobTests.Global
@@ -79,6 +80,10 @@ namespace Brarorix.JobTests.Global
             yield return Frames(30, () => !loadingView.activeSelf);
 
             Assert.That(loadingView.activeSelf, Is.False);
+
+            ((LoadSceneManager) loadSceneManager).TryLoadScene("TestScene1", LoadSceneMode.Additive, true);
+            yield return Frames(30, () => events.Count >= 3 && !loadingView.activeSelf);
+            Assert.That(SceneManager.GetActiveScene().name, Is.EqualTo("TestScene1"));
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Brarorix.Concept.Global.LoadScene {
 			}
 
 			if(LoadSceneManager.scenesPool[sceneName])
-				this.LoadSceneAsync(sceneName, loadSceneMode);
+				this.LoadSceneAsync(sceneName, loadSceneMode, activateAfterLoad);
 			else {
 				if(this.networkResourcesManager.GetSceneBundleDownloadedStatus(sceneName))
 					this.LoadSceneAsync(sceneName, loadSceneMode, activateAfterLoad);
@@ -228,6 +228,11 @@ namespace Brarorix.Concept.Global.LoadScene {
 
 			SceneManager.sceneUnloaded += this.OnSceneUnload;
 			SceneManager.sceneLoaded += this.OnSceneLoad;
+		}
+
+		private void OnDestroy() {
+			SceneManager.sceneUnloaded -= this.OnSceneUnload;
+			SceneManager.sceneLoaded -= this.OnSceneLoad;
 		}
 
         #endregion

@@ -54,6 +54,11 @@ namespace Brarorix.Concept.Global.NetworkResources
         }
         #endregion
 
+        private void OnDestroy()
+        {
+            SceneManager.sceneLoaded -= SceneLoad;
+        }
+
         #region INetworkResourcesManager
         public bool GetContentBundleDownloadedStatus(string bundleName, bool autoStartDownload = true)
         {
@@ -88,12 +93,12 @@ namespace Brarorix.Concept.Global.NetworkResources
 
             if (contentBundle.DownloadingProcess != null)
             {
-                // The error is read after Dispose, and the process is cleared so that the next
+                // The error is read before Dispose, and the process is cleared so that the next
                 // call can start a new download.
                 if (contentBundle.DownloadingProcess.error != null)
                 {
-                    contentBundle.DownloadingProcess.Dispose();
                     string error = contentBundle.DownloadingProcess.error;
+                    contentBundle.DownloadingProcess.Dispose();
                     contentBundle.DownloadingProcess = null;
                     throw new DownloadErrorException(error);
                 }
@@ -168,11 +173,17 @@ namespace Brarorix.Concept.Global.NetworkResources
                 throw new Exception($"Bundle with name '{bundleName}' doesn't exist.");
             }
 
+            // A bundle already loaded, e.g. held by GetSceneFromBundle for its scene, is used as it
+            // is and stays loaded.
+            bool bundleWasLoaded = contentBundle.LoadedBundle != null;
             LoadBundleFromDisk(contentBundle);
             T loadedObject = contentBundle.LoadedBundle.LoadAsset<T>(objectName);
             // Unload(false) keeps the loaded asset alive but frees the bundle, so the next load
             // can open the file again.
-            contentBundle.LoadedBundle.Unload(false);
+            if (!bundleWasLoaded)
+            {
+                contentBundle.LoadedBundle.Unload(false);
+            }
 
             if (loadedObject == null)
             {
@@ -245,6 +256,7 @@ namespace Brarorix.Concept.Global.NetworkResources
             // The process is cleared only after the file is written, so BundleExistOnDisk is true
             // before DownloadingProcess is null.
             SaveBundleInFolder(bundle.BundleName, www.bytes);
+            www.Dispose();
             bundle.DownloadingProcess = null;
         }
 
@@ -257,6 +269,12 @@ namespace Brarorix.Concept.Global.NetworkResources
 
         private void LoadBundleFromDisk(ContentBundle bundle)
         {
+            // The engine does not load a bundle's file a second time while it is loaded.
+            if (bundle.LoadedBundle != null)
+            {
+                return;
+            }
+
             string bundleDircectory = GetBundleDirectory();
             string bundlePath = $"{bundleDircectory}{bundle.BundleName}";
             bundle.LoadedBundle = AssetBundle.LoadFromFile(bundlePath);
@@ -275,15 +293,15 @@ namespace Brarorix.Concept.Global.NetworkResources
             // other scene load is ignored.
             if (lastLoadedScene != null && scene.path == lastLoadedScene)
             {
-                // The scene bundle is released without destroying objects, while content bundles
-                // are unloaded with true, destroying the assets loaded from them.
+                // The scene bundle and the content bundles are released without destroying the
+                // assets loaded from them, which the opened scene uses.
                 lastLoadedSceneBundle.LoadedBundle.Unload(false);
 
                 for (int i = 0; i < lastLoadedSceneBundle.ContentBundlesNames.Length; i++)
                 {
                     string currentBundleName = lastLoadedSceneBundle.ContentBundlesNames[i];
                     ContentBundle contentBundle = contentBundlesDict[currentBundleName];
-                    contentBundle.LoadedBundle.Unload(true);
+                    contentBundle.LoadedBundle.Unload(false);
                 }
 
                 lastLoadedScene = null;

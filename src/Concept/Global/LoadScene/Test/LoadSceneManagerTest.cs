@@ -49,11 +49,10 @@ namespace Brarorix.Concept.Global.LoadScene.Test
             WWW www = new WWW(BundleForTestURL);
             yield return www;
             
-            // Yielding here does not stop the test; a failed download still falls through to the
-            // asset bundle access below.
+            // A failed download fails the test here, before the asset bundle access below.
             if (www.error != null)
             {
-                yield return null;
+                Assert.Fail(www.error);
             }
 
             AssetBundle assetBundle = www.assetBundle;
@@ -92,6 +91,7 @@ namespace Brarorix.Concept.Global.LoadScene.Test
             // Fixed real-time wait rather than waiting on the load, so slow loads can outlast it.
             yield return new WaitForSecondsRealtime(SceneLoadTimeOut);
             
+            Assert.That(sceneIsLoaded, Is.True);
             sceneIsLoaded = false;
             
             if (loadSceneManager.SceneIsReady(SceneNameInBundle))
@@ -100,7 +100,13 @@ namespace Brarorix.Concept.Global.LoadScene.Test
             }
             yield return new WaitForSecondsRealtime(SceneLoadTimeOut);
             
-            netResourcesManager.Received(1);
+            netResourcesManager.Received(1).GetSceneFromBundle(SceneNameInBundle);
+            Assert.That(sceneIsLoaded, Is.True);
+            Assert.That(sceneIsUnloaded, Is.True);
+            Assert.That(eventDeletedOnSceneChange, Is.True);
+            // Freed so that a rerun in the same session can load the bundle again.
+            assetBundle.Unload(false);
+            www.Dispose();
             yield return null;
         }
     }
