@@ -5,6 +5,7 @@ using System.IO;
 using Brarorix.Concept.Common;
 using Brarorix.Concept.Global.Loading;
 using Brarorix.Concept.Global.LoadScene;
+using Brarorix.Concept.Global.Localization;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.RemoteConfig;
 using NUnit.Framework;
@@ -44,6 +45,8 @@ namespace Brarorix.JobTests.Global
                 yield return LoadComposed("InitScene");
                 var remoteConfig = Global<IRemoteConfigManager>();
                 Assert.That(remoteConfig.GetDoubleValue(RemoteConfigParameterName.MobHealth), Is.EqualTo(1d));
+                // A language set and saved before the values arrive, not picked by the player.
+                Global<ILocalizationManager>().ChangeLanguage(LanguageType.Ru);
                 var arrived = false;
                 remoteConfig.AddListener(new OnLoadRemoteConfigEvent(), loaded => arrived = true, EventContextType.Global);
                 // The service answers from a background thread, in real time.
@@ -52,6 +55,8 @@ namespace Brarorix.JobTests.Global
                 Assert.That(arrived, Is.True);
                 Assert.That(remoteConfig.GetDoubleValue(RemoteConfigParameterName.MobHealth), Is.EqualTo(2.5d));
                 Assert.That(remoteConfig.GetBoolValue(RemoteConfigParameterName.IsSystemLanguage), Is.True);
+                // The device's language (English) is taken once the values allow it.
+                Assert.That(Global<ILocalizationManager>().GetCurrentLanguageType(), Is.EqualTo(LanguageType.Zh));
             }
             finally
             {

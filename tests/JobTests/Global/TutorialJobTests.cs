@@ -1,6 +1,8 @@
 using System.Collections;
+using Brarorix.Concept.Global.LoadScene;
 using Brarorix.Concept.Global.Preference;
 using Brarorix.Concept.Global.Tutorial;
+using Brarorix.Concept.Menu.Missions;
 using Brarorix.Concept.Menu.PrivacyPolicy;
 using Brarorix.Concept.Round.Input;
 using NUnit.Framework;
@@ -39,6 +41,26 @@ namespace Brarorix.JobTests.Global
             tutorialView.GetComponent<TutorialView>().SkipTutorialClick();
             Assert.That(tutorialView.activeSelf, Is.False);
             Assert.That(Global<ITutorialManager>().IsTutorialShowing(), Is.False);
+        }
+
+        [UnityTest]
+        public IEnumerator G12_the_menu_loaded_mid_tutorial_runs_no_step_and_the_round_played_again_starts_it_over()
+        {
+            yield return FirstLaunchToTheShootStep();
+            // As a round lost or quit leaves for the menu.
+            Global<ILoadSceneManager>().LoadSceneAsync("Menu");
+            yield return WaitForScene("Menu");
+            yield return Frames(10);
+            var tutorialView = Global<ITutorialView>().GetGameObject();
+            Assert.That(tutorialView.activeSelf, Is.False);
+
+            var missions = (MissionsView) Scene<IMissionsView>();
+            missions.Open();
+            missions.PlayClick();
+            yield return Frames(120, () => tutorialView.activeSelf);
+            Assert.That(Text(tutorialView.transform, "descriptionText"), Is.EqualTo("Swipe the screen to look around."));
+            // Skipped, it ends and waits for no later round.
+            tutorialView.GetComponent<TutorialView>().SkipTutorialClick();
         }
 
         private static IEnumerator FirstLaunchToTheShootStep()

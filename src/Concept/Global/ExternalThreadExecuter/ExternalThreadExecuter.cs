@@ -123,11 +123,11 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter
                         externalThread = null;
                         break;
                     }
+                    // Reset under the lock as the action is taken, so IsSceneChanged reports any
+                    // scene switch that happened after this action left the queue.
+                    sceneChanged = false;
                 }
                 try {
-                    // Reset just before each action runs, so IsSceneChanged reports only a scene
-                    // switch that happened after this action started.
-                    sceneChanged = false;
                     action(info);
                 } catch (Exception e) {
                     mainThreadExecutor.Run(() => { Debug.LogError(e); });

@@ -222,7 +222,7 @@ namespace Brarorix.Concept.Global.Localization
             if (remoteConfigManager.GetBoolValue(RemoteConfigParameterName.IsSystemLanguage) && 
                 !preferenceManager.LoadValue(KeysContainer.OptionsKeys.LanguageCustomChanged, false))
             {
-                finalyLanguage = preferenceManager.LoadValue(KeysContainer.OptionsKeys.CurrentLanguage, ParseSystemLanguageToLanguageType(systemLanguage));
+                finalyLanguage = ParseSystemLanguageToLanguageType(systemLanguage);
             }
             else
             {

@@ -22,7 +22,7 @@ namespace Brarorix.Concept.Global.Tutorial {
 
         public override void ActivateAgent() {
             base.ActivateAgent();
-            // Each activation subscribes fresh trackers; they are released only in AgentProcesed.
+            // Each activation subscribes fresh trackers; they are released in DisableAgent.
             for (int i = 0; i < trackedInputs.Length; i++) {
                 InputType type = trackedInputs[i];
                 InputTracker tracker = new InputTracker(type, trackTime);
@@ -32,10 +32,10 @@ namespace Brarorix.Concept.Global.Tutorial {
         }
 
         /// <summary>
-        /// Unsubscribes all trackers after the base call, so completion also ends input tracking.
+        /// Unsubscribes all trackers after the base call, so completion or a skip also ends input tracking.
         /// </summary>
-        protected override void AgentProcesed() {
-            base.AgentProcesed();
+        public override void DisableAgent() {
+            base.DisableAgent();
             for (int i = 0; i < trackers.Count; i++) {
                 InputTracker tracker = trackers[i];
                 inputManager.UnsubscribeFromInputEvent(tracker.InputType, tracker.ProcessInput);

@@ -212,6 +212,7 @@ namespace Brarorix.Concept.Global.Tutorial
 				return;
 			}
 			
+			currentScenario = null;
 			for (int i = 0; i < scenarios.Length; i++)
 			{
 				var temp = scenarios[i];

@@ -42,7 +42,7 @@ namespace Brarorix.Concept.Global.Goods.Test
       int counter = 0;
       foreach (var gameObject in objects)
       {
-        if (gameObject.transform.parent == null)
+        if (gameObject != null && gameObject.transform.parent == null)
         {
           Object.DestroyImmediate(gameObject);
           counter++;

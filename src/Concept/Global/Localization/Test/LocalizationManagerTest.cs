@@ -33,7 +33,7 @@ namespace Brarorix.Concept.Global.Localization.Test
             yield return LoadScene();
 
             var localizationManager = context.GetBean<ILocalizationManager>();
-            preferencesMock.Received(1);
+            preferencesMock.Received(1).LoadValue(KeysContainer.OptionsKeys.CurrentLanguage, Arg.Any<LanguageType>());
 
             var key1 = "testKey1";
             // Text between tildes is treated as a key and replaced by its translation, with the
