@@ -87,6 +87,8 @@ namespace Brarorix.Concept.Global.Loading {
 		#region MonoBehaviour
 
 		private void Deactivate() {
+			// An Open within the 0.1 s after Close keeps the view shown.
+			if(this.isOpened) return;
 			this.gameObject.SetActive(false);
 		}
 
@@ -98,7 +100,7 @@ namespace Brarorix.Concept.Global.Loading {
 			// down.
 			float progress = this.progressTimer / ProgressTime;
 
-			this.displayedValue = (int)Mathf.Lerp(this.displayedValue, 99, progress);
+			this.displayedValue = (int)Mathf.Lerp(2, 99, progress);
 			this.SetLoadingPercent(this.displayedValue);
 
 			this.progressTimer += Time.deltaTime;

@@ -296,7 +296,7 @@ namespace Brarorix.Concept.Global.ModelPreview
             targetModel.transform.localPosition = Vector3.zero;
 
             // Models deeper than wide are turned 90 degrees so the long side faces the camera.
-            Vector3 rotation = Vector3.up * (targetBoxCollider.size.x > targetBoxCollider.size.z ? 1 : 90);
+            Vector3 rotation = Vector3.up * (targetBoxCollider.size.x > targetBoxCollider.size.z ? 0 : 90);
             targetModel.transform.localRotation = Quaternion.identity * Quaternion.Euler(rotation);
         }
     }

@@ -3,6 +3,7 @@ using Brarorix.Concept.Global.UICamera;
 using Brarorix.Concept.Round.Input;
 using Brarorix.Injectro.Core;
 using Brarorix.Injectro.Test.Integration;
+using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.TestTools;
 
@@ -75,9 +76,11 @@ namespace Brarorix.Concept.Global.ModelPreview.Test
             // One second lets the horizontal input play out along its speed curve before vertical
             // input starts.
             yield return new WaitForSeconds(1);
+            Assert.That(Quaternion.Angle(rayHit.collider.transform.rotation, oldRotation), Is.GreaterThan(0));
             inputManager.RaiseInputEvent(InputType.Vertical, 1, true);
             oldRotation = rayHit.collider.transform.rotation;
             yield return new WaitForSeconds(2);
+            Assert.That(Quaternion.Angle(rayHit.collider.transform.rotation, oldRotation), Is.GreaterThan(0));
         }
     }
 }

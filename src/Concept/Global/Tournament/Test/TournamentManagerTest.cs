@@ -39,6 +39,10 @@ namespace Brarorix.Concept.Global.Tournament.Test
         /// </summary>
         private void MockPreferenceManager()
         {
+            // Each test starts from empty saved tables and times, whatever an earlier test saved.
+            thousandTops = new Dictionary<int, List<PlayerTournamentContent>>();
+            tenTops = new Dictionary<int, List<PlayerTournamentContent>>();
+            dateTimes = new Dictionary<int, DateTime>();
             var preferenceManager = TestUtils.Mock<IPreferenceManager>();
 
             preferenceManager.LoadValue<Dictionary<int, List<PlayerTournamentContent>>>(Arg.Any<string>(),
@@ -317,6 +321,7 @@ namespace Brarorix.Concept.Global.Tournament.Test
             timeManager.GetCurrentDateTime().Returns(DateTime.Now);
             var goodsManager = TestUtils.Mock<IGoodsManagerForMock>();
             MockPreferenceManager();
+            mainPlayerTournamentContent = null;
             const int tournaemntId = 0;
             yield return LoadScene();
 
