@@ -146,6 +146,12 @@ namespace Brarorix.JobTests.Round
             Assert.That(player.GetCurrentPlayerHP() + " " + goods.HealthPacks, Is.EqualTo("30 1"));
             input.RaiseLogicalInputEvent(InputType.UseConsumableSlotTwo, true);
             Assert.That(pistol.CarriedAmmo + " " + goods.AmmoBags, Is.EqualTo("148 0"));
+
+            // A pack with its one weapon between two empty slots keeps that weapon on a change.
+            Scene<IScenarioManager>().GetActualWeapons().Returns(new[] {null, pistol, null});
+            yield return LoadRound();
+            Scene<IInputManager>().RaiseLogicalInputEvent(InputType.ChangeWeapon, true);
+            Assert.That(Scene<IInventoryManager>().GetCurrentWeaponConfig(), Is.SameAs(pistol));
         }
 
         [UnityTest]
@@ -319,6 +325,10 @@ namespace Brarorix.JobTests.Round
 
             yield return LoadRound();
             Assert.That(Scene<IInputManager>().GetSensivity(), Is.EqualTo(0.5f));
+            Scene<IInputManager>().SetSensivity(0f);
+            DestroyEverything();
+            yield return LoadRound();
+            Assert.That(Scene<IInputManager>().GetSensivity(), Is.EqualTo(0.05f));
         }
     }
 }

@@ -7,6 +7,7 @@ using Brarorix.Concept.Round.Camera;
 using Brarorix.Concept.Global.Sound;
 using Brarorix.Concept.Round.GameStatus;
 using Brarorix.Concept.Round.GameUI;
+using Brarorix.Concept.Round.GameUI.Displays;
 using Brarorix.Concept.Round.Input;
 using Brarorix.Concept.Round.Input.AdditionalComponents;
 using Brarorix.Concept.Round.PauseUI;
@@ -62,11 +63,15 @@ namespace Brarorix.JobTests.Round
         public IEnumerator R11_the_game_screen_shows_the_message_gameplay_log_marks_and_displays()
         {
             yield return LoadMenu();
+            Global<IGoodsManager>().ChangeEquipedConsumable(GoodsType.None, 0);
             yield return StartMission();
             var round = SceneContext.Instance;
             var view = round.GetBean<IGameView>().GetGameObject();
             Assert.That(Texts(view), Has.Member("messageText: Kill all the enemies"));
             Assert.That(Texts(view), Is.SupersetOf(new[] {"BulletsDisplay: 12 / 60", "GoodsDisplay: " + Global<IGoodsManager>().Money}));
+            // The first consumable slot starts empty; filled in the round, it shows its display.
+            Global<IGoodsManager>().ChangeEquipedConsumable(GoodsType.HealthPacks, 0);
+            Assert.That(view.GetComponentsInChildren<EquippedConsumableDisplay>().Select(display => display.SlotIndex), Has.Member(0));
 
             round.GetBean<IPickUpManager>().DropPickUp(PickUpType.MoneySmall, Vector3.zero);
             Object.FindObjectOfType<BasePickUpObject>().OnPointerClick(null);

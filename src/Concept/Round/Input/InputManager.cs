@@ -27,9 +27,9 @@ namespace Brarorix.Concept.Round.Input
 
         public void PostResolved()
         {
-            // Loaded without the minimum clamp used in SetSensivity, so a stored value below 0.05
-            // takes effect as it is.
-            sensivityMultiplier = preferenceManager.LoadValue(OptionsKeys.SensitivityKey, DefaultSensitivityValue);
+            // Loaded with the minimum clamp used in SetSensivity, so a stored value below 0.05
+            // takes effect as 0.05.
+            sensivityMultiplier = Mathf.Max(MinSensivityValue, preferenceManager.LoadValue(OptionsKeys.SensitivityKey, DefaultSensitivityValue));
             // Subscribers may arrive before PostResolved and fill the array first; it is not
             // rebuilt here, so their subscriptions survive.
             if (inputs == null || inputs.Length == 0)
@@ -81,7 +81,7 @@ namespace Brarorix.Concept.Round.Input
         public void SetSensivity(float sensivity)
         {
             // The multiplier never drops below 0.05, but the raw argument is what gets saved, so 0
-            // is stored while 0.05 is used.
+            // is stored while 0.05 is used, also after a restart.
             sensivityMultiplier = Mathf.Max(MinSensivityValue, sensivity);
             preferenceManager.SaveValue(OptionsKeys.SensitivityKey, sensivity);
         }

@@ -264,7 +264,7 @@ namespace Brarorix.Concept.Round.Inventory
             int weaponCount = weaponPack.Length;
             // Scans every slot once, starting at the current one and wrapping, for the first
             // non-null weapon.
-            for (int i = currentWeaponIndex; i < weaponCount + currentWeaponIndex; ++i)
+            for (int i = currentWeaponIndex, end = weaponCount + currentWeaponIndex; i < end; ++i)
             {
                 currentWeaponIndex = i % weaponCount;
                 if (CurrentWeapon != null)

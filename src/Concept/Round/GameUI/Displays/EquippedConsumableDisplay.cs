@@ -30,6 +30,7 @@ namespace Brarorix.Concept.Round.GameUI.Displays
         private GoodsType currentType = GoodsType.None;
         private int currentValue = -1;
         private long currentCooldown = 0;
+        private Action<GoodsEventBase> countListener = null;
 
         public void PostResolved()
         {
@@ -56,7 +57,8 @@ namespace Brarorix.Concept.Round.GameUI.Displays
         private void OnItemChange()
         {
             var equipedConsumables = goodsManager.GetEquipedConsumables();
-            // Slots beyond the equipped list, or empty ones, hide the display.
+            // Slots beyond the equipped list, or empty ones, hide the display; a slot filled later
+            // shows it again.
             if (equipedConsumables.Length <= SlotIndex)
             {
                 gameObject.SetActive(false);
@@ -70,6 +72,7 @@ namespace Brarorix.Concept.Round.GameUI.Displays
                 return;
             }
 
+            gameObject.SetActive(true);
             // The maximum is in ticks to match the cooldown values: 2.5 s gives 25,000,000.
             CooldownSlider.maxValue = (long)(equipedConsumable.UsingCooldown * TimeSpan.TicksPerSecond);
             
@@ -77,9 +80,7 @@ namespace Brarorix.Concept.Round.GameUI.Displays
             {
                 if (currentType != GoodsType.None)
                 {
-                    // This removes a new lambda rather than the one added earlier, so whether the
-                    // old listener goes away depends on how the goods manager compares delegates.
-                    goodsManager.RemoveListener<int>(currentType, eventBase => OnItemCountChange());
+                    goodsManager.RemoveListener<int>(currentType, countListener);
                 }
 
                 IconImage.sprite = equipedConsumable.GameplaySprite;
@@ -87,7 +88,8 @@ namespace Brarorix.Concept.Round.GameUI.Displays
 
                 // The count is drawn at once, then kept current by the count listener.
                 OnItemCountChange();
-                goodsManager.AddListener<int>(currentType, eventBase => OnItemCountChange());
+                countListener = eventBase => OnItemCountChange();
+                goodsManager.AddListener<int>(currentType, countListener);
             }
         }
 

@@ -132,9 +132,9 @@ namespace Brarorix.Concept.Round.Player.Test
             
             rotateLimiter.ClampRotation(originalRotation, ref rotation, out isClamped);
             Assert.IsTrue(isClamped);
-            // The angle is cast to int because Quaternion.Angle can return 89.99 or so, and the
-            // cast turns that into 89 or 90.
-            Assert.AreEqual((int)Quaternion.Angle(rotation, expectedRotation), yLimit);
+            // The angle is compared within half a degree because Quaternion.Angle can return 89.99
+            // or so.
+            Assert.AreEqual(Quaternion.Angle(rotation, expectedRotation), yLimit, 0.5f);
             
             // The negative side is checked separately so clamping is shown to work in both
             // directions.
@@ -142,7 +142,7 @@ namespace Brarorix.Concept.Round.Player.Test
             
             rotateLimiter.ClampRotation(originalRotation, ref rotation, out isClamped);
             Assert.IsTrue(isClamped);
-            Assert.AreEqual((int)Quaternion.Angle(rotation, expectedRotation), yLimit);
+            Assert.AreEqual(Quaternion.Angle(rotation, expectedRotation), yLimit, 0.5f);
             
             yield break;
         }

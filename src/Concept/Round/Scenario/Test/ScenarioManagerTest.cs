@@ -224,15 +224,9 @@ namespace Brarorix.Concept.Round.Scenario.Test
 
 
             infoStashManager.Received().SetRoundStatus(RoundStatus.Win);
-            // This handler is registered only after the round has already been won, so it fires
-            // only on a later SetRewardForRound call; the reward made at win time is not checked
-            // by these asserts.
-            infoStashManager.When(manager => manager.SetRewardForRound(Arg.Any<MissionReward>())).Do((info) =>
-            {
-                Assert.AreEqual(((MissionReward)info[0]).HeadShotsPoints, 1);
-                Assert.AreEqual(((MissionReward)info[0]).KillPoints, 5);
-                Assert.AreEqual(((MissionReward)info[0]).MultikillCount, 5);
-            });
+            // The reward is set when the round is won, so the call already made is checked.
+            infoStashManager.Received().SetRewardForRound(Arg.Is<MissionReward>(reward =>
+                reward.HeadShotsPoints == 1 && reward.KillPoints == 5 && reward.MultikillCount == 5));
         }
 
         [UnityTest]
@@ -253,12 +247,8 @@ namespace Brarorix.Concept.Round.Scenario.Test
             scenarioManager.GetEventsProcessor().HeadshotPerformed(string.Empty);
 
             infoStashManager.Received().SetRoundStatus(RoundStatus.Win);
-            infoStashManager.When(manager => manager.SetRewardForRound(Arg.Any<MissionReward>())).Do((info) =>
-            {
-                Assert.AreEqual(((MissionReward)info[0]).HeadShotsPoints, 1);
-                Assert.AreEqual(((MissionReward)info[0]).KillPoints, 5);
-                Assert.AreEqual(((MissionReward)info[0]).MultikillCount, 3);
-            });
+            infoStashManager.Received().SetRewardForRound(Arg.Is<MissionReward>(reward =>
+                reward.HeadShotsPoints == 1 && reward.KillPoints == 5 && reward.MultikillCount == 3));
         }
 
         [UnityTest]
