@@ -79,6 +79,9 @@ namespace Brarorix.JobTests.Round
             Assert.That(Texts(view), Is.SupersetOf(new[] {"messageText: +5$", "BulletsDisplay: 11 / 60"}));
             Assert.That(Vector3.Distance(view.GetComponentInChildren<SimpleMark>().transform.position, camera.WorldToScreenPoint(target.position)), Is.LessThan(1));
             round.GetBean<IUIMarkManager>().HideMark(mark);
+            yield return Frames(20);
+            // The mark plays its hide clip, half a second, before it goes back to the pool.
+            Assert.That(view.GetComponentInChildren<SimpleMark>(), Is.Not.Null);
 
             yield return Frames(600);
             Assert.That(view.GetComponentInChildren<SimpleMark>(), Is.Null);

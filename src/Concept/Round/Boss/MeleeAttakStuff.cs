@@ -51,8 +51,8 @@ namespace Brarorix.Concept.Round.Boss
 				return null;
 			}
 
-			// The clip length is multiplied by the speed value, not divided by it.
-			var timeLeght = animationStuff.MeleeAttakAnimationClip.length * animationStuff.MeleeAttakAnimationSpeed;
+			// The clip plays at its speed, so it lasts its length divided by the speed.
+			var timeLeght = animationStuff.MeleeAttakAnimationClip.length / animationStuff.MeleeAttakAnimationSpeed;
 			HitConfirmeTime = Time.time + timeLeght * animationStuff.NormalizedHitTime;// ? we will be wait for part of animation before sounds and visual effects
 			// The cooldown is stretched to at least the clip length, so the next attack cannot
 			// start before this one finishes.

@@ -184,6 +184,7 @@ namespace Brarorix.Concept.Round.Boss
 			}
 
 			poolManager.ReturnToPool(currentBossTransform);
+			currentBossTransform = null;
 		}
 
 		private void Update()

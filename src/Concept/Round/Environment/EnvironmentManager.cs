@@ -64,6 +64,7 @@ namespace Brarorix.Concept.Round.Environment
             }
             foreach (var playableDirector in playableDirectors)
             {
+                playableDirector.gameObject.SetActive(true);
                 playableDirector.Stop();
                 playableDirector.timeUpdateMode = DirectorUpdateMode.GameTime;
                 // A random start time per director keeps repeated animations from playing in step.

@@ -46,7 +46,7 @@ namespace Brarorix.Concept.Round.GameplayLog
             lgObj.SetMessageText(resultMessage);
 
             // Without configured clips the prefab keeps its own animation and length.
-            if (animationClips.ContainsKey(type))
+            if (animationClips.ContainsKey(type) && animationClips[type].Count > 0)
             {
                 // A clip is picked at random, so repeats of one event type can animate
                 // differently.

@@ -221,6 +221,7 @@ namespace Brarorix.Concept.Round.Pedestrians {
         if (Vector3.Distance(pedestrianArea.Center, playerPos) > enableDistance) {
           disabledPedestriansAreas.Add(pedestrianArea);
           pedestriansAreasToProceed.Remove(pedestrianArea);
+          i--;
         } else {
           if (pedestrianArea.Count < pedestrianArea.PedestrianMaxCount) {
             SpawnPedestrian(pedestrianArea.GetRandomName(), pedestrianArea);
@@ -311,6 +312,7 @@ namespace Brarorix.Concept.Round.Pedestrians {
         if (Vector3.Distance(pedestrianArea.Center, playerPos) < enableDistance) {
           pedestriansAreasToProceed.Add(pedestrianArea);
           disabledPedestriansAreas.Remove(pedestrianArea);
+          i--;
         }
       }
     }

@@ -16,6 +16,9 @@ namespace Brarorix.Concept.Round.UIMark
 		[SerializeField]
 		private Image image;
 
+		[SerializeField]
+		private AnimationClip hideAnimationClip;
+
 		private Action onClickAction;
 
 		public virtual void Show(Action onClick = null)
@@ -33,9 +36,9 @@ namespace Brarorix.Concept.Round.UIMark
 		{
 			animator.SetTrigger(hideTriggerString);
 
-			// Reads the state playing this frame; the trigger has not switched states yet, so this
-			// is the current clip's length.
-			return animator.GetCurrentAnimatorStateInfo(0).length;
+			// The trigger switches states only on the animator's next update, so the time is the
+			// hide clip's own length.
+			return hideAnimationClip.length;
 		}
 
 		public void OnPointerClick(PointerEventData eventData)
