@@ -44,9 +44,9 @@ namespace Brarorix.Injectro.Test.Dependency.GlobalBeanIgnore
             // Only root objects are destroyed, because destroying a root also destroys its
             // children. A child found earlier in the array then compares equal to null, which the
             // null check skips.
-            var roots = (GameObject[]) Object.FindObjectsOfType(typeof(GameObject));
+            var objects = (GameObject[]) Object.FindObjectsOfType(typeof(GameObject));
             var count = 0;
-            foreach (var gameObject in roots)
+            foreach (var gameObject in objects)
             {
                 if (null != gameObject && null == gameObject.transform.parent)
                 {

@@ -26,14 +26,14 @@ namespace Brarorix.Injectro.Test.Integration.MocksAutoCreationTest
             
             // The initiator is resolved from the context after loading, so it holds the calculator
             // double injected into the scene.
-            var theEngRegim = context.GetBean<ITestMocksCreationInitiator>();
+            var initiator = context.GetBean<ITestMocksCreationInitiator>();
             
-            theEngRegim.CreateObject("String 1");
-            theEngRegim.CreateObject("String 2");
-            theEngRegim.UndoAll();
+            initiator.CreateObject("String 1");
+            initiator.CreateObject("String 2");
+            initiator.UndoAll();
             
             // Assert
-            Assert.That(theEngRegim.Calculator.Add(10, 5), Is.EqualTo(10));
+            Assert.That(initiator.Calculator.Add(10, 5), Is.EqualTo(10));
 
             yield return null;
         }
