@@ -24,9 +24,9 @@ namespace Brarorix.Concept.Common.TestHelpers
         /// <summary>
         /// Yields one end-of-frame wait per count; zero or negative counts finish at once.
         /// </summary>
-        public static IEnumerator WaitForEndFrames(int ftameCount)
+        public static IEnumerator WaitForEndFrames(int frameCount)
         {
-            for (int i = 0; i < ftameCount; i++)
+            for (int i = 0; i < frameCount; i++)
             {
                 yield return new UnityEngine.WaitForEndOfFrame();
             }
