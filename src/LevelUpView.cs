@@ -88,22 +88,22 @@ public class LevelUpView : BaseView, ILevelUpView
     {
         // Child labels are matched by object name and by their exact English text. Only labels
         // that still hold that text are replaced, so a label changed elsewhere is left alone.
-        RectTransform[] objs = gameObject.transform.GetComponentsInChildren<RectTransform>();
-        for (int i = 0; i < objs.Length; i++)
+        RectTransform[] rectTransforms = gameObject.transform.GetComponentsInChildren<RectTransform>();
+        for (int i = 0; i < rectTransforms.Length; i++)
         {
-            if (objs[i].GetComponent<Text>() != null)
+            if (rectTransforms[i].GetComponent<Text>() != null)
             {
-                if (objs[i].gameObject.name == "LevelUpHeader" && objs[i].GetComponent<Text>().text == "LEVEL UP!!!")
+                if (rectTransforms[i].gameObject.name == "LevelUpHeader" && rectTransforms[i].GetComponent<Text>().text == "LEVEL UP!!!")
                 {
-                    objs[i].GetComponent<Text>().text = "等级提升!!!";
+                    rectTransforms[i].GetComponent<Text>().text = "等级提升!!!";
                 }
-                else if (objs[i].gameObject.name == "InfoText1" && objs[i].GetComponent<Text>().text == "CONGRATULATIONS!")
+                else if (rectTransforms[i].gameObject.name == "InfoText1" && rectTransforms[i].GetComponent<Text>().text == "CONGRATULATIONS!")
                 {
-                    objs[i].GetComponent<Text>().text = "祝贺你!";
+                    rectTransforms[i].GetComponent<Text>().text = "祝贺你!";
                 }
-                else if (objs[i].gameObject.name == "InfoText2" && objs[i].GetComponent<Text>().text == "YOUR ENERGY HAS BEEN REFILLED!")
+                else if (rectTransforms[i].gameObject.name == "InfoText2" && rectTransforms[i].GetComponent<Text>().text == "YOUR ENERGY HAS BEEN REFILLED!")
                 {
-                    objs[i].GetComponent<Text>().text = "你的能量已经补充完毕!";
+                    rectTransforms[i].GetComponent<Text>().text = "你的能量已经补充完毕!";
                 }
             }
         }
