@@ -43,7 +43,7 @@ namespace Brarorix.Concept.Global.Ads
 		[SerializeField] private string unityAdsRewardedZone;
 
 		private AdMob adMob;
-		private UnitiAds unityAds;
+		private UnityAds unityAds;
 
 		private bool isNoAds;
 		private bool isTagForChildDirectedTreatment;
@@ -77,7 +77,7 @@ namespace Brarorix.Concept.Global.Ads
 			AbstractAdMob.SetMaxAdContentRating(this.maxAdContentRating);
 
 			adMob = new AdMob(GetAddMobAppId(), GetAddMobBannerId(), GetAddMobInterstitialId(), GetAddMobRewardedId());
-			unityAds = new UnitiAds(GetUnityAppId(), unityAdsRewardedZone);
+			unityAds = new UnityAds(GetUnityAppId(), unityAdsRewardedZone);
 
 			if (isNoAds)
 			{

@@ -5,14 +5,14 @@ namespace Brarorix.Concept.Global.Ads
 	/// <summary>
 	/// Second network that AdsManager falls back to when AdMob has failed.
 	/// </summary>
-	internal class UnitiAds : AbstractAds
+	internal class UnityAds : AbstractAds
 	{
 		private string unityAdsRewardedZone;
 
 		/// <summary>
 		/// Neither argument is stored here.
 		/// </summary>
-		public UnitiAds(string id, string unityAdsRewardedZone)
+		public UnityAds(string id, string unityAdsRewardedZone)
 		{
 		}
 
