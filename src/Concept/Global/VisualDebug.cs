@@ -8,7 +8,7 @@ namespace Brarorix.Concept.Global
     /// </summary>
     public static class VisualDebug
     {
-        private const string DrawdRaysKey = "DrawDebugRays";
+        private const string DrawRaysKey = "DrawDebugRays";
         private const string LifeTimeKey = "DebugRaysLifeTime";
 
         private static bool                     inited;

@@ -9,7 +9,7 @@ namespace Brarorix.Concept.Global.Ads
 		public const int MaxFail = 3;
 		private int failCount;
 
-		protected void InceaseFailCount()
+		protected void IncreaseFailCount()
 		{
 			failCount++;
 		}

@@ -126,7 +126,7 @@ namespace Brarorix.Concept.Global.Localization
         public string Translate(string text)
         {
             keysList.Clear();
-            LocalizationUtils.SpliTextOnKeys(text, keysList, false);
+            LocalizationUtils.SplitTextOnKeys(text, keysList, false);
             StringBuilder stringBuilder = new StringBuilder();
 
             for (int i = 0; i < keysList.Count; i++)

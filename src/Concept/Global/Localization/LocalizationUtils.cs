@@ -7,7 +7,7 @@ namespace Brarorix.Concept.Global.Localization
         /// <summary>
         /// Empty pieces are always dropped, so "~a~~b~" gives "a" and "b".
         /// </summary>
-        public static void SpliTextOnKeys(string text, List<string> listToFill, bool exceptWhiteSpaces)
+        public static void SplitTextOnKeys(string text, List<string> listToFill, bool exceptWhiteSpaces)
         {
             string[] textStrings = text.Split('~');
 
