@@ -215,12 +215,12 @@ namespace Brarorix.Concept.Global.Tutorial
 			currentScenario = null;
 			for (int i = 0; i < scenarios.Length; i++)
 			{
-				var temp = scenarios[i];
+				var scenario = scenarios[i];
 				// Picks the first unpassed scenario for this scene; a passed one is never rerun in
 				// this session, since IsPassed is not saved.
-				if (temp.ScenarioScene == sceneEvent.Scene.name && !temp.IsPassed)
+				if (scenario.ScenarioScene == sceneEvent.Scene.name && !scenario.IsPassed)
 				{
-					currentScenario = temp;
+					currentScenario = scenario;
 					currentIndexInScenario = -1;
 					break;
 				}

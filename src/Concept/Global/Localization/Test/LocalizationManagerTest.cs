@@ -131,25 +131,25 @@ namespace Brarorix.Concept.Global.Localization.Test
         [TearDown]
         public void DestroyEveryObject()
         {
-            var objs = Object.FindObjectsOfType<GameObject>();
+            var objects = Object.FindObjectsOfType<GameObject>();
 
-            int c = 0;
+            int counter = 0;
 
-            foreach (var obj in objs)
+            foreach (var gameObject in objects)
             {
-                if (obj == null)
+                if (gameObject == null)
                     continue;
 
                 // Only root objects are destroyed, since destroying a root also destroys its
                 // children.
-                if (obj.transform.parent == null)
+                if (gameObject.transform.parent == null)
                 {
-                    Object.DestroyImmediate(obj);
-                    c++;
+                    Object.DestroyImmediate(gameObject);
+                    counter++;
                 }
             }
 
-            Debug.LogFormat("{0} objects destroyed", c);
+            Debug.LogFormat("{0} objects destroyed", counter);
         }
     }
 }
