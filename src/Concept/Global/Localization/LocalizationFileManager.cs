@@ -12,7 +12,7 @@ namespace Brarorix.Concept.Global.Localization
     /// </summary>
     public class LocalizationFileManager
     {
-        private const string LocalizationFilePrefix = "LocalizationFile";
+        private const string LocalizationFileSuffix = "LocalizationFile";
         private const string LocalizationFileExtension = ".csv";
         private const string LocalizationFilesSavePath = "Assets/Brarorix/Concept/Global/Localization/Resources/";
 
@@ -161,9 +161,9 @@ namespace Brarorix.Concept.Global.Localization
 
         private TextAsset LoadLocalizationFile(LanguageType languageType)
         {
-            // The resource name is the language name followed by the prefix, for example
+            // The resource name is the language name followed by the suffix, for example
             // "RuLocalizationFile".
-            return Resources.Load<TextAsset>(languageType + LocalizationFilePrefix);
+            return Resources.Load<TextAsset>(languageType + LocalizationFileSuffix);
         }
 
         private void SaveLocalizationFile(LanguageType languageType, string localizationString)
