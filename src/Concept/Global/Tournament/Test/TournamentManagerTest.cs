@@ -274,7 +274,7 @@ namespace Brarorix.Concept.Global.Tournament.Test
                    }
                 });
             MockPreferenceManager();
-            const int tournametID = 0;
+            const int tournamentID = 0;
             yield return LoadScene();
 
             var tournamentDataBase =
@@ -283,7 +283,7 @@ namespace Brarorix.Concept.Global.Tournament.Test
             var tournamentManager =
                 context.GetBean<ITournamentManager>();
 
-            var scoreForFirstWinInTenTop = tournamentDataBase.Tournaments[tournametID].PlacePerScore
+            var scoreForFirstWinInTenTop = tournamentDataBase.Tournaments[tournamentID].PlacePerScore
                 .OrderBy(item => item.Place)
                 .First()
                 .RequiredScore;
@@ -297,7 +297,7 @@ namespace Brarorix.Concept.Global.Tournament.Test
                 .First().SecondReward[0].CountOrId;
 
             tournamentManager.TournamentMissionCompleted(new MissionReward(scoreForFirstWinInTenTop, 0, 0, 0, 0, 0,
-                0, 0), tournametID);
+                0, 0), tournamentID);
 
             // GreaterOrEqual allows other rewards granted in the same completion to add money as
             // well.
@@ -306,7 +306,7 @@ namespace Brarorix.Concept.Global.Tournament.Test
             money = 0;
 
             tournamentManager.TournamentMissionCompleted(new MissionReward(scoreForFirstWinInTenTop, 0, 0, 0, 0, 0,
-                0, 0), tournametID);
+                0, 0), tournamentID);
 
             Assert.GreaterOrEqual(money, moneyForTop10);
             // A repeat finish must pay strictly less than the first-place reward, so the data must
@@ -322,15 +322,15 @@ namespace Brarorix.Concept.Global.Tournament.Test
             var goodsManager = TestUtils.Mock<IGoodsManagerForMock>();
             MockPreferenceManager();
             mainPlayerTournamentContent = null;
-            const int tournaemntId = 0;
+            const int tournamentID = 0;
             yield return LoadScene();
 
             var tournamentManager =
                 context.GetBean<ITournamentManager>();
 
-            tournamentManager.TournamentMissionCompleted(new MissionReward(100, 100, 100, 100, 100, 100,100, 100), tournaemntId);
+            tournamentManager.TournamentMissionCompleted(new MissionReward(100, 100, 100, 100, 100, 100,100, 100), tournamentID);
             var beforeTimePassedPlace = tournamentManager.GetMainPlayerTournamentContent()
-                .GetTournamentPlace(tournaemntId);
+                .GetTournamentPlace(tournamentID);
             
             // Moving the clock two days forward and rerunning PostResolved makes the manager
             // recompute places as if the game restarted later; the player's place number is
@@ -338,7 +338,7 @@ namespace Brarorix.Concept.Global.Tournament.Test
             timeManager.GetCurrentDateTime().Returns(DateTime.Now.AddDays(2));
             ((IPostResolved)tournamentManager).PostResolved();
             
-            Assert.Greater(tournamentManager.GetMainPlayerTournamentContent().GetTournamentPlace(tournaemntId), beforeTimePassedPlace);
+            Assert.Greater(tournamentManager.GetMainPlayerTournamentContent().GetTournamentPlace(tournamentID), beforeTimePassedPlace);
         }
     }
 
