@@ -15,9 +15,9 @@ namespace Brarorix.Concept.Global.ModelPreview
         /// A 500 by 500 panel maps to a 2 by 2 collider footprint; panel sizes are scaled against
         /// this pair.
         /// </summary>
-        private const float ReferenceHeihgt = 500f;
+        private const float ReferenceHeight = 500f;
         private const float ReferenceWidth = 500f;
-        private const float ReferenceColliderHeihgt = 2f;
+        private const float ReferenceColliderHeight = 2f;
         private const float ReferenceColliderWidth = 2f;
         /// <summary>
         /// Final distance factor from the camera; with toTarget normalised to the canvas distance,
@@ -254,7 +254,7 @@ namespace Brarorix.Concept.Global.ModelPreview
 
             var targetRefSize = new Vector2();
             targetRefSize.x = ReferenceColliderWidth * targetSize.x / ReferenceWidth;
-            targetRefSize.y = ReferenceColliderHeihgt * targetSize.y / ReferenceHeihgt;
+            targetRefSize.y = ReferenceColliderHeight * targetSize.y / ReferenceHeight;
 
 
             // Uses the larger horizontal extent because the model is turned so that side faces the
