@@ -122,7 +122,7 @@ namespace Brarorix.Concept.Global.Weapons
             return null;
         }
         
-        public WeaponUpgrade GetUprgradeByType(WeaponUpgradeType upgradeType)
+        public WeaponUpgrade GetUpgradeByType(WeaponUpgradeType upgradeType)
         {
             if (Upgrades == null || Upgrades.Length == 0)
                 return null;
