@@ -43,18 +43,16 @@ namespace Brarorix.Concept.Global.Weapons
         public WeaponConfig GetWeapon(int id, int[] upgrades)
         {
             WeaponConfig originalWeaponConfig   = WeaponDatabase.GetWeaponByID(id);
-            WeaponConfig resultWeaponConfig     = InitCopyWeaponConfig(originalWeaponConfig, upgrades);
 
-            return resultWeaponConfig;
+            return InitCopyWeaponConfig(originalWeaponConfig, upgrades);
         }
 
         public WeaponConfig GetWeaponWithMaxUpgrades(int id)
         {
             WeaponConfig originalWeaponConfig   = WeaponDatabase.GetWeaponByID(id);
-            WeaponConfig resultWeaponConfig     = InitCopyWeaponConfig(
-                originalWeaponConfig, originalWeaponConfig.GetMaxUpgradesArray());
 
-            return resultWeaponConfig;
+            return InitCopyWeaponConfig(
+                originalWeaponConfig, originalWeaponConfig.GetMaxUpgradesArray());
         }
 
         public WeaponConfig[] GetAllWeapons()
