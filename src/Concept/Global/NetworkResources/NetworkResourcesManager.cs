@@ -29,8 +29,8 @@ namespace Brarorix.Concept.Global.NetworkResources
         /// </summary>
         public static void ClearDownloadedBundles()
         {
-            string bundleDirecory = GetBundleDirectory();
-            Directory.Delete(bundleDirecory, true);
+            string bundleDirectory = GetBundleDirectory();
+            Directory.Delete(bundleDirectory, true);
         }
 
         #region IPostResolved
@@ -134,9 +134,9 @@ namespace Brarorix.Concept.Global.NetworkResources
             // The scene bundle itself counts as one part, so progress is the mean over 1 +
             // ContentBundlesNames.Length bundles. For example, a scene bundle with two content
             // bundles at 1, 0.5 and 0 gives 1.5 / 3 = 0.5.
-            float bundleBundleProgress;
+            float totalProgress;
             int bundleCount = 1;
-            bool downloadingIsDone = GetContentBundleDownloadingStatus(sceneBundle, out bundleBundleProgress, autoStartDownload);
+            bool downloadingIsDone = GetContentBundleDownloadingStatus(sceneBundle, out totalProgress, autoStartDownload);
 
             for (int i = 0; i < sceneBundle.ContentBundlesNames.Length; i++)
             {
@@ -151,10 +151,10 @@ namespace Brarorix.Concept.Global.NetworkResources
                 }
 
                 bundleCount++;
-                bundleBundleProgress += currentBundleProgress;
+                totalProgress += currentBundleProgress;
             }
 
-            loadingProgress = bundleBundleProgress / bundleCount;
+            loadingProgress = totalProgress / bundleCount;
             return downloadingIsDone;
         }
 
@@ -229,14 +229,14 @@ namespace Brarorix.Concept.Global.NetworkResources
 
         private static string GetBundleDirectory()
         {
-            string bundleDirecory = $"{Application.persistentDataPath}/Bundles";
-            if (!Directory.Exists(bundleDirecory))
+            string bundleDirectory = $"{Application.persistentDataPath}/Bundles";
+            if (!Directory.Exists(bundleDirectory))
             {
-                Directory.CreateDirectory(bundleDirecory);
+                Directory.CreateDirectory(bundleDirectory);
             }
 
             // The trailing slash lets callers append a bundle name directly.
-            return $"{bundleDirecory}/";
+            return $"{bundleDirectory}/";
         }
 
         private IEnumerator DownloadContentBundle(ContentBundle bundle)
@@ -262,8 +262,8 @@ namespace Brarorix.Concept.Global.NetworkResources
 
         private bool BundleExistOnDisk(string bundleName)
         {
-            string bundleDircectory = GetBundleDirectory();
-            string bundlePath = $"{bundleDircectory}{bundleName}";
+            string bundleDirectory = GetBundleDirectory();
+            string bundlePath = $"{bundleDirectory}{bundleName}";
             return File.Exists(bundlePath);
         }
 
@@ -275,15 +275,15 @@ namespace Brarorix.Concept.Global.NetworkResources
                 return;
             }
 
-            string bundleDircectory = GetBundleDirectory();
-            string bundlePath = $"{bundleDircectory}{bundle.BundleName}";
+            string bundleDirectory = GetBundleDirectory();
+            string bundlePath = $"{bundleDirectory}{bundle.BundleName}";
             bundle.LoadedBundle = AssetBundle.LoadFromFile(bundlePath);
         }
 
         private void SaveBundleInFolder(string bundleName, byte[] bytes)
         {
-            string bundleDircectory = GetBundleDirectory();
-            string bundlePath = $"{bundleDircectory}{bundleName}";
+            string bundleDirectory = GetBundleDirectory();
+            string bundlePath = $"{bundleDirectory}{bundleName}";
             File.WriteAllBytes(bundlePath, bytes);
         }
 

@@ -122,10 +122,10 @@ namespace Brarorix.Concept.Global.NetworkResources.Test
             }
 
             // The same path that GetBundleDirectory builds.
-            string bundleDircectory = $"{Application.persistentDataPath}/Bundles";
-            Assert.That(Directory.Exists(bundleDircectory), Is.EqualTo(true));
+            string bundleDirectory = $"{Application.persistentDataPath}/Bundles";
+            Assert.That(Directory.Exists(bundleDirectory), Is.EqualTo(true));
             NetworkResourcesManager.ClearDownloadedBundles();
-            Assert.That(Directory.Exists(bundleDircectory), Is.EqualTo(false));
+            Assert.That(Directory.Exists(bundleDirectory), Is.EqualTo(false));
         }
 
         /// <summary>
