@@ -29,8 +29,7 @@ namespace Brarorix.Concept.Global.NetworkResources
         /// </summary>
         public static void ClearDownloadedBundles()
         {
-            string bundleDirectory = GetBundleDirectory();
-            Directory.Delete(bundleDirectory, true);
+            Directory.Delete(GetBundleDirectory(), true);
         }
 
         #region IPostResolved
@@ -262,8 +261,7 @@ namespace Brarorix.Concept.Global.NetworkResources
 
         private bool BundleExistOnDisk(string bundleName)
         {
-            string bundleDirectory = GetBundleDirectory();
-            string bundlePath = $"{bundleDirectory}{bundleName}";
+            string bundlePath = $"{GetBundleDirectory()}{bundleName}";
             return File.Exists(bundlePath);
         }
 
@@ -275,15 +273,13 @@ namespace Brarorix.Concept.Global.NetworkResources
                 return;
             }
 
-            string bundleDirectory = GetBundleDirectory();
-            string bundlePath = $"{bundleDirectory}{bundle.BundleName}";
+            string bundlePath = $"{GetBundleDirectory()}{bundle.BundleName}";
             bundle.LoadedBundle = AssetBundle.LoadFromFile(bundlePath);
         }
 
         private void SaveBundleInFolder(string bundleName, byte[] bytes)
         {
-            string bundleDirectory = GetBundleDirectory();
-            string bundlePath = $"{bundleDirectory}{bundleName}";
+            string bundlePath = $"{GetBundleDirectory()}{bundleName}";
             File.WriteAllBytes(bundlePath, bytes);
         }
 
