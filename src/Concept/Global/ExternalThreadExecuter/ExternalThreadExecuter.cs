@@ -7,7 +7,6 @@ using Brarorix.Concept.Global.LoadScene;
 using Brarorix.Concept.Global.MainThread;
 using Brarorix.Injectro.Core;
 using UnityEngine;
-using IExecuteInfo = Brarorix.Concept.Global.ExternalThreadExecuter.ExternalThreadExecuter.ExecuteInfo;
 using IExternalThreadExecuter = Brarorix.Concept.Global.ExternalThreadExecuter.IExternalThreadExecuter;
 
 namespace Brarorix.Concept.Global.ExternalThreadExecuter
@@ -35,7 +34,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter
             lock (lockObject)
             {
                 //remove non global tasks
-                IList<RunTask> removeTasks = new List<RunTask>();
+                IList<RunTask> globalTasks = new List<RunTask>();
                 try
                 {
                     // Enumerating dequeues items rather than reading them, and it never ends on
@@ -45,7 +44,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter
                     {
                         if (runTask.ContextType == EventContextType.Global)
                         {
-                            removeTasks.Add(runTask);
+                            globalTasks.Add(runTask);
                         }
                     }
                 }
@@ -56,13 +55,13 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter
                 // Clear is needed because the enumeration may have stopped part way; tasks whose
                 // context type is Global are then enqueued again in their old order.
                 tasks.Clear();
-                removeTasks.ToList().ForEach(task => tasks.Enqueue(task));
+                globalTasks.ToList().ForEach(task => tasks.Enqueue(task));
                 
                 sceneChanged = true;
             }
         }
 
-        public void Run(Action<IExecuteInfo> action, EventContextType contextType = EventContextType.Scene) {
+        public void Run(Action<ExecuteInfo> action, EventContextType contextType = EventContextType.Scene) {
             if (action == null) {
                 Debug.LogError( "ExternalThreadExecutor: cannot run null action" );
                 return;
@@ -106,7 +105,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter
         {
             while (true)
             {
-                Action<IExecuteInfo> action = null;
+                Action<ExecuteInfo> action = null;
                 lock (lockObject) {
                     try
                     {
@@ -142,28 +141,28 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter
 
         public class ExecuteInfo
         {
-            private ExternalThreadExecuter ete;
+            private ExternalThreadExecuter executer;
 
-            public ExecuteInfo(ExternalThreadExecuter ete)
+            public ExecuteInfo(ExternalThreadExecuter executer)
             {
-                this.ete = ete;
+                this.executer = executer;
             }
 
             public bool IsSceneChanged()
             {
-                return ete.sceneChanged;
+                return executer.sceneChanged;
             }
         }
         
         private class RunTask
         {
-            public RunTask(Action<IExecuteInfo> action, EventContextType contextType)
+            public RunTask(Action<ExecuteInfo> action, EventContextType contextType)
             {
                 Action = action;
                 ContextType = contextType;
             }
 
-            public Action<IExecuteInfo> Action { get; private set; }
+            public Action<ExecuteInfo> Action { get; private set; }
             public EventContextType ContextType { get; private set; }
         }
     }

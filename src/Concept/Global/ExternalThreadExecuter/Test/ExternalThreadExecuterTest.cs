@@ -126,7 +126,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter.Test
         public IEnumerator Remove_local_tasks_on_scene_switch()
         {
             var loadSceneManager = Substitute.For<Brarorix.Concept.Global.LoadScene.ILoadSceneManager>();
-            Action<Brarorix.Concept.Global.LoadScene.SceneEvent> act = null;
+            Action<Brarorix.Concept.Global.LoadScene.SceneEvent> unloadSceneListener = null;
             // Captures the unload listener the executer registers, so the test can fire a scene
             // change without loading another scene.
             loadSceneManager.WhenForAnyArgs(manager => manager.AddListener(
@@ -134,7 +134,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter.Test
                 Arg.Any<Action<Brarorix.Concept.Global.LoadScene.SceneEvent>>(),
                 EventContextType.Scene)).Do(info =>
                 {
-                    act = (Action<Brarorix.Concept.Global.LoadScene.SceneEvent>)info[1];
+                    unloadSceneListener = (Action<Brarorix.Concept.Global.LoadScene.SceneEvent>)info[1];
                 });
             // Registers the substitute before LoadScene so the executer resolves it during
             // injection.
@@ -154,7 +154,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter.Test
             externalThreadExecuter.Run(info => result.Add("3"), EventContextType.Scene);
             // Simulates the scene change: pending Scene tasks "1" and "3" are discarded, the
             // running task "0" finishes, and Global task "2" survives.
-            act.Invoke(new Brarorix.Concept.Global.LoadScene.LoadSceneEvent());
+            unloadSceneListener.Invoke(new Brarorix.Concept.Global.LoadScene.LoadSceneEvent());
             yield return new WaitForSeconds(1);
             Assert.That(result.Count, Is.EqualTo(2));
             Assert.That(result[0], Is.EqualTo("0"));
@@ -165,13 +165,13 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter.Test
         public IEnumerator Scene_changed()
         {
             var loadSceneManager = Substitute.For<Brarorix.Concept.Global.LoadScene.ILoadSceneManager>();
-            Action<Brarorix.Concept.Global.LoadScene.SceneEvent> act = null;
+            Action<Brarorix.Concept.Global.LoadScene.SceneEvent> unloadSceneListener = null;
             loadSceneManager.WhenForAnyArgs(manager => manager.AddListener(
                 Arg.Any<Brarorix.Concept.Global.LoadScene.UnloadSceneEvent>(),
                 Arg.Any<Action<Brarorix.Concept.Global.LoadScene.SceneEvent>>(),
                 EventContextType.Scene)).Do(info =>
                 {
-                    act = (Action<Brarorix.Concept.Global.LoadScene.SceneEvent>)info[1];
+                    unloadSceneListener = (Action<Brarorix.Concept.Global.LoadScene.SceneEvent>)info[1];
                 });
             Brarorix.Injectro.Core.Mocks.Add<Brarorix.Concept.Global.LoadScene.ILoadSceneManager>(loadSceneManager);
             yield return LoadScene();
@@ -186,7 +186,7 @@ namespace Brarorix.Concept.Global.ExternalThreadExecuter.Test
             }, EventContextType.Scene);
             yield return new WaitForSeconds(0.01f);
             Assert.IsFalse(isSceneChanged);
-            act.Invoke(new Brarorix.Concept.Global.LoadScene.LoadSceneEvent());
+            unloadSceneListener.Invoke(new Brarorix.Concept.Global.LoadScene.LoadSceneEvent());
             yield return new WaitForSeconds(0.2f);
             Assert.IsTrue(isSceneChanged);
         }
