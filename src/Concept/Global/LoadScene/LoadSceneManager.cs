@@ -115,12 +115,12 @@ namespace Brarorix.Concept.Global.LoadScene {
 
 		#endregion
 
-		private void OnSceneUnload(Scene s) {
-			this.eventController.RaiseEvent(new UnloadSceneEvent {Scene = s});
+		private void OnSceneUnload(Scene scene) {
+			this.eventController.RaiseEvent(new UnloadSceneEvent {Scene = scene});
 		}
 
-		private void OnSceneLoad(Scene s, LoadSceneMode mode) {
-			this.eventController.RaiseEvent(new LoadSceneEvent {Scene = s, Mode = mode});
+		private void OnSceneLoad(Scene scene, LoadSceneMode mode) {
+			this.eventController.RaiseEvent(new LoadSceneEvent {Scene = scene, Mode = mode});
 		}
 
 		private bool HaveSceneInPool(string sceneName) {
