@@ -101,7 +101,7 @@ namespace Brarorix.Concept.Global.IAPManager.Test
 
             // Captures the listener the manager registers for LoadSceneEvent so the test can raise
             // the scene event by hand.
-            loadSceneManager.WhenForAnyArgs(x => ((IEventController<SceneEvent>) x).AddListener(new LoadSceneEvent(), Arg.Any<Action<SceneEvent>>(), Arg.Any<EventContextType>()))
+            loadSceneManager.WhenForAnyArgs(x => x.AddListener(new LoadSceneEvent(), Arg.Any<Action<SceneEvent>>(), Arg.Any<EventContextType>()))
                 .Do(info =>
                 {
                     // Only the LoadSceneEvent registration is kept; other scene-event listeners
