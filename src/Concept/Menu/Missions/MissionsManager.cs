@@ -390,8 +390,8 @@ namespace Brarorix.Concept.Menu.Missions
 			valuesLoaded = true;
 			passedRounds = preferenceManager.LoadValue(KeysContainer.MissionsKeys.PassedRoundsKey, new List<int>());
 			newChallengeAvailableDate = preferenceManager.LoadValue(KeysContainer.MissionsKeys.NewChallengeAvailableDateKey, timeManager.GetCurrentDateTime().Date);
-			passedSupportRoundsCount = preferenceManager.LoadValue(KeysContainer.MissionsKeys.SupportRoundsPassedKey, (int)0);
-			currentSupportRoundIndex = preferenceManager.LoadValue(KeysContainer.MissionsKeys.SupportRoundsCurrentIndexKey, (int)0);
+			passedSupportRoundsCount = preferenceManager.LoadValue(KeysContainer.MissionsKeys.SupportRoundsPassedKey, 0);
+			currentSupportRoundIndex = preferenceManager.LoadValue(KeysContainer.MissionsKeys.SupportRoundsCurrentIndexKey, 0);
 		}
 
 		/// <summary>
