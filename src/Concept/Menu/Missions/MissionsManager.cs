@@ -168,15 +168,15 @@ namespace Brarorix.Concept.Menu.Missions
 			// -1 in either id means no round result is waiting.
 			if (lastRoundId != -1 && lastLineId != -1)
 			{
-				MissionsLine tournamentLine = Database.GetLineByID(lastLineId);
-				switch (tournamentLine.LineType)
+				MissionsLine lastLine = Database.GetLineByID(lastLineId);
+				switch (lastLine.LineType)
 				{
 					case MissionsLineType.Main:
 					case MissionsLineType.Boss:
 						SimpleHandleLastRound(lastRoundId, reward);
 						break;
 					case MissionsLineType.Tournament:
-						TournamentHandleLastRound(tournamentLine.TournamentId, reward);
+						TournamentHandleLastRound(lastLine.TournamentId, reward);
 						break;
 					case MissionsLineType.Challenge:
 						ChallengeHandleLastRound(lastRoundId, reward);
@@ -286,9 +286,9 @@ namespace Brarorix.Concept.Menu.Missions
 				return;
 
 			int roundIndex;
-			float powerNeed, reward2;
+			float powerNeed, supportReward;
 			// Values are read before the count rises, so this win pays the pre-increment reward.
-			GetCurrentSupportLineInfo(out roundIndex, out reward2, out powerNeed);
+			GetCurrentSupportLineInfo(out roundIndex, out supportReward, out powerNeed);
 			
 			if (infoStashManager.GetRoundStatus() == RoundStatus.Win)
 			{
@@ -300,7 +300,7 @@ namespace Brarorix.Concept.Menu.Missions
 				currentSupportRoundIndex = UnityEngine.Random.Range(0, roundsCount);
 				preferenceManager.SaveValue(KeysContainer.MissionsKeys.SupportRoundsCurrentIndexKey, currentSupportRoundIndex);
 				
-				reward.MissionPoints = (int) reward2;
+				reward.MissionPoints = (int) supportReward;
 				goodsManager.Money += reward.Total();
 				levelManager.AddExp(MissionRewardExp);
 
