@@ -23,21 +23,21 @@ namespace Brarorix.Concept.Menu.Missions.Test
       yield return LoadScene();
       var stuff = Object.FindObjectOfType<MissionsUIControllerTestStuff>();
       var missionsController = context.GetBean<IMissionsUIController>();
-      ILoadSceneManager loadScreenManager = context.GetBean<ILoadSceneManager>();
+      ILoadSceneManager loadSceneManager = context.GetBean<ILoadSceneManager>();
       missionsController.OnOpen();
       // The first line's first round should load scene "Test0".
       missionsController.StartCurrentRound();
-      loadScreenManager.Received().LoadSceneAsync("Test0", Arg.Any<LoadSceneMode>(), Arg.Any<bool>());
+      loadSceneManager.Received().LoadSceneAsync("Test0", Arg.Any<LoadSceneMode>(), Arg.Any<bool>());
       // Two steps back and one forward must land on the round whose scene is "Test1".
       missionsController.ChangeMission(false);
       missionsController.ChangeMission(false);
       missionsController.ChangeMission(true);
       missionsController.StartCurrentRound();
-      loadScreenManager.Received().LoadSceneAsync("Test1", Arg.Any<LoadSceneMode>(), Arg.Any<bool>());
+      loadSceneManager.Received().LoadSceneAsync("Test1", Arg.Any<LoadSceneMode>(), Arg.Any<bool>());
       // Picking the second test line makes its current round load "Test2".
       missionsController.MissionsLineClicked(stuff.TestLines[1]);
       missionsController.StartCurrentRound();
-      loadScreenManager.Received().LoadSceneAsync("Test2", Arg.Any<LoadSceneMode>(), Arg.Any<bool>());
+      loadSceneManager.Received().LoadSceneAsync("Test2", Arg.Any<LoadSceneMode>(), Arg.Any<bool>());
     }
 
     [UnityTest]
@@ -47,23 +47,23 @@ namespace Brarorix.Concept.Menu.Missions.Test
       yield return LoadScene();
       var stuff = Object.FindObjectOfType<MissionsUIControllerTestStuff>();
       var missionsController = context.GetBean<IMissionsUIController>();
-      ILoadSceneManager loadScreenManager = context.GetBean<ILoadSceneManager>();
+      ILoadSceneManager loadSceneManager = context.GetBean<ILoadSceneManager>();
       missionsController.OnOpen();
       float _;
       // Opening only checks whether the third line's scene is ready, without download; the
       // download click then checks again with true.
-      loadScreenManager.Received().SceneIsReady("Test3", out _, false);
+      loadSceneManager.Received().SceneIsReady("Test3", out _, false);
       missionsController.LineDownloadClicked(stuff.TestLines[2]);
       // Gives the download request a second before the second check.
       yield return new WaitForSeconds(1);
-      loadScreenManager.Received().SceneIsReady("Test3", out _, true);
+      loadSceneManager.Received().SceneIsReady("Test3", out _, true);
     }
 
     /// <summary>
     /// Resolves the lines lazily from the scene object, because it does not exist until the scene
     /// has loaded.
     /// </summary>
-    private static System.Func<NSubstitute.Core.CallInfo, System.Collections.Generic.List<MissionsLine>> TestF = (NSubstitute.Core.CallInfo info) => {
+    private static System.Func<NSubstitute.Core.CallInfo, System.Collections.Generic.List<MissionsLine>> GetTestLines = (NSubstitute.Core.CallInfo info) => {
       MissionsUIControllerTestStuff stuff = Object.FindObjectOfType<MissionsUIControllerTestStuff>();
       return stuff.TestLines;
     };
@@ -71,7 +71,7 @@ namespace Brarorix.Concept.Menu.Missions.Test
     void MockManagers()
     {
       var missionsManager = TestUtils.Mock<IMissionsManager>();
-      missionsManager.GetAvaibleMissionsLines().Returns(TestF);
+      missionsManager.GetAvaibleMissionsLines().Returns(GetTestLines);
       // Every round counts as passed, so no line or round is locked in these tests.
       missionsManager.IsRoundPassed(Arg.Any<int>()).Returns(true);
     }
