@@ -72,8 +72,8 @@ namespace Brarorix.Concept.Menu.Equip
 		/// </summary>
 		private void RepaintView(GoodsType type)
 		{
-			Sprite s1 = null;
-			Sprite s2 = null;
+			Sprite firstSprite = null;
+			Sprite secondSprite = null;
 			bool isWeapon = false;
 			switch (type)
 			{
@@ -81,12 +81,12 @@ namespace Brarorix.Concept.Menu.Equip
 
 					WeaponConfig[] equippedWeapons = goodsManager.GetEquippedWeapons();
 
-					WeaponConfig w1 = equippedWeapons[0];
-					WeaponConfig w2 = equippedWeapons[1];
-					if (w1 != null)
-						s1 = w1.Sprite;
-					if (w2 != null)
-						s2 = w2.Sprite;
+					WeaponConfig firstWeapon = equippedWeapons[0];
+					WeaponConfig secondWeapon = equippedWeapons[1];
+					if (firstWeapon != null)
+						firstSprite = firstWeapon.Sprite;
+					if (secondWeapon != null)
+						secondSprite = secondWeapon.Sprite;
 					// Only the weapon branch sets this, so consumables get the item description
 					// text.
 					isWeapon = true;
@@ -94,20 +94,20 @@ namespace Brarorix.Concept.Menu.Equip
 				case GoodsType.EquipedConsumables:
 				{
 					ItemConfig[] equipedConsumables = goodsManager.GetEquipedConsumables();
-					ItemConfig i1 = equipedConsumables[0];
-					ItemConfig i2 = equipedConsumables[1];
-					if (i1 != null)
-						s1 = i1.Icon;
-					if (i2 != null)
-						s2 = i2.Icon;
+					ItemConfig firstItem = equipedConsumables[0];
+					ItemConfig secondItem = equipedConsumables[1];
+					if (firstItem != null)
+						firstSprite = firstItem.Icon;
+					if (secondItem != null)
+						secondSprite = secondItem.Icon;
 					break;
 				}
 				default:
 					throw new Exception($"Unhandled equip type '{type}'");
 			}
 
-			view.ReapaintFirstItem(s1);
-			view.RepaintSecondItem(s2);
+			view.ReapaintFirstItem(firstSprite);
+			view.RepaintSecondItem(secondSprite);
 			view.ChangeDescriptionText(isWeapon);
 		}
 
