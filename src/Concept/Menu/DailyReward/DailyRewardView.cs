@@ -27,7 +27,7 @@ namespace Brarorix.Concept.Menu.DailyReward {
         private IAdsManager adsManager;
 
         private List<RewardUIInfo> fullRewardUIInfoList = new List<RewardUIInfo>();
-        private List<DayRewardUIItem> fullDayRewardUIInfoList = new List<DayRewardUIItem>();
+        private List<DayRewardUIItem> fullDayRewardUIItemList = new List<DayRewardUIItem>();
 
         public override IUIController GetCurrrentController() {
             return dailyRewardController;
@@ -62,17 +62,17 @@ namespace Brarorix.Concept.Menu.DailyReward {
                     fullRewardUIInfoList.Add(rewardInfo);
                 }
 
-                var dayInfo = poolManager.GetFromPool(DayRewardUIItemPrefab);
+                var dayItem = poolManager.GetFromPool(DayRewardUIItemPrefab);
                 // The current day is the first not-yet-accepted day following an accepted one; for
                 // day one, isLastDayAccepted starts true so it is highlighted when nothing is
                 // claimed.
-                dayInfo.SetItem(singleDayRewards, rewardByDayList[i].IsAccepted, i + 1, isLastDayAccepted && !rewardByDayList[i].IsAccepted);
+                dayItem.SetItem(singleDayRewards, rewardByDayList[i].IsAccepted, i + 1, isLastDayAccepted && !rewardByDayList[i].IsAccepted);
                 // Rows must hold enough entries for every row the packing produces, or this index
                 // throws.
-                dayInfo.transform.SetParent(Rows[rowIndex]);
-                dayInfo.transform.localScale = Vector3.one;
-                dayInfo.transform.localPosition = Vector3.zero;
-                fullDayRewardUIInfoList.Add(dayInfo);
+                dayItem.transform.SetParent(Rows[rowIndex]);
+                dayItem.transform.localScale = Vector3.one;
+                dayItem.transform.localPosition = Vector3.zero;
+                fullDayRewardUIItemList.Add(dayItem);
 
                 isLastDayAccepted = rewardByDayList[i].IsAccepted;
                 // Runs after each day card so newly placed day labels are also replaced.
@@ -100,9 +100,9 @@ namespace Brarorix.Concept.Menu.DailyReward {
             // Pooled items go back before the lists are cleared, so SetRewards can refill without
             // leaking instances.
             fullRewardUIInfoList.ForEach(item => poolManager.ReturnToPool(item));
-            fullDayRewardUIInfoList.ForEach(item => poolManager.ReturnToPool(item));
+            fullDayRewardUIItemList.ForEach(item => poolManager.ReturnToPool(item));
             fullRewardUIInfoList.Clear();
-            fullDayRewardUIInfoList.Clear();
+            fullDayRewardUIItemList.Clear();
             NoInternetErrorPanel.SetActive(false);
         }
 
