@@ -18,9 +18,9 @@ namespace Brarorix.Concept.Menu.Crate
         {
             for (int i = 0; i < Crates.Length; i++)
             {
-                CrateConfig temp = Crates[i];
-                if (temp.CrateType == type)
-                    return temp;
+                CrateConfig config = Crates[i];
+                if (config.CrateType == type)
+                    return config;
             }
             return null;
         }
