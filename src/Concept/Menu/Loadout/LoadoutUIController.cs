@@ -112,9 +112,9 @@ namespace Brarorix.Concept.Menu.Loadout
         {
             // Same two-slot swap as the weapons, but on the stored consumable types.
             var oldConsumables = goodsManager.GetGoodsValue<GoodsType[]>(GoodsType.EquipedConsumables);
-            var con0 = oldConsumables[0];
+            var consumable0 = oldConsumables[0];
             goodsManager.ChangeEquipedConsumable(oldConsumables[1], 0);
-            goodsManager.ChangeEquipedConsumable(con0, 1);
+            goodsManager.ChangeEquipedConsumable(consumable0, 1);
             UpdateItemSlots();
         }
 
