@@ -149,15 +149,15 @@ namespace Brarorix.Concept.Menu.FeaturedWeapon
 		/// </summary>
 		private void ChangeUI()
 		{
-			var array = gameObject.transform.GetComponentsInChildren<RectTransform>();
+			var rectTransforms = gameObject.transform.GetComponentsInChildren<RectTransform>();
 			
-			for (int i = 0; i < array.Length; ++i)
+			for (int i = 0; i < rectTransforms.Length; ++i)
 			{
-				if (array[i].GetComponent<Text>() != null)
+				if (rectTransforms[i].GetComponent<Text>() != null)
 				{
-					if (array[i].gameObject.name == "DiscountText" && array[i].GetComponent<Text>().text == "OFF")
+					if (rectTransforms[i].gameObject.name == "DiscountText" && rectTransforms[i].GetComponent<Text>().text == "OFF")
 					{
-						array[i].GetComponent<Text>().text = "打折";
+						rectTransforms[i].GetComponent<Text>().text = "打折";
 					}
 				}
 			}

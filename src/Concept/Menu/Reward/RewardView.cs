@@ -99,9 +99,9 @@ namespace Brarorix.Concept.Menu.Reward
 
 		private void DeInit()
 		{
-			for (var which = 0; which < rewardItems.Count; which++)
+			for (var i = 0; i < rewardItems.Count; i++)
 			{
-				var item = rewardItems[which];
+				var item = rewardItems[i];
 				poolManager.ReturnToPool(item);
 			}
 			rewardItems.Clear();
