@@ -101,8 +101,7 @@ namespace Brarorix.Concept.Menu.Reward
 		{
 			for (var i = 0; i < rewardItems.Count; i++)
 			{
-				var item = rewardItems[i];
-				poolManager.ReturnToPool(item);
+				poolManager.ReturnToPool(rewardItems[i]);
 			}
 			rewardItems.Clear();
 		}
