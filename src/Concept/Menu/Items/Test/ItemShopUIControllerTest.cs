@@ -142,7 +142,7 @@ namespace Brarorix.Concept.Menu.Items.Test
             var energyManager = Substitute.For<Menu.Energy.IEnergyManager>();
             // Registered before LoadScene so the scene resolves this substitute instead of a real
             // energy manager.
-            Mocks.Add((Concept.Menu.Energy.IEnergyManager)energyManager);
+            Mocks.Add(energyManager);
 
             yield return LoadScene();
 
