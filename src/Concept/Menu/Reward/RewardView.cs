@@ -99,10 +99,9 @@ namespace Brarorix.Concept.Menu.Reward
 
 		private void DeInit()
 		{
-			for (var which = 0; which < rewardItems.Count; which++)
+			for (var i = 0; i < rewardItems.Count; i++)
 			{
-				var item = rewardItems[which];
-				poolManager.ReturnToPool(item);
+				poolManager.ReturnToPool(rewardItems[i]);
 			}
 			rewardItems.Clear();
 		}
