@@ -189,7 +189,7 @@ namespace Brarorix.Concept.Round.Pedestrians {
       container.IsDead = true;
       enemyInDeadState.Add(container);
       soundManager.Play("Enemy/Dying", container.Position);
-      pickUpManager.DropPickUp(container.Stats.PickUpStuff.GetDtopStuff(),
+      pickUpManager.DropPickUp(container.Stats.PickUpStuff.GetDropStuff(),
                                container.Position + Vector3.up);
 
       scenarioManager.GetEventsProcessor().EnemyKilled(container.EnemyType);

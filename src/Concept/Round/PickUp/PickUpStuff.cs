@@ -25,7 +25,7 @@ namespace Brarorix.Concept.Round.PickUp
         /// <summary>
         /// Rolls every entry once and returns the pickups that came up, in list order.
         /// </summary>
-        public PickUpType[] GetDtopStuff()
+        public PickUpType[] GetDropStuff()
         {
             var result = new List<PickUpType>();
             foreach (var drop in Drops)
