@@ -52,11 +52,11 @@ namespace Brarorix.Concept.Round.Boss
 			}
 
 			// The clip plays at its speed, so it lasts its length divided by the speed.
-			var timeLeght = animationStuff.MeleeAttakAnimationClip.length / animationStuff.MeleeAttakAnimationSpeed;
-			HitConfirmeTime = Time.time + timeLeght * animationStuff.NormalizedHitTime;// ? we will be wait for part of animation before sounds and visual effects
+			var timeLength = animationStuff.MeleeAttakAnimationClip.length / animationStuff.MeleeAttakAnimationSpeed;
+			HitConfirmeTime = Time.time + timeLength * animationStuff.NormalizedHitTime;// ? we will be wait for part of animation before sounds and visual effects
 			// The cooldown is stretched to at least the clip length, so the next attack cannot
 			// start before this one finishes.
-			lastMeleeAttakDelay = Mathf.Max(timeLeght, lastMeleeAttakDelay);
+			lastMeleeAttakDelay = Mathf.Max(timeLength, lastMeleeAttakDelay);
 
 			return animationStuff.MeleeAttakAnimationClip;
 		}

@@ -42,21 +42,21 @@ namespace Brarorix.Concept.Round.GameplayLog
 
             string resultMessage = container.PreString + message + container.PostString;
 
-            LogMessageObject lgObj = poolManager.GetFromPool(container.Prefab);
-            lgObj.SetMessageText(resultMessage);
+            LogMessageObject logMessageObject = poolManager.GetFromPool(container.Prefab);
+            logMessageObject.SetMessageText(resultMessage);
 
             // Without configured clips the prefab keeps its own animation and length.
             if (animationClips.ContainsKey(type) && animationClips[type].Count > 0)
             {
                 // A clip is picked at random, so repeats of one event type can animate
                 // differently.
-                lgObj.ReplaceAnimation(animationClips[type][Random.Range(0, animationClips[type].Count)]);
+                logMessageObject.ReplaceAnimation(animationClips[type][Random.Range(0, animationClips[type].Count)]);
             }
 
-            gameUiController.ShowGameplayLog(lgObj, cameraManager.GetMainCamera().WorldToScreenPoint(worldPos));
+            gameUiController.ShowGameplayLog(logMessageObject, cameraManager.GetMainCamera().WorldToScreenPoint(worldPos));
             // The object goes back to the pool once its animation ends; ReplaceAnimation above
             // must come first so the delay matches the clip that was picked.
-            poolManager.ReturnToPoolWithDelay(lgObj, lgObj.GetAnimationLength());
+            poolManager.ReturnToPoolWithDelay(logMessageObject, logMessageObject.GetAnimationLength());
         }
 
         public void ShowLogMassage(GameplayLogType type, int message, Vector3 worldPos)

@@ -233,12 +233,12 @@ namespace Brarorix.Concept.Round.Pedestrians {
     private void ChangeStateUpdate() {
       // Casting a random index works only while PedestrianState values run from 0 with no gaps,
       // and each state is equally likely.
-      string[] vars = System.Enum.GetNames(typeof(PedestrianState));
+      string[] stateNames = System.Enum.GetNames(typeof(PedestrianState));
 
       for(int i = 0; i < containers.Count; i++) {
         PedestrianContainer container = containers[i];
         if(container.NextPedestrianStateChangeTime <= Time.time) {
-          container.CurrentState = (PedestrianState)Random.Range(0, vars.Length);
+          container.CurrentState = (PedestrianState)Random.Range(0, stateNames.Length);
           container.NextPedestrianStateChangeTime = Time.time + 
             Random.Range(changeStateDelay.x, changeStateDelay.y);
 

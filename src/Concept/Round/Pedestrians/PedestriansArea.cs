@@ -37,11 +37,11 @@ namespace Brarorix.Concept.Round.Pedestrians {
     /// The mean of the route points, computed once in Awake. Moving the points later leaves Center
     /// unchanged.
     /// </summary>
-    private void CalculateCenter(ref Vector3 cntr) {
-      cntr = routPoints.Aggregate(Vector3.zero, (current, point)
+    private void CalculateCenter(ref Vector3 center) {
+      center = routPoints.Aggregate(Vector3.zero, (current, point)
         => current + point.position);
       // With no route points, this divides by zero and the center is not a real position.
-      cntr = cntr / routPoints.Length;
+      center = center / routPoints.Length;
     }
   }
 
