@@ -300,18 +300,18 @@ namespace Brarorix.Concept.Round.Inventory.Test
         {
             var objects = FindObjectsOfType<GameObject>();
             var objectsDestroyed = 0;
-            foreach(var obj in objects)
+            foreach(var gameObject in objects)
             {
                 // The objects were all collected before any were destroyed, so an entry can
                 // already be gone by the time it is reached.
-                if (obj == null)
+                if (gameObject == null)
                 {
                     continue;
                 }
                 // Only root objects are destroyed; their children go with them.
-                if (obj.transform.parent == null)
+                if (gameObject.transform.parent == null)
                 {
-                    GameObject.DestroyImmediate(obj);
+                    GameObject.DestroyImmediate(gameObject);
                     objectsDestroyed++;
                 }
             }
@@ -338,7 +338,7 @@ namespace Brarorix.Concept.Round.Inventory.Test
 
         private void MockGoodsManager()
         {
-            var testDictionaty = new Dictionary<GoodsType, int>();
+            var testDictionary = new Dictionary<GoodsType, int>();
             var goodsManager = Substitute.For<IGoodsManagerForMock>();
 
             // Slot 0 starts with health packs and slot 1 is empty (None), so slot two does nothing
@@ -352,11 +352,11 @@ namespace Brarorix.Concept.Round.Inventory.Test
                 .Do(info =>
                     {
                         var type = (GoodsType)info[0];
-                        if(!testDictionaty.ContainsKey(type))
+                        if(!testDictionary.ContainsKey(type))
                         {
-                            testDictionaty.Add(type, 0);
+                            testDictionary.Add(type, 0);
                         }
-                        testDictionaty[type] = (int)info[1];
+                        testDictionary[type] = (int)info[1];
                     });
             
             goodsManager.When(manager => manager.ChangeGoodsValue(Arg.Any<GoodsType>(), Arg.Any<object>()))
@@ -365,7 +365,7 @@ namespace Brarorix.Concept.Round.Inventory.Test
                         // This indexes the dictionary directly, so ChangeGoodsValue needs a
                         // SetGoodsValue for the same type first, or it throws
                         // KeyNotFoundException.
-                        testDictionaty[(GoodsType)info[0]] += (int)info[1];
+                        testDictionary[(GoodsType)info[0]] += (int)info[1];
                     });
             //equipment
             goodsManager.GetEquipedConsumables().Returns(info => consumables);
@@ -382,7 +382,7 @@ namespace Brarorix.Concept.Round.Inventory.Test
             
             // Goods never set read as 0, so a consumable with no stock is treated as empty rather
             // than throwing on a missing key.
-            goodsManager.GetGoodsValue<int>(Arg.Any<GoodsType>()).Returns(info => testDictionaty.ContainsKey((GoodsType)info[0]) ? testDictionaty[(GoodsType)info[0]] : 0);
+            goodsManager.GetGoodsValue<int>(Arg.Any<GoodsType>()).Returns(info => testDictionary.ContainsKey((GoodsType)info[0]) ? testDictionary[(GoodsType)info[0]] : 0);
 
             Mocks.Add(goodsManager);
         }

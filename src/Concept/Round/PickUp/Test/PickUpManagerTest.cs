@@ -16,7 +16,7 @@ namespace Brarorix.Concept.Round.PickUp.Test
 {
 
     /// <summary>
-    /// Scene-based tests for the pickup manager; each test loads the scene through StartTets before
+    /// Scene-based tests for the pickup manager; each test loads the scene through StartTest before
     /// asking the context for beans.
     /// </summary>
     public class PickUpManagerTest : BaseLoadSceneForTest
@@ -28,7 +28,7 @@ namespace Brarorix.Concept.Round.PickUp.Test
         [UnityTest]
         public IEnumerator Drop_PickUp_Test()
         {
-            yield return StartTets();
+            yield return StartTest();
 
             IPickUpManager pickUpManager = context.GetBean<IPickUpManager>();
             pickUpManager.DropPickUp(PickUpType.MoneySmall,testContent.DropPoint.position);
@@ -48,7 +48,7 @@ namespace Brarorix.Concept.Round.PickUp.Test
         [UnityTest]
         public IEnumerator Drop_Many_PickUp_Test()
         {
-            yield return StartTets();
+            yield return StartTest();
 
             IPickUpManager pickUpManager = context.GetBean<IPickUpManager>();
             pickUpManager.DropPickUp(
@@ -70,10 +70,10 @@ namespace Brarorix.Concept.Round.PickUp.Test
         [UnityTest]
         public IEnumerator Player_Collect_Money_PickUp_Test()
         {
-            // Mocks are created before StartTets so they exist when the scene and context load.
+            // Mocks are created before StartTest so they exist when the scene and context load.
             var gameStatusManager = TestUtils.Mock<IGameStatusManager>();
             var scenarioManager = TestUtils.Mock<IScenarioManager>();
-            yield return StartTets();
+            yield return StartTest();
 
             IPickUpManager pickUpManager = context.GetBean<IPickUpManager>();
             
@@ -95,7 +95,7 @@ namespace Brarorix.Concept.Round.PickUp.Test
             Assert.GreaterOrEqual(money, 1);
         }
 
-        IEnumerator StartTets()
+        IEnumerator StartTest()
         {
             var avaliableAreaManager = TestUtils.Mock<IAvaliableAreaManager>();
             var poolManager = TestUtils.Mock<IPoolManager>();

@@ -19,13 +19,13 @@ namespace Brarorix.Concept.Round.Swarm.Test
         {
             // The cast truncates toward zero, so x values of 1.9 and -0.9 fall in sectors 1 and 0
             // respectively.
-            var s = (int) position.x;
+            var sector = (int) position.x;
             // Each sector seen is recorded once, so it is later reported as a neighbour of every
             // sector.
-            if (!sectors.Contains(s))
-                sectors.Add(s);
+            if (!sectors.Contains(sector))
+                sectors.Add(sector);
 
-            return s;
+            return sector;
         }
 
         public Path.DirectionsMap GenerateMap(Vector3 startPosition,

@@ -185,9 +185,9 @@ namespace Brarorix.Concept.Round.Swarm.Test
             getObjectsCount++;
             // Throws once more enemies are requested than the Enemies array holds, so it must hold
             // at least 20.
-            var obj = TestStuff.Enemies[getObjectsCount - 1];
-            obj.SetActive(true);
-            return obj;
+            var enemy = TestStuff.Enemies[getObjectsCount - 1];
+            enemy.SetActive(true);
+            return enemy;
         }
     }
 }
