@@ -249,10 +249,10 @@ namespace Brarorix.Concept.Round.Inventory.Test
             var inputManager = context.GetBean<IInputManager>();
             var goodsManager = context.GetBean<IGoodsManager>();
 
-            ((IEventController<InventoryEventBase>)inventoryManager).AddListener(new InventoryEventItemUsed(), baseInventoryEvent => eventReciever.OnInventoryEventItemUsed(), EventContextType.Scene);
-            ((IEventController<InventoryEventBase>)inventoryManager).AddListener(new InventoryEventChangeWeapon(), baseInventoryEvent => eventReciever.OnInventoryEventChangeWeapon(), EventContextType.Scene);
-            ((IEventController<InventoryEventBase>)inventoryManager).AddListener(new InventoryEventCartridgeAmmo(), baseInventoryEvent => eventReciever.OnInventoryEventCartridgeAmmo(), EventContextType.Scene);
-            ((IEventController<InventoryEventBase>)inventoryManager).AddListener(new InventoryEventCarriedAmmo(), baseInventoryEvent => eventReciever.OnInventoryEventCariedAmmo(), EventContextType.Scene);
+            inventoryManager.AddListener(new InventoryEventItemUsed(), baseInventoryEvent => eventReciever.OnInventoryEventItemUsed(), EventContextType.Scene);
+            inventoryManager.AddListener(new InventoryEventChangeWeapon(), baseInventoryEvent => eventReciever.OnInventoryEventChangeWeapon(), EventContextType.Scene);
+            inventoryManager.AddListener(new InventoryEventCartridgeAmmo(), baseInventoryEvent => eventReciever.OnInventoryEventCartridgeAmmo(), EventContextType.Scene);
+            inventoryManager.AddListener(new InventoryEventCarriedAmmo(), baseInventoryEvent => eventReciever.OnInventoryEventCariedAmmo(), EventContextType.Scene);
 
             //item usage events
             goodsManager.AmmoBags += 1;
