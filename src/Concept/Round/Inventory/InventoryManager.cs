@@ -141,7 +141,7 @@ namespace Brarorix.Concept.Round.Inventory
                 return;
             }
             // One second is 10,000,000 ticks, so a 1.5 s cooldown adds 15,000,000.
-            cooldowns[slotIndex] = DateTime.Now.Ticks + (long)(itemConfig.UsingCooldown * 10000000);
+            cooldowns[slotIndex] = DateTime.Now.Ticks + (long)(itemConfig.UsingCooldown * TimeSpan.TicksPerSecond);
             UseItem(itemConfig.ItemType);
         }
 

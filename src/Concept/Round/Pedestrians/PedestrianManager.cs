@@ -411,7 +411,7 @@ namespace Brarorix.Concept.Round.Pedestrians {
       enemyInDeadState.Remove(container);
       // Freeing the area slot lets ProceedUpdate spawn a replacement.
       container.Area.Count--;
-      poolManager.ReturnToPoolWithDelay(container.InitedObject, 3f);
+      poolManager.ReturnToPoolWithDelay(container.InitedObject, TimeToReturnToPool);
     }
   }
 }
