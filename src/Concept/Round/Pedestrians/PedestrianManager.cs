@@ -189,7 +189,7 @@ namespace Brarorix.Concept.Round.Pedestrians {
       container.IsDead = true;
       enemyInDeadState.Add(container);
       soundManager.Play("Enemy/Dying", container.Position);
-      pickUpManager.DropPickUp(container.Stats.PickUpStuff.GetDtopStuff(),
+      pickUpManager.DropPickUp(container.Stats.PickUpStuff.GetDropStuff(),
                                container.Position + Vector3.up);
 
       scenarioManager.GetEventsProcessor().EnemyKilled(container.EnemyType);
@@ -233,12 +233,12 @@ namespace Brarorix.Concept.Round.Pedestrians {
     private void ChangeStateUpdate() {
       // Casting a random index works only while PedestrianState values run from 0 with no gaps,
       // and each state is equally likely.
-      string[] vars = System.Enum.GetNames(typeof(PedestrianState));
+      string[] stateNames = System.Enum.GetNames(typeof(PedestrianState));
 
       for(int i = 0; i < containers.Count; i++) {
         PedestrianContainer container = containers[i];
         if(container.NextPedestrianStateChangeTime <= Time.time) {
-          container.CurrentState = (PedestrianState)Random.Range(0, vars.Length);
+          container.CurrentState = (PedestrianState)Random.Range(0, stateNames.Length);
           container.NextPedestrianStateChangeTime = Time.time + 
             Random.Range(changeStateDelay.x, changeStateDelay.y);
 
@@ -411,7 +411,7 @@ namespace Brarorix.Concept.Round.Pedestrians {
       enemyInDeadState.Remove(container);
       // Freeing the area slot lets ProceedUpdate spawn a replacement.
       container.Area.Count--;
-      poolManager.ReturnToPoolWithDelay(container.InitedObject, 3f);
+      poolManager.ReturnToPoolWithDelay(container.InitedObject, TimeToReturnToPool);
     }
   }
 }
