@@ -201,7 +201,7 @@ namespace Brarorix.JobTests.Round
         public IEnumerator R7_a_breakable_object_breaks_under_hits_and_a_detonating_one_damages_the_enemies_in_its_range()
         {
             var shoot = Substitute.For<IShootManager>();
-            shoot.GetShootLayerMaslk().Returns((LayerMask) ~0);
+            shoot.GetShootLayerMask().Returns((LayerMask) ~0);
             shoot.GetDamageMultiplier().Returns(2f);
             Mocks.Add(shoot);
             yield return LoadRound();

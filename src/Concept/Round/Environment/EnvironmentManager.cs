@@ -127,7 +127,7 @@ namespace Brarorix.Concept.Round.Environment
         {
             if (detonateEnvironmentObject == null) return;
             var overlapColliders = Physics.OverlapSphere(position, 
-                detonateEnvironmentObject.ExplosionRadius, (int)shootManager.GetShootLayerMaslk());
+                detonateEnvironmentObject.ExplosionRadius, (int)shootManager.GetShootLayerMask());
             foreach (var overlapCollider in overlapColliders)
             {
                 var affectedHittable = overlapCollider.GetComponent<Hittable>();

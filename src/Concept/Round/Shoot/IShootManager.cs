@@ -10,7 +10,7 @@ namespace Brarorix.Concept.Round.Shoot
     /// </summary>
     public interface IShootManager : IHitTransmitter, IBean
     {
-        LayerMask GetShootLayerMaslk();
+        LayerMask GetShootLayerMask();
         float GetDamageMultiplier();
         void SetDamageMultiplier(float multiplier);
         /// <summary>

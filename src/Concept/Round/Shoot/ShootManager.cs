@@ -59,7 +59,7 @@ namespace Brarorix.Concept.Round.Shoot
             });
         }
 
-        public LayerMask GetShootLayerMaslk()
+        public LayerMask GetShootLayerMask()
         {
             return shootLayers;
         }

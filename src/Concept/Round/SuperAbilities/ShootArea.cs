@@ -62,7 +62,7 @@ namespace Brarorix.Concept.Round.SuperAbilities
         private void Volley()
         {
             var center = playerManager.GetCurrentPlayerPosition();
-            foreach (var collider in Physics.OverlapSphere(center, radius, shootManager.GetShootLayerMaslk()))
+            foreach (var collider in Physics.OverlapSphere(center, radius, shootManager.GetShootLayerMask()))
             {
                 var hittable = collider.GetComponent<SwarmHittable>();
                 if (hittable != null && hittable.HittableType == HittableType.Body)

@@ -48,7 +48,7 @@ namespace Brarorix.Concept.Round.Inventory.UsableItems
 
             velocity += Vector3.down * (Gravity * Time.deltaTime);
             var step = velocity * Time.deltaTime;
-            if (Physics.Raycast(transform.position, step, out var hit, step.magnitude, shootManager.GetShootLayerMaslk()))
+            if (Physics.Raycast(transform.position, step, out var hit, step.magnitude, shootManager.GetShootLayerMask()))
             {
                 transform.position = hit.point;
                 velocity = Vector3.zero;
@@ -63,7 +63,7 @@ namespace Brarorix.Concept.Round.Inventory.UsableItems
             var position = transform.position;
             visualEffectsManager.PlayEffect(new SimpleDirectedVFXParameters(ExplosionEffect) {Position = position, Direction = Vector3.up});
             soundManager.Play(ExplosionSound, position, 1f);
-            foreach (var collider in Physics.OverlapSphere(position, ExplosionRadius, shootManager.GetShootLayerMaslk()))
+            foreach (var collider in Physics.OverlapSphere(position, ExplosionRadius, shootManager.GetShootLayerMask()))
             {
                 var hittable = collider.GetComponent<Hittable>();
                 if (hittable != null)
