@@ -28,7 +28,7 @@ namespace Brarorix.Concept.Round.SuperAbilities
         /// <summary>
         /// Only inputs listed here are subscribed; each maps to one ability type.
         /// </summary>
-        private readonly Dictionary<InputType, AbilityType> inputTypeByAbilityType = new Dictionary<InputType, AbilityType>
+        private readonly Dictionary<InputType, AbilityType> abilityTypeByInputType = new Dictionary<InputType, AbilityType>
         {
             {InputType.UseAblity1, AbilityType.ShootArea}
         };
@@ -171,7 +171,7 @@ namespace Brarorix.Concept.Round.SuperAbilities
 
         private void SubscribeToInputEvents()
         {
-            foreach (InputType inputType in inputTypeByAbilityType.Keys)
+            foreach (InputType inputType in abilityTypeByInputType.Keys)
             {
                 // Copied so each closure keeps its own input type.
                 InputType tempInputType = inputType;
@@ -181,7 +181,7 @@ namespace Brarorix.Concept.Round.SuperAbilities
                     // ability.
                     if (f < 0) return;
 
-                    StartAbility(inputTypeByAbilityType[tempInputType]);
+                    StartAbility(abilityTypeByInputType[tempInputType]);
                 });
             }
         }

@@ -171,13 +171,13 @@ namespace Brarorix.Concept.Round.UIMark
 
 			public Vector3 UpdateMarkerPosition()
 			{
-				var controllPointOnScreen = target - camera.transform.position;
+				var cameraToTarget = target - camera.transform.position;
 				var center = camera.ViewportToScreenPoint(Vector3.one * 0.5f);
 				var targetPosition = target;
 
 				// Above 90 degrees the target is behind the camera, where WorldToScreenPoint
 				// returns a mirrored point.
-				var angleTargetToCameraForward = Vector3.Angle(camera.transform.forward, controllPointOnScreen.normalized);
+				var angleTargetToCameraForward = Vector3.Angle(camera.transform.forward, cameraToTarget.normalized);
 
 				targetPosition = camera.WorldToScreenPoint(targetPosition);
 

@@ -22,7 +22,7 @@ namespace Brarorix.Concept.Round.GameUI.Displays
             // The value is drawn once before the listener is added, so the slider is right from
             // the start.
             playerManager.AddListener(new PlayerHPChangedEvent(),
-                basEventController => OnHPChange());
+                baseEvent => OnHPChange());
         }
 
 

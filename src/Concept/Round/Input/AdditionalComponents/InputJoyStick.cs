@@ -63,14 +63,14 @@ namespace Brarorix.Concept.Round.Input.AdditionalComponents
 
 		private Vector3 CalcInput(Vector3 thumbLocalPosition)
 	    {
-		    var angle = Vector3.zero;
-		    angle.x = Mathf.Clamp(thumbLocalPosition.x, -MovementRange, MovementRange);
-		    angle.y = Mathf.Clamp(thumbLocalPosition.y, -MovementRange, MovementRange);
+		    var input = Vector3.zero;
+		    input.x = Mathf.Clamp(thumbLocalPosition.x, -MovementRange, MovementRange);
+		    input.y = Mathf.Clamp(thumbLocalPosition.y, -MovementRange, MovementRange);
 		    // Maps each axis into -1..1, e.g. a thumb at x = 50 with range 100 gives 0.5.
-		    angle.x = angle.x / MovementRange;
-		    angle.y = angle.y / MovementRange;
-		    currentInput = angle;
-		    return angle;
+		    input.x = input.x / MovementRange;
+		    input.y = input.y / MovementRange;
+		    currentInput = input;
+		    return input;
 		}
 
 	    private Vector3 CalcThumbPosition(PointerEventData data)
