@@ -58,24 +58,24 @@ namespace Brarorix.Concept.Round.GameUI.Test
 				});
 			swarmManager.GetEnemyContainerInfoByID(Arg.Any<int>()).Returns(info =>
 			{
-				var obj = new GameObject();
+				var enemy = new GameObject();
 				var infoId = (int)info[0];
 				switch (infoId)
 				{
 					case 0:
 						// With the player at the origin facing forward, enemy 0 is straight ahead,
 						// 1 to the right and 2 behind.
-						obj.transform.position = Vector3.forward;
+						enemy.transform.position = Vector3.forward;
 						break;
 					case 1:
-						obj.transform.position = Vector3.right;
+						enemy.transform.position = Vector3.right;
 						break;
 					case 2:
-						obj.transform.position = Vector3.back;
+						enemy.transform.position = Vector3.back;
 						break;
 				}
 				var container = new EnemyContainer();
-				container.InitedObject = obj;
+				container.InitedObject = enemy;
 				container.HittableComponents = new SwarmHittable[0];
 				return new EnemyContainerInfo(container);
 			});
@@ -104,18 +104,18 @@ namespace Brarorix.Concept.Round.GameUI.Test
 				});
 			swarmManager.GetEnemyContainerInfoByID(Arg.Any<int>()).Returns(info =>
 			{
-				var obj = new GameObject();
+				var enemy = new GameObject();
 				var infoId = (int)info[0];
 				switch (infoId)
 				{
 					case 0:
 						// A single enemy ten units behind gives a nonzero first rotation and
 						// alpha.
-						obj.transform.position = Vector3.back * 10f;
+						enemy.transform.position = Vector3.back * 10f;
 						break;
 				}
 				var container = new EnemyContainer();
-				container.InitedObject = obj;
+				container.InitedObject = enemy;
 				container.HittableComponents = new SwarmHittable[0];
 				return new EnemyContainerInfo(container);
 			});
@@ -148,18 +148,18 @@ namespace Brarorix.Concept.Round.GameUI.Test
 				});
 			swarmManager.GetEnemyContainerInfoByID(Arg.Any<int>()).Returns(info =>
 			{
-				var obj = new GameObject();
+				var enemy = new GameObject();
 				var infoId = (int)info[0];
 				switch (infoId)
 				{
 					case 0:
 						// The enemy moves closer and slightly to the side, so both the angle and
 						// the alpha should change.
-						obj.transform.position = Vector3.back + Vector3.right * 0.1f;
+						enemy.transform.position = Vector3.back + Vector3.right * 0.1f;
 						break;
 				}
 				var container = new EnemyContainer();
-				container.InitedObject = obj;
+				container.InitedObject = enemy;
 				container.HittableComponents = new SwarmHittable[0];
 				return new EnemyContainerInfo(container);
 			});
