@@ -225,7 +225,7 @@ namespace Brarorix.Concept.Round.Player.Test
             var rotation2 = playerManagerTestStuff.SceneWeapon1.WeaponIKSettings.IKPointsPrefab.transform.rotation;
             // Turning to face backwards must swing the weapon aim by more than half of its Y
             // limit.
-            Assert.Greater(Mathf.Abs(rotationDelta - Quaternion.Angle(rotation, rotation2)), (float) halfYLimit);
+            Assert.Greater(Mathf.Abs(rotationDelta - Quaternion.Angle(rotation, rotation2)), halfYLimit);
         }
 
         [UnityTest]
